@@ -1,0 +1,87 @@
+using UnityEngine;
+using System.Collections;
+
+public class Attractor : MonoBehaviour
+{
+    // destination is the movement target
+    // moveVelocity is the actual image movement speed
+    private Vector3 destination;
+    private Vector3 start;
+    private Transform targetCanvas;
+    private int amount;
+
+    [SerializeField]
+    private float moveVelocity = 100f;
+
+    /// <summary>
+    /// Desired behaviour
+    /// Transform target = completion button
+    /// Object with this script is executed and moved to origin location
+    /// Moves toward the target at the specified moveVelocity
+    /// Waits until transform position is in threshold of target position
+    /// then returns itself to the pool
+    /// At this point the resource is given to the player
+    /// The resource amount can be set
+    /// </summary>
+    public void initialize(Transform origin, Transform target, int Amount)
+    {
+
+        transform.position = origin.position;
+
+        targetCanvas = target;
+
+        start = transform.position;
+        destination = targetCanvas.position;
+
+        StartCoroutine(LerpToTarget());
+        // the amount of resource given
+        this.amount = Amount;
+    }
+
+    public void initialize(Vector3 origin, Transform target, int amount)
+    {
+
+        transform.SetParent(GUIManager.Instance.transform, false);
+        transform.position = origin;
+        targetCanvas = target;
+
+        start = transform.position;
+        destination = target.position;
+
+        StartCoroutine(LerpToTarget());
+        this.amount = amount;
+        transform.localScale = Vector3.one;
+    }
+
+    IEnumerator LerpToTarget()
+    {
+        // save the original movement velocity
+        float originalVelocity = moveVelocity;
+        // while the object has not yet touched the target
+        // keep lerping towards it
+        while (true)
+        {
+            // The position of the image is set to the move point
+            // on every step, so it's making a smooth movement
+            start = Vector3.MoveTowards(start, destination,
+                moveVelocity * Time.deltaTime);
+            // The speed of the movement progressively make the image movement faster
+            moveVelocity += 5f;
+
+            transform.position = start;
+
+            // If the distance between the actual position and
+            // the destination position is below the threshold,
+            // it means the image has just reached the destination
+            if (Vector3.Distance(start, destination) < 10f)
+                break;
+            yield return new WaitForEndOfFrame();
+        }
+        //reset movement velocity
+        moveVelocity = originalVelocity;
+
+        Singleton<ResourceManager>.Instance.AddResource(Resource.cloudPowerName, amount, false);
+
+        PathologicalGames.PoolManager.Pools["EffectPool"].Despawn(transform);
+    }
+}

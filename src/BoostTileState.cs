@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class BoostTileXml : TileXml {
+
+}
+
+public class BoostTile : Tile {
+
+}

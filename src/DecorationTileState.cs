@@ -1,0 +1,7 @@
+public class DecorationTileXml : DryingTileXml {
+
+}
+
+public class DecorationTile : DryingTile {
+
+}

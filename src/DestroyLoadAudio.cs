@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class DestroyLoadAudio : BaseBehaviour 
+{
+    private void Start() 
+    {
+        if (Application.loadedLevelName == "Main") 
+        {
+            Destroy(gameObject);
+        }
+    }
+}

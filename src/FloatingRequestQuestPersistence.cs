@@ -1,0 +1,52 @@
+using UnityEngine;
+using System.IO;
+using System.Xml.Serialization;
+using System.Collections.Generic;
+
+public class FloatingRequestQuestPersistence : PersistenceProvider<List<FloatingRequestQuest>>
+{
+
+    private string filename;
+
+    public FloatingRequestQuestPersistence(string filename)
+    {
+        this.filename = filename;
+    }
+
+    public  bool Save()
+    {
+        FloatingRequestQuestsXml floatinRequestsXml = new FloatingRequestQuestsXml();
+        foreach (FloatingRequestQuest floatingquestGiver in Singleton<TentRequest>.Instance.floatingRequests)
+        {
+            FloatingRequestQuestXml requestQuestXml = floatingquestGiver.Save();
+            floatinRequestsXml.floatingRequests.Add(requestQuestXml);
+        }
+
+        XmlParser.Save<FloatingRequestQuestsXml>(floatinRequestsXml, filename);
+        return true;
+    }
+
+    public List<FloatingRequestQuest> Load()
+    {
+        List<FloatingRequestQuest> requestQuests = new List<FloatingRequestQuest>();
+        if (XmlParser.FileExists(filename))
+        {
+            FloatingRequestQuestsXml floatingquestsXml = XmlParser.Load<FloatingRequestQuestsXml>(filename);
+            foreach (FloatingRequestQuestXml requestQuestXml in floatingquestsXml.floatingRequests)
+            {
+                FloatingRequestQuest requestQuest = requestQuestXml.Create();
+                requestQuests.Add(requestQuest);
+            }
+        }
+        return requestQuests;
+    }
+
+    public void Clear()
+    {
+        if (XmlParser.FileExists(filename))
+        {
+            Singleton<PersistenceController>.Instance.DebugLog("Removing saved cloud data.");
+            File.Delete(Application.persistentDataPath + "/" + filename);
+        }
+    }
+}

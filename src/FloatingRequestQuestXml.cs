@@ -1,0 +1,8 @@
+public abstract class FloatingRequestQuestXml
+{
+	public string parentTileCoordinates;
+	
+	protected FloatingRequestQuestXml() {}
+	
+	public abstract FloatingRequestQuest Create();
+}

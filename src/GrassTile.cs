@@ -1,0 +1,39 @@
+using UnityEngine;
+
+/// <summary>
+/// GrassTiles are a type of tile that can dry up and may have decorations on them, but have no other
+/// properties/actions on them. They are used as a start point for building your own empire.
+/// </summary>
+public class GrassTile : DryingTile {
+
+	[SerializeField] private GameObject construction;
+
+    protected override void Awake(){
+        base.Awake();
+        Singleton<ActionManager>.Instance.ActionStarted += ConstructHut;
+    }
+
+    private void ConstructHut(Action ac, Tile tile){
+        if (ac.Name.Equals("BuildHut1") && tile.Equals(this)){
+            construction.SetActive(true);
+        }
+    }
+
+
+    public override void HandleClick()
+    {
+        base.HandleClick();
+    }
+
+
+    public override void HandleUnclick()
+    {
+        base.HandleUnclick();
+    }
+
+
+    protected override void RotateModel(int rotation){
+		base.RotateModel(rotation);
+		transform.Find("Plane").transform.Rotate(Vector3.up, 90*rotation);
+	}
+}

@@ -1,0 +1,19 @@
+/*
+ * Empty component whose Start and Update do nothing when attached.
+ */
+using UnityEngine;
+
+public class HarvestStoneAction : MonoBehaviour
+{
+
+    // Use this for initialization
+    void Start()
+    {
+    }
+
+    // Update is called once per frame
+    void Update()
+    {
+
+    }
+}

@@ -1,0 +1,35 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+
+public class PathfinderRescanner : BaseBehaviour {
+    protected override void Awake() {
+        base.Awake();
+
+        Singleton<PersistenceController>.Instance.TilesLoaded +=
+            OnTileLoaded;
+
+        Singleton<ActionManager>.Instance.ActionEnded += OnTileUpdate;
+    }
+
+    private void Rescan() {
+        base.gameObject.GetComponent<AstarPath>().Scan();
+        DebugLog("Pathfinder: Rescanning surface");
+    }
+
+    void OnTileLoaded(List<Tile> tiles = null) {
+        Rescan();
+    }
+
+    void OnTileUpdate(Action action, string str) {
+        if (action.ResultType.Equals("GroundTile") || action.ResultType.Equals("WaterTile") || action.ResultType.Contains("Tutorial")) {
+            DebugLog("Pathfinder: Refresh");
+            StartCoroutine(DelayedScan(1.0f));
+        }
+    }
+
+    IEnumerator DelayedScan(float time) {
+        yield return new WaitForSeconds(time);
+        Rescan();
+    }
+}

@@ -1,0 +1,13 @@
+using System.Xml.Serialization;
+
+public abstract class RequestTaskXml
+{
+    public RequestTask.TaskStatus Status;
+
+    public abstract RequestTask Create();
+
+    protected RequestTaskXml()
+    {
+
+    }
+}

@@ -1,0 +1,112 @@
+using System.Collections.Generic;
+
+public class TimerBank : BaseBehaviour, IXmlStorable<TimerBankXml>
+{
+    private Dictionary<string, Timer> timers = new Dictionary<string, Timer>();
+
+    protected void Update()
+    {
+        foreach (KeyValuePair<string, Timer> pair in timers)
+        {
+            pair.Value.Update();
+        }
+    }
+
+    public bool AddTimer(string timerName, Timer timer, bool start = false)
+    {
+        if (!timers.ContainsKey(timerName))
+        {
+            timers.Add(timerName, timer);
+        }
+        else
+        {
+            return false;
+        }
+
+        if (start)
+        {
+            timer.Start();
+        }
+
+        return true;
+    }
+
+    public Timer GetTimer(string timerName)
+    {
+        return timers.ContainsKey(timerName) ? timers[timerName] : null;
+    }
+
+    public void RemoveTimer(string timerName)
+    {
+        timers.Remove(timerName);
+    }
+
+    public void ClearTimers(bool onlyFinished = false)
+    {
+        if (!onlyFinished)
+        {
+            timers.Clear();
+        }
+        else
+        {
+            List<string> removalList = new List<string>();
+            foreach (KeyValuePair<string, Timer> pair in timers)
+            {
+                if (pair.Value.Finished)
+                {
+                    removalList.Add(pair.Key);
+                }
+            }
+
+            foreach (string timerName in removalList)
+            {
+                RemoveTimer(timerName);
+            }
+        }
+    }
+
+    public void Load(TimerBankXml xml)
+    {
+        if (xml == null)
+        {
+            return;
+        }
+        timers.Clear();
+
+        foreach (KeyValuePair<string, TimerXml> pair in xml.timers)
+        {
+            timers[pair.Key] = new Timer(pair.Value);
+        }
+    }
+
+    public TimerBankXml Save(TimerBankXml xml = null)
+    {
+        if (xml == null)
+        {
+            xml = new TimerBankXml();
+        }
+
+        foreach (KeyValuePair<string, Timer> pair in timers)
+        {
+            xml.timers.Add(new KeyValuePair<string, TimerXml>(pair.Key, pair.Value.Save()));
+        }
+
+        return xml;
+    }
+}
+
+public class TimerBankXml
+{
+	public List<KeyValuePair<string, TimerXml>> timers = new List<KeyValuePair<string, TimerXml>>();
+}
+
+public class TimerXml
+{
+    public float elapsed;
+    public float duration;
+    public float speedMultiplier;
+    public bool repeating;
+    public bool started;
+    public bool finished;
+    public bool paused;
+}
