@@ -29,7 +29,7 @@ public class Request : BaseBehaviour, IXmlStorable<RequestXml>
     private DateTime deadline;
 
 
-    public event Action TaskStatusChange
+    public event System.Action TaskStatusChange
     {
         add
         {

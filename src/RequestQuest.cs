@@ -12,7 +12,7 @@ using UnityEngine.EventSystems;
 public class RequestQuest : BaseBehaviour
 {
 
-    public event Action RequestAccepted;
+    public event System.Action RequestAccepted;
 
     protected Action action;
     protected CanvasUIElements UIElements;

@@ -12,7 +12,7 @@ public abstract class RequestTask : IXmlStorable<RequestTaskXml> {
 	}
 
 	private TaskStatus status = TaskStatus.InProgress;
-	public event Action Change;
+	public event System.Action Change;
 	
 	public TaskStatus Status {
 		get {

@@ -4,7 +4,7 @@ public class Timer : IXmlStorable<TimerXml>
 {
     public Timer() { }
     public Timer(TimerXml xml) { Load(xml);  }
-    public Timer(Action onFire, float duration, float multiplier = 1, bool repeating = false)
+    public Timer(System.Action onFire, float duration, float multiplier = 1, bool repeating = false)
     {
         this.OnFire = onFire;
         this.Elapsed = 0;
@@ -16,7 +16,7 @@ public class Timer : IXmlStorable<TimerXml>
         this.Paused = false;
     }
 
-    public Action OnFire { get; set; }
+    public System.Action OnFire { get; set; }
     public float Elapsed { get; private set; }
     public float Duration { get; private set; }
     public float SpeedMultiplier { get; private set; }
