@@ -210,8 +210,11 @@ namespace Example {
 			return false;
 		}
 
-		/// <summary>Advances the tutorial's speech panel (its button).</summary>
+		/// <summary>Advances the tutorial's speech panel (its button). A slide ignores clicks for
+		/// 0.1 s of real time after it changed (TutorialStep.OnClick), faster than any player: wait
+		/// that out first, as frames here run faster than real time.</summary>
 		public static bool PressSpeech() {
+			System.Threading.Thread.Sleep(110);
 			return PressButton("SpeechGUI/Canvas/Panel/Button");
 		}
 		#endregion

@@ -136,7 +136,9 @@ namespace Example {
 		static GameObject BuildVillager() {
 			GameObject go = Obj("Villager");
 			go.layer = VillagerLayer;
-			go.Add<CharacterController>().height = 2;
+			CharacterController controller = go.Add<CharacterController>();
+			controller.height = 2;
+			controller.center = new Vector3(0, 1, 0);   // pivot at the feet: walks on the ground
 			go.Add<SimpleSmoothModifier>();
 			go.Add<Seeker>();
 			go.Add<AI>().Set("selectRandomActions", true);
@@ -167,7 +169,9 @@ namespace Example {
 		static GameObject Tile(Type type, string[] children, GameObject resourceDisplay) {
 			GameObject go = Obj(type.Name);
 			go.layer = TileLayer;
-			go.Add<BoxCollider>().size = new Vector3(4, 0.5f, 4);
+			BoxCollider box = go.Add<BoxCollider>();
+			box.size = new Vector3(4, 0.5f, 4);
+			box.center = new Vector3(0, -0.25f, 0);   // the top is the ground (y 0)
 			Model(go, "Plane");
 			foreach (string child in children) {
 				Model(go, child, !child.StartsWith("level") || child == "level1");

@@ -1,7 +1,9 @@
 /*
  * Acts as a common base for the game's MonoBehaviours. It caches the transform, looks up the
  * HtmlLogger singleton in Awake, and marks when OnDestroy has run. It also offers debug-logging
- * hooks that can be overridden; here their bodies are empty.
+ * hooks that can be overridden: they write to Unity's console from debugLogging.level up, and to
+ * the HtmlLogger (under logMessageType) from that level up, or always with alwaysLogToHtml; with
+ * breakOnError an error pauses the editor.
  */
 using UnityEngine;
 using System;
@@ -55,11 +57,28 @@ public class BaseBehaviour : MonoBehaviour {
 	}
 
 	public virtual void DebugLog(object message) {
+		if (debugLogging.level <= DebugLevel.Info) Debug.Log(message);
+		if (LogsToHtml(DebugLevel.Info)) logger.Log(message, debugLogging.logMessageType);
 	}
 	public virtual void DebugLogWarning(object message) {
+		if (debugLogging.level <= DebugLevel.Warning) Debug.LogWarning(message);
+		if (LogsToHtml(DebugLevel.Warning)) logger.LogWarning(message);
 	}
 	public virtual void DebugLogError(object message) {
+		if (debugLogging.level <= DebugLevel.Error) Debug.LogError(message);
+		if (LogsToHtml(DebugLevel.Error)) logger.LogError(message);
+		if (debugLogging.breakOnError) Debug.Break();
 	}
 	public virtual void DebugLogException(Exception exception) {
+		if (debugLogging.level <= DebugLevel.Error) Debug.LogException(exception);
+		if (LogsToHtml(DebugLevel.Error)) logger.LogException(exception);
+		if (debugLogging.breakOnError) Debug.Break();
+	}
+
+	/// <summary>
+	/// False while there is no logger: before Awake, or once the HtmlLogger is being destroyed.
+	/// </summary>
+	private bool LogsToHtml(DebugLevel messageLevel) {
+		return logger != null && !logger.BeingDestroyed && (debugLogging.alwaysLogToHtml || debugLogging.level <= messageLevel);
 	}
 }

@@ -81,7 +81,7 @@ public static string FindPrayerText(Action prayerAction)
 }
 public class BuildingRequestQuest : RequestQuest
 {
-  private int buildingLvl;
+  public int buildingLvl;
 
 
 

@@ -230,6 +230,7 @@ public class PersistenceController : Singleton<PersistenceController> {
     private PreferencesPersistence preferencePersistence;
     private TutorialPersistence tutorialPersistence;
     private RequestQuestPersistence requestQuestPersistence;
+    private FloatingRequestQuestPersistence floatingRequestQuestPersistence;
 
     /// <summary>
     /// Initializes the different classes for handling data outputting to the XML files,
@@ -254,6 +255,7 @@ public class PersistenceController : Singleton<PersistenceController> {
         preferencePersistence = new PreferencesPersistence(XmlPaths.preferenceXmlPath);
         tutorialPersistence = new TutorialPersistence(XmlPaths.tutorialsXmlPath);
         requestQuestPersistence = new RequestQuestPersistence(xmlPaths.requestXmlPath);
+        floatingRequestQuestPersistence = new FloatingRequestQuestPersistence(XmlPaths.floatingRequestsXmlPath);
     }
 
     /// <summary>
@@ -266,6 +268,7 @@ public class PersistenceController : Singleton<PersistenceController> {
         resourcePersistence.Clear();
         tutorialPersistence.Clear();
         requestQuestPersistence.Clear();
+        floatingRequestQuestPersistence.Clear();
 
         if (File.Exists(Application.persistentDataPath + "/" + XmlPaths.timestampXmlPath)) {
             File.Delete(Application.persistentDataPath + "/" + XmlPaths.timestampXmlPath);
@@ -293,6 +296,7 @@ public class PersistenceController : Singleton<PersistenceController> {
         SaveResources();
         SaveTutorials();
         SaveRequestQuests();
+        SaveFloatingRequestQuests();
     }
 
     /// <summary>
@@ -313,6 +317,7 @@ public class PersistenceController : Singleton<PersistenceController> {
         LoadPreferences();
         LoadTutorials();
         LoadRequestQuests();
+        LoadFloatingRequestQuests();
 
         DebugLog("World loaded.");
 
@@ -498,6 +503,30 @@ public class PersistenceController : Singleton<PersistenceController> {
         if (RequestQuestsLoaded != null)
         {
             RequestQuestsLoaded(requestQuests);
+        }
+    }
+
+    /// <summary>
+    /// Saves all the floating request quests to their XML file
+    /// </summary>
+    public void SaveFloatingRequestQuests() {
+        var success = floatingRequestQuestPersistence.Save();
+
+        if (success && FloatingRequestQuestsSaved != null)
+        {
+            FloatingRequestQuestsSaved();
+        }
+    }
+
+    /// <summary>
+    /// Loads the floating request quests and send it to the correct place
+    /// </summary>
+    public void LoadFloatingRequestQuests() {
+        var floatingRequestQuests = floatingRequestQuestPersistence.Load();
+
+        if (FloatingRequestQuestsLoaded != null)
+        {
+            FloatingRequestQuestsLoaded(floatingRequestQuests);
         }
     }
 

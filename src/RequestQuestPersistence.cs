@@ -16,6 +16,23 @@ public class RequestQuestPersistence : PersistenceProvider<List<RequestQuest>>
   
 	public bool Save()
 	{
+	  RequestQuestsXml requestsXml = new RequestQuestsXml();
+	  foreach (RequestQuest quest in Singleton<TentRequest>.Instance.activeQuestGivers)
+	  {
+	    BuildingRequestQuest buildingQuest = quest as BuildingRequestQuest;
+	    TempleRequestQuest templeQuest = quest as TempleRequestQuest;
+	    RequestQuestXml questXml = null;
+	    if (buildingQuest != null)
+	      questXml = new BuildingRequestQuestXml { buildingLvl = buildingQuest.buildingLvl };
+	    else if (templeQuest != null)
+	      questXml = new TempleRequestQuestXml { actionName = templeQuest.actionName };
+	    if (questXml != null)
+	    {
+	      questXml.parentTileCoordinates = quest.transform.parent.GetComponent<Tile>().GetCoordinates();
+	      requestsXml.requests.Add(questXml);
+	    }
+	  }
+	  XmlParser.Save<RequestQuestsXml>(requestsXml, filename);
 	  return true;
 	}
 	
@@ -28,6 +45,17 @@ public class RequestQuestPersistence : PersistenceProvider<List<RequestQuest>>
   public List<RequestQuest> Load()
   {
     List<RequestQuest> requestList = new List<RequestQuest>();
+    if (XmlParser.FileExists(filename))
+    {
+      foreach (RequestQuestXml requestQuestXml in XmlParser.Load<RequestQuestsXml>(filename).requests)
+      {
+        RequestQuest requestQuest = requestQuestXml.Create();
+        if (requestQuest != null)
+        {
+          requestList.Add(requestQuest);
+        }
+      }
+    }
     return requestList;
   }
 

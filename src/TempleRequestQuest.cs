@@ -29,7 +29,7 @@ public class TempleRequestQuest : RequestQuest
 
     public event TempleRequestCompleteHandler TempleRequestComplete;
 
-    private string actionName;
+    public string actionName;
     private Action prayerAction;
 
     protected override void OnRequestConfirmed()

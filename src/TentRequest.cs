@@ -232,6 +232,9 @@ public class TentRequest : Singleton<TentRequest>
 
 
         quest.TempleRequestComplete += OnTempleRequestComplete;
+        Tile templeTile = tileMap.templePosition.GetComponent<Tile>();
+        templeTile.TileClicked += quest.OnTileClicked;
+        quest.RequestAccepted += delegate { templeTile.TileClicked -= quest.OnTileClicked; activeQuestGivers.Remove(quest); };
 
         activeQuestGivers.Add(quest);
 
@@ -283,6 +286,8 @@ public class TentRequest : Singleton<TentRequest>
         if (currentFloatingTempleQuest.whenToShowRequest < DateTime.Now)
         {
             CancelInvoke("CheckTime");
+            floatingRequests.Remove(currentFloatingTempleQuest);
+            currentFloatingTempleQuest = null;
             GameObject villager = SpawnVillager(this.templeTileCoordinates);
             CreateTempleRequest(villager);
         }

@@ -73,9 +73,9 @@ public class TimerBank : BaseBehaviour, IXmlStorable<TimerBankXml>
         }
         timers.Clear();
 
-        foreach (KeyValuePair<string, TimerXml> pair in xml.timers)
+        foreach (TimerBankXml.TimerPair pair in xml.timers)
         {
-            timers[pair.Key] = new Timer(pair.Value);
+            timers[pair.key] = new Timer(pair.value);
         }
     }
 
@@ -88,7 +88,7 @@ public class TimerBank : BaseBehaviour, IXmlStorable<TimerBankXml>
 
         foreach (KeyValuePair<string, Timer> pair in timers)
         {
-            xml.timers.Add(new KeyValuePair<string, TimerXml>(pair.Key, pair.Value.Save()));
+            xml.timers.Add(new TimerBankXml.TimerPair { key = pair.Key, value = pair.Value.Save() });
         }
 
         return xml;
@@ -97,7 +97,9 @@ public class TimerBank : BaseBehaviour, IXmlStorable<TimerBankXml>
 
 public class TimerBankXml
 {
-	public List<KeyValuePair<string, TimerXml>> timers = new List<KeyValuePair<string, TimerXml>>();
+	[System.Serializable]
+	public class TimerPair { public string key; public TimerXml value; }
+	public List<TimerPair> timers = new List<TimerPair>();
 }
 
 public class TimerXml

@@ -7,9 +7,9 @@
 using UnityEngine;
 
 /// <summary>
-/// A tile that houses villagers and generates cloud power.
+/// A tile that houses villagers and generates cloud power; its prefab carries the
+/// CloudPowerGenerator (with its TimerBank).
 /// </summary>
-[RequireComponent(typeof(CloudPowerGenerator))]
 public class VillageTile : Tile {
 	#region Prefab variables
 	/// <summary>

@@ -39,6 +39,7 @@ public class StartTests {
 		foreach (string file in new[] { "tiles.xml", "clouds.xml", "villagers.xml", "resources.xml", "tutorials.xml", "timestamp.xml", "log.html" }) {
 			Assert.True(File.Exists(Path.Combine(data, file)), file + " missing");
 		}
+		Assert.Empty(Game.Exceptions);
 		Assert.Contains("World loaded.", Log(data));
 		Assert.DoesNotContain("class=\"exception\"", Log(data));
 		Assert.Equal(20, Map.Instance.GetTiles().Length);
@@ -59,6 +60,7 @@ public class StartTests {
 		Game.Run(1);
 		Assert.Equal(power + 100, Game.Resource(Resource.cloudPowerName));
 		Assert.Equal(20, Map.Instance.GetTiles().Length);
+		Assert.Empty(Game.Exceptions);
 	}
 
 	[Fact]
@@ -71,7 +73,7 @@ public class StartTests {
 		Assert.Equal("Grass", Game.Tile(1, 2).CurrentAction.Name);
 		Game.Run(11);
 		Assert.IsType<GrassTile>(Game.Tile(1, 2));
-		Assert.DoesNotContain("class=\"exception\"", Log(data));
+		Assert.Empty(Game.Exceptions);
 	}
 
 	[Fact]

@@ -51,7 +51,7 @@ namespace PathologicalGames {
 		}
 
 		internal void Add(SpawnPool pool) {
-			string name = pool.PoolName;
+			string name = pool.poolName = pool.PoolName;
 			if (Find(name) == pool) {
 				return;
 			}

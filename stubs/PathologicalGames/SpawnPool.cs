@@ -19,6 +19,7 @@ namespace PathologicalGames {
 		}
 
 		void Awake() {
+			poolName = PoolName;
 			PoolManager.Pools.Add(this);
 		}
 

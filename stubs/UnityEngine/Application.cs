@@ -5,7 +5,6 @@
  */
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.IO;
 
 namespace UnityEngine {
@@ -25,18 +24,10 @@ namespace UnityEngine {
 		}
 
 		public static string persistentDataPath { get { return Host.PersistentDataPath; } }
-		public static string dataPath { get { return Path.GetDirectoryName(Host.ResourcesFolder) ?? Directory.GetCurrentDirectory(); } }
-		public static string temporaryCachePath { get { return Path.GetTempPath(); } }
 		public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
 		public static string unityVersion { get { return "4.6.0f3"; } }
-		public static bool isPlaying { get { return true; } }
-		public static bool isEditor { get { return false; } }
-		public static bool isMobilePlatform { get { return false; } }
-		public static bool runInBackground { get; set; }
-		public static int targetFrameRate { get; set; }
 		public static int loadedLevel { get; internal set; }
 		public static string loadedLevelName { get; internal set; }
-		public static int levelCount { get { return Host.LevelCount; } }
 
 		/// <summary>From game code during a frame (or a level load): the level is loaded after that work;
 		/// otherwise at once.</summary>
@@ -44,39 +35,26 @@ namespace UnityEngine {
 			if (Engine.inFrame || Engine.inLevelLoad) Engine.pendingLevel = index;
 			else Host.LoadLevel(index);
 		}
-		public static void LoadLevel(string name) { LoadLevel(Host.LevelIndex(name)); }
 		/// <summary>Sets Host.QuitRequested; the start ends its loop on it.</summary>
 		public static void Quit() { Host.QuitRequested = true; }
-		public static void OpenURL(string url) { Debug.Log("OpenURL: " + url); }
 	}
 
 	public static class Time {
-		static readonly Stopwatch clock = Stopwatch.StartNew();
 		static float scale = 1f;
 		public static float time { get; internal set; }
 		public static float deltaTime { get; internal set; }
-		public static float unscaledTime { get; internal set; }
-		public static float unscaledDeltaTime { get; internal set; }
-		public static float smoothDeltaTime { get { return deltaTime; } }
 		public static float fixedDeltaTime { get; set; } = 0.02f;
-		public static float fixedTime { get { return time; } }
-		public static float maximumDeltaTime { get; set; } = 0.3333333f;
-		public static float timeSinceLevelLoad { get { return time - levelLoadTime; } }
-		internal static float levelLoadTime;
 		public static int frameCount { get; internal set; }
-		public static float realtimeSinceStartup { get { return (float)clock.Elapsed.TotalSeconds; } }
 		public static float timeScale { get { return scale; } set { scale = Math.Max(0f, value); } }
 
 		internal static void Advance(float dt) {
 			frameCount++;
-			unscaledDeltaTime = dt;
-			unscaledTime += dt;
 			deltaTime = dt * scale;
 			time += deltaTime;
 			fixedDeltaTime = deltaTime;
 		}
 		internal static void Reset() {
-			time = deltaTime = unscaledTime = unscaledDeltaTime = levelLoadTime = 0f;
+			time = deltaTime = 0f;
 			fixedDeltaTime = 0.02f;
 			scale = 1f;
 			frameCount = 0;
@@ -87,7 +65,6 @@ namespace UnityEngine {
 	public static class Debug {
 		public static event System.Action<LogType, string> Logged;
 		public static bool isDebugBuild { get { return Host.DebugBuild; } }
-		public static bool developerConsoleVisible { get; set; }
 
 		static void Write(LogType type, object message) {
 			string text = message == null ? "Null" : message.ToString();
@@ -99,23 +76,10 @@ namespace UnityEngine {
 			Application.RaiseLog(text, "", type);
 		}
 		public static void Log(object message) { Write(LogType.Log, message); }
-		public static void Log(object message, Object context) { Write(LogType.Log, message); }
-		public static void LogFormat(string format, params object[] args) { Write(LogType.Log, string.Format(format, args)); }
 		public static void LogWarning(object message) { Write(LogType.Warning, message); }
-		public static void LogWarning(object message, Object context) { Write(LogType.Warning, message); }
-		public static void LogWarningFormat(string format, params object[] args) { Write(LogType.Warning, string.Format(format, args)); }
 		public static void LogError(object message) { Write(LogType.Error, message); }
-		public static void LogError(object message, Object context) { Write(LogType.Error, message); }
-		public static void LogErrorFormat(string format, params object[] args) { Write(LogType.Error, string.Format(format, args)); }
 		public static void LogException(Exception exception) { Write(LogType.Exception, exception); }
-		public static void LogException(Exception exception, Object context) { Write(LogType.Exception, exception); }
-		public static void Assert(bool condition) { if (!condition) Write(LogType.Assert, "Assertion failed"); }
-		public static void Assert(bool condition, object message) { if (!condition) Write(LogType.Assert, message); }
 		public static void Break() { Write(LogType.Warning, "Debug.Break"); }
-		public static void DrawLine(Vector3 start, Vector3 end) { }
-		public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration = 0f, bool depthTest = true) { }
-		public static void DrawRay(Vector3 start, Vector3 dir) { }
-		public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration = 0f, bool depthTest = true) { }
 	}
 
 	public static class SystemInfo {
@@ -128,20 +92,12 @@ namespace UnityEngine {
 				}
 			}
 		}
-		public static string deviceModel { get { return "Headless"; } }
-		public static string deviceName { get { return Environment.MachineName; } }
-		public static string operatingSystem { get { return Environment.OSVersion.ToString(); } }
-		public static int systemMemorySize { get { return 4096; } }
 	}
 
 	public static class Screen {
 		public static int width { get; set; } = 1280;
 		public static int height { get; set; } = 720;
-		public static float dpi { get; set; } = 160f;
-		public static bool fullScreen { get; set; }
-		public static int sleepTimeout { get; set; }
-		internal static void Reset() { width = 1280; height = 720; dpi = 160f; }
+		internal static void Reset() { width = 1280; height = 720; }
 	}
 
-	public static class SleepTimeout { public const int NeverSleep = -1; public const int SystemSetting = -2; }
 }

@@ -4,29 +4,19 @@
  * Camera.main is the first enabled camera on an active object tagged MainCamera.
  */
 using System;
-using System.Collections.Generic;
 
 namespace UnityEngine {
-	public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
 
 	public class Camera : Behaviour {
 		[SerializeField] bool m_Orthographic;
-		[SerializeField] float m_OrthographicSize = 5f, m_FieldOfView = 60f, m_Near = 0.3f, m_Far = 1000f, m_Depth;
-		[SerializeField] int m_CullingMask = -1;
-		public Color backgroundColor = new Color(0.19f, 0.3f, 0.47f, 0f);
-		public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
+		[SerializeField] float m_OrthographicSize = 5f, m_FieldOfView = 60f;
 
 		public bool orthographic { get { return m_Orthographic; } set { m_Orthographic = value; } }
 		public float orthographicSize { get { return m_OrthographicSize; } set { m_OrthographicSize = value; } }
 		public float fieldOfView { get { return m_FieldOfView; } set { m_FieldOfView = value; } }
-		public float nearClipPlane { get { return m_Near; } set { m_Near = value; } }
-		public float farClipPlane { get { return m_Far; } set { m_Far = value; } }
-		public float depth { get { return m_Depth; } set { m_Depth = value; } }
-		public int cullingMask { get { return m_CullingMask; } set { m_CullingMask = value; } }
 		public int pixelWidth { get { return Screen.width; } }
 		public int pixelHeight { get { return Screen.height; } }
-		public float aspect { get { return Screen.height == 0 ? 1f : (float)Screen.width / Screen.height; } set { } }
-		public Rect pixelRect { get { return new Rect(0, 0, Screen.width, Screen.height); } }
+		public float aspect { get { return Screen.height == 0 ? 1f : (float)Screen.width / Screen.height; } }
 
 		public static Camera main {
 			get {
@@ -37,14 +27,6 @@ namespace UnityEngine {
 				return null;
 			}
 		}
-		public static Camera current { get { return main; } }
-		public static Camera[] allCameras {
-			get {
-				List<Camera> l = new List<Camera>();
-				foreach (Component c in Engine.SceneComponents()) if (c is Camera && ((Camera)c).isActiveAndEnabled) l.Add((Camera)c);
-				return l.ToArray();
-			}
-		}
 
 		// Half the view's size at distance z (z ignored when orthographic).
 		Vector2 HalfExtents(float z) {
@@ -53,11 +35,11 @@ namespace UnityEngine {
 		}
 
 		public Vector3 ScreenToViewportPoint(Vector3 p) { return new Vector3(p.x / pixelWidth, p.y / pixelHeight, p.z); }
-		public Vector3 ViewportToScreenPoint(Vector3 p) { return new Vector3(p.x * pixelWidth, p.y * pixelHeight, p.z); }
+		Vector3 ViewportToScreenPoint(Vector3 p) { return new Vector3(p.x * pixelWidth, p.y * pixelHeight, p.z); }
 
 		/// <summary>Orthographic: from the screen point on the camera's plane, along the camera's forward.</summary>
 		public Ray ScreenPointToRay(Vector3 p) { return ViewportPointToRay(ScreenToViewportPoint(p)); }
-		public Ray ViewportPointToRay(Vector3 v) {
+		Ray ViewportPointToRay(Vector3 v) {
 			Transform t = transform;
 			if (m_Orthographic) {
 				Vector2 h = HalfExtents(1f);
@@ -69,7 +51,7 @@ namespace UnityEngine {
 			return new Ray(t.position, dir);
 		}
 		/// <summary>z of the result is the distance in front of the camera.</summary>
-		public Vector3 WorldToViewportPoint(Vector3 w) {
+		Vector3 WorldToViewportPoint(Vector3 w) {
 			Transform t = transform;
 			Vector3 l = Quaternion.Inverse(t.rotation) * (w - t.position);
 			Vector2 h = HalfExtents(l.z);
@@ -77,12 +59,5 @@ namespace UnityEngine {
 			return new Vector3(l.x / (2f * h.x) + 0.5f, l.y / (2f * h.y) + 0.5f, l.z);
 		}
 		public Vector3 WorldToScreenPoint(Vector3 w) { return ViewportToScreenPoint(WorldToViewportPoint(w)); }
-		/// <summary>v.z is the distance in front of the camera.</summary>
-		public Vector3 ViewportToWorldPoint(Vector3 v) {
-			Transform t = transform;
-			Vector2 h = HalfExtents(v.z);
-			return t.position + t.right * ((v.x - 0.5f) * 2f * h.x) + t.up * ((v.y - 0.5f) * 2f * h.y) + t.forward * v.z;
-		}
-		public Vector3 ScreenToWorldPoint(Vector3 p) { return ViewportToWorldPoint(ScreenToViewportPoint(p)); }
 	}
 }

@@ -1,5 +1,5 @@
 /*
- * Stand-in for Unity's Animator, ParticleSystem, AudioSource, AudioClip and AudioListener: not Unity.
+ * Stand-in for Unity's Animator, ParticleSystem and AudioSource: not Unity.
  * Plain holders: the Animator keeps its parameters and the state last played, the ParticleSystem
  * keeps its play state and the particles set on it, the AudioSource keeps its settings. No animation,
  * particle or sound is produced.
@@ -13,24 +13,12 @@ namespace UnityEngine {
 		internal int hash, shortHash;
 		public int nameHash { get { return hash; } }
 		public int fullPathHash { get { return hash; } }
-		public int shortNameHash { get { return shortHash; } }
-		public float normalizedTime { get; internal set; }
-		public float length { get { return 1f; } }
-		public bool loop { get { return true; } }
 		public bool IsName(string name) { int h = Animator.StringToHash(name); return h == hash || h == shortHash; }
-		public bool IsTag(string tag) { return false; }
 	}
-
-	public class RuntimeAnimatorController : Object { }
 
 	public class Animator : Behaviour {
 		readonly Dictionary<int, object> parameters = new Dictionary<int, object>();
-		readonly Dictionary<int, string> parameterNames = new Dictionary<int, string>();
 		int stateHash, stateShortHash;
-		public RuntimeAnimatorController runtimeAnimatorController;
-		public float speed { get; set; } = 1f;
-		public bool applyRootMotion { get; set; }
-		public bool isInitialized { get { return true; } }
 		/// <summary>The name of the state last played (null before any Play).</summary>
 		public string playedState { get; private set; }
 
@@ -45,7 +33,7 @@ namespace UnityEngine {
 		}
 
 		T Get<T>(int id) { object v; return parameters.TryGetValue(id, out v) && v is T ? (T)v : default(T); }
-		void Set(string name, object v) { int id = StringToHash(name); parameterNames[id] = name; parameters[id] = v; }
+		void Set(string name, object v) { parameters[StringToHash(name)] = v; }
 		public void SetBool(string name, bool value) { Set(name, value); }
 		public void SetBool(int id, bool value) { parameters[id] = value; }
 		public bool GetBool(string name) { return Get<bool>(StringToHash(name)); }
@@ -69,11 +57,7 @@ namespace UnityEngine {
 			stateShortHash = StringToHash(stateName);
 			stateHash = stateName.Contains(".") ? stateShortHash : StringToHash("Base Layer." + stateName);
 		}
-		public void Play(int stateNameHash, int layer = -1, float normalizedTime = 0f) { stateHash = stateShortHash = stateNameHash; playedState = null; }
-		public void CrossFade(string stateName, float transitionDuration, int layer = -1) { Play(stateName, layer); }
 		public void StopPlayback() { }
-		public void StartPlayback() { }
-		public void Rebind() { }
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo { hash = stateHash, shortHash = stateShortHash }; }
 		public AnimatorStateInfo GetNextAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo { hash = stateHash, shortHash = stateShortHash }; }
 		/// <summary>There is no state machine, so never.</summary>
@@ -83,22 +67,12 @@ namespace UnityEngine {
 	public class ParticleSystem : Component {
 		public struct Particle {
 			public Vector3 position { get; set; }
-			public Vector3 velocity { get; set; }
 			public float lifetime { get; set; }
-			public float startLifetime { get; set; }
-			public float size { get; set; }
-			public Color32 color { get; set; }
-			public float rotation { get; set; }
-		}
-		public struct EmissionModule {
-			internal ParticleSystem ps;
-			public bool enabled { get { return ps.emissionEnabled; } set { ps.emissionEnabled = value; } }
 		}
 
-		[SerializeField] bool m_PlayOnAwake = true, m_Loop = true, m_EmissionEnabled = true;
-		[SerializeField] float m_Duration = 5f, m_StartLifetime = 5f, m_StartSpeed = 5f, m_StartSize = 1f, m_EmissionRate = 10f, m_PlaybackSpeed = 1f;
-		[SerializeField] Color m_StartColor = Color.white;
-		bool playing, paused;
+		[SerializeField] bool m_PlayOnAwake = true, m_Loop = true;
+		[SerializeField] float m_Duration = 5f, m_StartLifetime = 5f;
+		bool playing;
 		float playStart;
 		Particle[] particles = new Particle[0];
 
@@ -106,27 +80,16 @@ namespace UnityEngine {
 		public bool loop { get { return m_Loop; } set { m_Loop = value; } }
 		public float duration { get { return m_Duration; } set { m_Duration = value; } }
 		public float startLifetime { get { return m_StartLifetime; } set { m_StartLifetime = value; } }
-		public float startSpeed { get { return m_StartSpeed; } set { m_StartSpeed = value; } }
-		public float startSize { get { return m_StartSize; } set { m_StartSize = value; } }
-		public Color startColor { get { return m_StartColor; } set { m_StartColor = value; } }
-		public float emissionRate { get { return m_EmissionRate; } set { m_EmissionRate = value; } }
-		public float playbackSpeed { get { return m_PlaybackSpeed; } set { m_PlaybackSpeed = value; } }
-		internal bool emissionEnabled { get { return m_EmissionEnabled; } set { m_EmissionEnabled = value; } }
-		public bool enableEmission { get { return m_EmissionEnabled; } set { m_EmissionEnabled = value; } }
-		public EmissionModule emission { get { return new EmissionModule { ps = this }; } }
-		public float time { get { return playing ? Time.time - playStart : 0f; } }
 
 		internal override void EngineAwake() { if (m_PlayOnAwake) Play(false); }
 
 		/// <summary>A non-looping system stops by itself after duration + startLifetime.</summary>
 		public bool isPlaying {
 			get {
-				if (playing && !m_Loop && !paused && Time.time - playStart >= m_Duration + m_StartLifetime) playing = false;
-				return playing && !paused;
+				if (playing && !m_Loop && Time.time - playStart >= m_Duration + m_StartLifetime) playing = false;
+				return playing;
 			}
 		}
-		public bool isPaused { get { return paused; } }
-		public bool isStopped { get { return !isPlaying && !paused; } }
 		public int particleCount { get { return particles.Length; } }
 
 		ParticleSystem[] WithChildren(bool withChildren) {
@@ -137,17 +100,12 @@ namespace UnityEngine {
 			foreach (ParticleSystem p in WithChildren(withChildren)) {
 				if (!p.playing || !p.isPlaying) p.playStart = Time.time;
 				p.playing = true;
-				p.paused = false;
 			}
 		}
 		public void Stop() { Stop(true); }
-		public void Stop(bool withChildren) { foreach (ParticleSystem p in WithChildren(withChildren)) { p.playing = false; p.paused = false; } }
-		public void Pause() { Pause(true); }
-		public void Pause(bool withChildren) { foreach (ParticleSystem p in WithChildren(withChildren)) p.paused = true; }
+		public void Stop(bool withChildren) { foreach (ParticleSystem p in WithChildren(withChildren)) p.playing = false; }
 		public void Clear() { Clear(true); }
 		public void Clear(bool withChildren) { foreach (ParticleSystem p in WithChildren(withChildren)) p.particles = new Particle[0]; }
-		public void Emit(int count) { }
-		public void Simulate(float t) { }
 		public bool IsAlive() { return IsAlive(true); }
 		public bool IsAlive(bool withChildren) {
 			foreach (ParticleSystem p in WithChildren(withChildren)) if (p.isPlaying || p.particles.Length > 0) return true;
@@ -166,40 +124,16 @@ namespace UnityEngine {
 		}
 	}
 
-	public class AudioClip : Object {
-		public float length { get; set; }
-		public int samples { get; set; }
-		public int channels { get; set; } = 1;
-		public int frequency { get; set; } = 44100;
-	}
-
 	public class AudioSource : Behaviour {
-		[SerializeField] AudioClip m_Clip;
 		[SerializeField] float m_Volume = 1f, m_Pitch = 1f;
-		[SerializeField] bool m_Loop, m_PlayOnAwake = true, m_Mute;
+		[SerializeField] bool m_Loop;
 		bool playing;
-		public AudioClip clip { get { return m_Clip; } set { m_Clip = value; } }
 		public float volume { get { return m_Volume; } set { m_Volume = Mathf.Clamp01(value); } }
 		public float pitch { get { return m_Pitch; } set { m_Pitch = value; } }
 		public bool loop { get { return m_Loop; } set { m_Loop = value; } }
-		public bool playOnAwake { get { return m_PlayOnAwake; } set { m_PlayOnAwake = value; } }
-		public bool mute { get { return m_Mute; } set { m_Mute = value; } }
+		/// <summary>There are no clips, so it plays only when told to.</summary>
 		public bool isPlaying { get { return playing; } }
-		public float time { get; set; }
-		internal override void EngineAwake() { if (m_PlayOnAwake && m_Clip != null) playing = true; }
 		public void Play() { playing = true; }
-		public void Play(ulong delay) { playing = true; }
-		public void PlayDelayed(float delay) { playing = true; }
-		public void PlayOneShot(AudioClip clip) { }
-		public void PlayOneShot(AudioClip clip, float volumeScale) { }
 		public void Stop() { playing = false; }
-		public void Pause() { playing = false; }
-		public void UnPause() { playing = true; }
-		public static void PlayClipAtPoint(AudioClip clip, Vector3 position) { }
-	}
-
-	public class AudioListener : Behaviour {
-		public static float volume { get; set; } = 1f;
-		public static bool pause { get; set; }
 	}
 }

@@ -119,13 +119,13 @@ namespace UnityEngine {
 			Call(c, m, null);
 			return true;
 		}
-		internal static IEnumerator CallForEnumerator(MonoBehaviour b, string methodName, object value) {
-			MethodInfo m = FindMethod(b.GetType(), methodName, value == null ? 0 : 1) ?? FindMethod(b.GetType(), methodName, value == null ? 1 : 0);
+		internal static IEnumerator CallForEnumerator(MonoBehaviour b, string methodName) {
+			MethodInfo m = FindMethod(b.GetType(), methodName, 0);
 			if (m == null || !typeof(IEnumerator).IsAssignableFrom(m.ReturnType)) {
 				Debug.LogError("Coroutine '" + methodName + "' couldn't be started!");
 				return null;
 			}
-			return Call(b, m, m.GetParameters().Length == 0 ? null : new[] { value }) as IEnumerator;
+			return Call(b, m, null) as IEnumerator;
 		}
 
 		// ---- Activation ----
@@ -380,7 +380,6 @@ namespace UnityEngine {
 		}
 		static GameObject CloneObject(GameObject o, Transform parent, Dictionary<Object, Object> map, List<Component> originals) {
 			GameObject c = new GameObject(o.name);
-			if (o.tr.GetType() != typeof(Transform)) c.tr.ReplaceWith((Transform)CreateInstance(o.tr.GetType()));
 			c.activeFlag = o.activeFlag;
 			c.tag = o.tag;
 			c.layer = o.layer;
@@ -406,6 +405,7 @@ namespace UnityEngine {
 			}
 		}
 
+#pragma warning disable SYSLIB0050 // the [Serializable]/[NonSerialized] flags are what Unity's serializer reads too
 		/// <summary>Fields Unity would serialize: public or [SerializeField], not [NonSerialized], of a serializable type.</summary>
 		static FieldInfo[] SerializedFields(Type t) {
 			FieldInfo[] fs;
@@ -425,6 +425,7 @@ namespace UnityEngine {
 			if (t.Assembly == typeof(object).Assembly || t.IsAbstract || t.IsInterface || typeof(Delegate).IsAssignableFrom(t)) return false;
 			return (t.Attributes & TypeAttributes.Serializable) != 0;
 		}
+#pragma warning restore SYSLIB0050
 		static void CopyFields(object src, object dst, Type type, Dictionary<Object, Object> map, int depth) {
 			for (Type t = type; t != null && t != typeof(Object) && t != typeof(object); t = t.BaseType)
 				foreach (FieldInfo f in SerializedFields(t)) f.SetValue(dst, CopyValue(f.GetValue(src), f.FieldType, map, depth));

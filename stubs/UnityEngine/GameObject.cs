@@ -38,7 +38,6 @@ namespace UnityEngine {
 		public bool activeInHierarchy {
 			get { return activeFlag && (tr.parent == null || tr.parent.gameObject.activeInHierarchy); }
 		}
-		public bool isStatic { get; set; }
 
 		/// <summary>Sends OnEnable/OnDisable (and Awake at the first activation) when activeInHierarchy changes.</summary>
 		public void SetActive(bool value) {
@@ -72,10 +71,6 @@ namespace UnityEngine {
 				}
 			}
 			if (componentType == typeof(Transform)) return tr;
-			if (componentType == typeof(RectTransform)) {
-				if (!(tr is RectTransform)) tr.ReplaceWith(new RectTransform());
-				return tr;
-			}
 			Component c = (Component)Activator.CreateInstance(componentType, true);
 			Attach(c);
 			Engine.ComponentAdded(c);
@@ -90,38 +85,15 @@ namespace UnityEngine {
 			foreach (Component c in components) if (c is T) return (T)(object)c;
 			return default(T);
 		}
-		public Component GetComponent(string type) {
-			foreach (Component c in components) if (c.GetType().Name == type) return c;
-			return null;
-		}
-		public Component[] GetComponents(Type type) {
-			List<Component> l = new List<Component>();
-			foreach (Component c in components) if (type.IsInstanceOfType(c)) l.Add(c);
-			return l.ToArray();
-		}
-		public T[] GetComponents<T>() {
-			List<T> l = new List<T>();
-			foreach (Component c in components) if (c is T) l.Add((T)(object)c);
-			return l.ToArray();
-		}
 		public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
 		public T GetComponentInChildren<T>(bool includeInactive) {
 			T[] all = GetComponentsInChildren<T>(includeInactive);
 			return all.Length > 0 ? all[0] : default(T);
 		}
-		public Component GetComponentInChildren(Type type) {
-			foreach (Component c in GetComponentsInChildren<Component>(false)) if (type.IsInstanceOfType(c)) return c;
-			return null;
-		}
 		public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) {
 			List<T> l = new List<T>();
 			CollectInChildren(this, includeInactive, l);
-			return l.ToArray();
-		}
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) {
-			List<Component> l = new List<Component>();
-			foreach (Component c in GetComponentsInChildren<Component>(includeInactive)) if (type.IsInstanceOfType(c)) l.Add(c);
 			return l.ToArray();
 		}
 		static void CollectInChildren<T>(GameObject go, bool includeInactive, List<T> l) {
@@ -137,28 +109,8 @@ namespace UnityEngine {
 			}
 			return default(T);
 		}
-		public T[] GetComponentsInParent<T>(bool includeInactive = false) {
-			List<T> l = new List<T>();
-			for (Transform t = tr; t != null; t = t.parent)
-				if (includeInactive || t.gameObject.activeInHierarchy) l.AddRange(t.gameObject.GetComponents<T>());
-			return l.ToArray();
-		}
 
-		public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-		public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
-		public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
-		/// <summary>Calls methodName on every MonoBehaviour of this object.</summary>
-		public void SendMessage(string methodName, object value, SendMessageOptions options) {
-			bool received = false;
-			foreach (Component c in components.ToArray())
-				if (c is MonoBehaviour && !c.destroyed) received |= Engine.SendWithValue(c, methodName, value);
-			if (!received && options == SendMessageOptions.RequireReceiver)
-				Debug.LogError("SendMessage " + methodName + " has no receiver!");
-		}
-		public void BroadcastMessage(string methodName) { BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-		public void BroadcastMessage(string methodName, object parameter) { BroadcastMessage(methodName, parameter, SendMessageOptions.RequireReceiver); }
-		public void BroadcastMessage(string methodName, SendMessageOptions options) { BroadcastMessage(methodName, null, options); }
-		/// <summary>SendMessage on this object and every active child.</summary>
+		/// <summary>Calls methodName on every MonoBehaviour of this object and its active children.</summary>
 		public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options) {
 			bool received = false;
 			foreach (MonoBehaviour c in GetComponentsInChildren<MonoBehaviour>(false))
@@ -166,22 +118,9 @@ namespace UnityEngine {
 			if (!received && options == SendMessageOptions.RequireReceiver)
 				Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
 		}
-		public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) {
-			bool received = false;
-			for (Transform t = tr; t != null; t = t.parent)
-				foreach (Component c in t.gameObject.components.ToArray())
-					if (c is MonoBehaviour && !c.destroyed) received |= Engine.SendWithValue(c, methodName, value);
-			if (!received && options == SendMessageOptions.RequireReceiver)
-				Debug.LogError("SendMessageUpwards " + methodName + " has no receiver!");
-		}
 
 		public Renderer renderer { get { return GetComponent<Renderer>(); } }
-		public Collider collider { get { return GetComponent<Collider>(); } }
-		public Camera camera { get { return GetComponent<Camera>(); } }
 		public ParticleSystem particleSystem { get { return GetComponent<ParticleSystem>(); } }
-		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
-		public Light light { get { return GetComponent<Light>(); } }
-		public Animator animator { get { return GetComponent<Animator>(); } }
 
 		/// <summary>Active scene object by name, or by path from a root ("a/b/c").</summary>
 		public static GameObject Find(string name) {
@@ -219,14 +158,12 @@ namespace UnityEngine {
 			GameObject go = new GameObject(type.ToString());
 			MeshFilter mf = go.AddComponent<MeshFilter>();
 			mf.sharedMesh = Mesh.Placeholder(type.ToString());
-			go.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Standard")) { name = "Default-Material" };
+			go.AddComponent<MeshRenderer>().sharedMaterial = new Material { name = "Default-Material" };
 			switch (type) {
 				case PrimitiveType.Sphere: go.AddComponent<SphereCollider>(); break;
 				case PrimitiveType.Capsule: go.AddComponent<CapsuleCollider>(); break;
 				case PrimitiveType.Cylinder: go.AddComponent<CapsuleCollider>(); break;
-				case PrimitiveType.Plane: go.AddComponent<MeshCollider>(); break;
-				case PrimitiveType.Quad: go.AddComponent<MeshCollider>(); break;
-				default: go.AddComponent<BoxCollider>(); break;
+				default: go.AddComponent<BoxCollider>().size = mf.sharedMesh.bounds.size; break;
 			}
 			return go;
 		}

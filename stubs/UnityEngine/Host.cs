@@ -67,11 +67,6 @@ namespace UnityEngine {
 		public static void RegisterLevel(int index, string name, System.Action build) {
 			levels[index] = new KeyValuePair<string, System.Action>(name, build);
 		}
-		internal static int LevelCount { get { return levels.Count; } }
-		internal static int LevelIndex(string name) {
-			foreach (KeyValuePair<int, KeyValuePair<string, System.Action>> l in levels) if (l.Value.Key == name) return l.Key;
-			return -1;
-		}
 
 		/// <summary>Destroys every scene object, sets Application.loadedLevel/loadedLevelName and runs the
 		/// level's builder. Objects made while it runs get their fields set before any Awake; when it
@@ -89,7 +84,6 @@ namespace UnityEngine {
 				Engine.DestroyScene();
 				Application.loadedLevel = index;
 				Application.loadedLevelName = level.Key;
-				Time.levelLoadTime = Time.time;
 				Engine.BeginLoading();
 				try {
 					if (level.Value != null) level.Value();
@@ -138,7 +132,6 @@ namespace UnityEngine {
 				Engine.UpdatePass("LateUpdate");
 				Engine.RunCoroutines(true);
 				Engine.EndFrame();
-				Input.EndFrame();
 			} finally {
 				Engine.inFrame = false;
 			}

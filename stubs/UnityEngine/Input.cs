@@ -11,9 +11,7 @@ namespace UnityEngine {
 	public struct Touch {
 		public int fingerId { get; set; }
 		public Vector2 position { get; set; }
-		public Vector2 rawPosition { get; set; }
 		public Vector2 deltaPosition { get; set; }
-		public float deltaTime { get; set; }
 		public int tapCount { get; set; }
 		public TouchPhase phase { get; set; }
 	}
@@ -34,9 +32,6 @@ namespace UnityEngine {
 		static bool pendingButton, button, buttonDown, buttonUp;
 		static readonly HashSet<KeyCode> pendingKeys = new HashSet<KeyCode>(), keysDown = new HashSet<KeyCode>();
 
-		public static bool multiTouchEnabled { get; set; } = true;
-		public static bool touchSupported { get { return true; } }
-		public static bool mousePresent { get { return true; } }
 		public static Touch[] touches { get { return (Touch[])currentTouches.Clone(); } }
 		public static int touchCount { get { return currentTouches.Length; } }
 		public static Touch GetTouch(int index) { return currentTouches[index]; }
@@ -47,13 +42,6 @@ namespace UnityEngine {
 		public static bool GetKeyDown(KeyCode key) { return keysDown.Contains(key) || (key == KeyCode.Mouse0 && buttonDown); }
 		public static bool GetKey(KeyCode key) { return GetKeyDown(key) || (key == KeyCode.Mouse0 && button); }
 		public static bool GetKeyUp(KeyCode key) { return key == KeyCode.Mouse0 && buttonUp; }
-		public static bool GetKeyDown(string name) { KeyCode k; return Enum.TryParse(name, true, out k) && GetKeyDown(k); }
-		public static bool GetKey(string name) { KeyCode k; return Enum.TryParse(name, true, out k) && GetKey(k); }
-		public static bool GetButton(string name) { return false; }
-		public static bool GetButtonDown(string name) { return false; }
-		public static float GetAxis(string name) { return 0f; }
-		public static bool anyKey { get { return keysDown.Count > 0 || button; } }
-		public static bool anyKeyDown { get { return keysDown.Count > 0 || buttonDown; } }
 
 		internal static void SetTouches(Touch[] t) { pendingTouches = t == null ? new Touch[0] : (Touch[])t.Clone(); }
 		internal static void SetMouse(Vector3 p, bool down) { pendingMouse = p; pendingButton = down; }
@@ -68,7 +56,6 @@ namespace UnityEngine {
 			keysDown.UnionWith(pendingKeys);
 			pendingKeys.Clear();
 		}
-		internal static void EndFrame() { keysDown.Clear(); buttonDown = buttonUp = false; }
 		internal static void Reset() {
 			pendingTouches = currentTouches = new Touch[0];
 			pendingMouse = currentMouse = Vector3.zero;

@@ -1,77 +1,42 @@
 /*
- * Stand-in for Unity's rendering types (Renderer, MeshRenderer, Material, Shader, Texture, Texture2D,
- * Sprite, Mesh, MeshFilter, Light, Gizmos): not Unity. Nothing is drawn; they hold the values the
- * game sets and reads.
+ * Stand-in for Unity's rendering types (Renderer, MeshRenderer, Material, Sprite, Mesh, MeshFilter,
+ * Gizmos): not Unity. Nothing is drawn; they hold the values the game sets
+ * and reads.
  */
 using System;
 using System.Collections.Generic;
 
 namespace UnityEngine {
-	public class Shader : Object {
-		public static Shader Find(string name) { return new Shader { name = name }; }
-	}
+	public class Sprite : Object { }
 
-	public class Texture : Object {
-		public int width { get; set; }
-		public int height { get; set; }
-	}
-
-	public class Texture2D : Texture {
-		public Texture2D(int width, int height) { this.width = width; this.height = height; }
-	}
-
-	public class Sprite : Object {
-		public Texture2D texture { get; set; }
-		public Rect rect { get; set; }
-	}
-
-	/// <summary>Keeps colours, floats and texture offsets/scales by property name.</summary>
+	/// <summary>Keeps colours and texture offsets/scales by property name.</summary>
 	public class Material : Object {
 		Dictionary<string, Color> colors = new Dictionary<string, Color>();
-		Dictionary<string, float> floats = new Dictionary<string, float>();
 		Dictionary<string, Vector2> offsets = new Dictionary<string, Vector2>(), scales = new Dictionary<string, Vector2>();
-		Dictionary<string, Texture> textures = new Dictionary<string, Texture>();
-		public Shader shader { get; set; }
-		public int renderQueue { get; set; }
 
-		public Material(Shader shader) { this.shader = shader; }
+		internal Material() { }
 		public Material(Material source) {
 			name = source.name;
-			shader = source.shader;
-			renderQueue = source.renderQueue;
 			colors = new Dictionary<string, Color>(source.colors);
-			floats = new Dictionary<string, float>(source.floats);
 			offsets = new Dictionary<string, Vector2>(source.offsets);
 			scales = new Dictionary<string, Vector2>(source.scales);
-			textures = new Dictionary<string, Texture>(source.textures);
 		}
 		internal override Object CloneAsset() { return new Material(this); }
 
 		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
-		public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
-		public Vector2 mainTextureOffset { get { return GetTextureOffset("_MainTex"); } set { SetTextureOffset("_MainTex", value); } }
-		public Vector2 mainTextureScale { get { return GetTextureScale("_MainTex"); } set { SetTextureScale("_MainTex", value); } }
-		public bool HasProperty(string name) { return true; }
 		public void SetColor(string name, Color c) { colors[name] = c; }
 		public Color GetColor(string name) { Color c; return colors.TryGetValue(name, out c) ? c : Color.white; }
-		public void SetFloat(string name, float f) { floats[name] = f; }
-		public float GetFloat(string name) { float f; return floats.TryGetValue(name, out f) ? f : 0f; }
-		public void SetTexture(string name, Texture t) { textures[name] = t; }
-		public Texture GetTexture(string name) { Texture t; return textures.TryGetValue(name, out t) ? t : null; }
 		public void SetTextureOffset(string name, Vector2 offset) { offsets[name] = offset; }
 		public Vector2 GetTextureOffset(string name) { Vector2 v; return offsets.TryGetValue(name, out v) ? v : Vector2.zero; }
 		public void SetTextureScale(string name, Vector2 scale) { scales[name] = scale; }
-		public Vector2 GetTextureScale(string name) { Vector2 v; return scales.TryGetValue(name, out v) ? v : Vector2.one; }
+		public Vector2 GetTextureScale(string name) { Vector2 v; return scales.TryGetValue(name, out v) ? v : new Vector2(1, 1); }
 	}
 
-	/// <summary>Vertices, colours and triangles as plain arrays; bounds from the vertices.</summary>
+	/// <summary>Vertices and colours as plain arrays; bounds from the vertices.</summary>
 	public class Mesh : Object {
 		Vector3[] verts = new Vector3[0];
 		public Vector3[] vertices { get { return (Vector3[])verts.Clone(); } set { verts = value == null ? new Vector3[0] : (Vector3[])value.Clone(); } }
 		public Color[] colors { get; set; } = new Color[0];
-		public Vector3[] normals { get; set; } = new Vector3[0];
-		public Vector2[] uv { get; set; } = new Vector2[0];
-		public int[] triangles { get; set; } = new int[0];
 		public int vertexCount { get { return verts.Length; } }
 		public Bounds bounds {
 			get {
@@ -82,12 +47,8 @@ namespace UnityEngine {
 			}
 			set { }
 		}
-		public void RecalculateNormals() { }
-		public void RecalculateBounds() { }
-		public void MarkDynamic() { }
-		public void Clear() { verts = new Vector3[0]; colors = new Color[0]; normals = new Vector3[0]; uv = new Vector2[0]; triangles = new int[0]; }
-		internal override Object CloneAsset() {
-			Mesh m = new Mesh { verts = (Vector3[])verts.Clone(), colors = (Color[])colors.Clone(), normals = (Vector3[])normals.Clone(), uv = (Vector2[])uv.Clone(), triangles = (int[])triangles.Clone() };
+				internal override Object CloneAsset() {
+			Mesh m = new Mesh { verts = (Vector3[])verts.Clone(), colors = (Color[])colors.Clone() };
 			return m;
 		}
 
@@ -129,33 +90,25 @@ namespace UnityEngine {
 	public class Renderer : Component {
 		[SerializeField] bool m_Enabled = true;
 		[SerializeField] Material[] m_Materials = new Material[0];
-		[SerializeField] int m_SortingOrder;
-		[SerializeField] string m_SortingLayerName = "Default";
 		bool instanced;
 
 		public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
-		public int sortingOrder { get { return m_SortingOrder; } set { m_SortingOrder = value; } }
-		public string sortingLayerName { get { return m_SortingLayerName; } set { m_SortingLayerName = value; } }
-		public bool isVisible { get { return m_Enabled && gameObject.activeInHierarchy; } }
-		public bool castShadows { get; set; }
-		public bool receiveShadows { get; set; }
 		public Material sharedMaterial {
 			get { return m_Materials.Length > 0 ? m_Materials[0] : null; }
 			set { if (m_Materials.Length == 0) m_Materials = new Material[1]; m_Materials[0] = value; }
 		}
-		public Material[] sharedMaterials { get { return (Material[])m_Materials.Clone(); } set { m_Materials = value == null ? new Material[0] : (Material[])value.Clone(); instanced = false; } }
 		/// <summary>The renderer's own copies of its materials, made on first use (as Unity does).</summary>
 		public Material material {
 			get { Instance(); return m_Materials[0]; }
 			set { sharedMaterial = value; }
 		}
-		public Material[] materials { get { Instance(); return (Material[])m_Materials.Clone(); } set { sharedMaterials = value; instanced = true; } }
+		public Material[] materials { get { Instance(); return (Material[])m_Materials.Clone(); } set { m_Materials = value == null ? new Material[0] : (Material[])value.Clone(); instanced = true; } }
 		void Instance() {
-			if (m_Materials.Length == 0) m_Materials = new Material[] { new Material((Shader)null) { name = "Default-Material" } };
+			if (m_Materials.Length == 0) m_Materials = new Material[] { new Material() { name = "Default-Material" } };
 			if (instanced) return;
 			instanced = true;
 			for (int i = 0; i < m_Materials.Length; i++) {
-				Material m = m_Materials[i] ?? new Material((Shader)null);
+				Material m = m_Materials[i] ?? new Material();
 				m_Materials[i] = new Material(m) { name = m.name + " (Instance)" };
 			}
 		}
@@ -174,36 +127,9 @@ namespace UnityEngine {
 		}
 	}
 	public class MeshRenderer : Renderer { }
-	public class SkinnedMeshRenderer : Renderer {
-		public Mesh sharedMesh { get; set; }
-	}
-	public class SpriteRenderer : Renderer {
-		public Sprite sprite;
-		public Color color = Color.white;
-	}
-	public class LineRenderer : Renderer {
-		public void SetPosition(int index, Vector3 position) { }
-		public void SetVertexCount(int count) { }
-	}
 
-	public enum LightType { Spot, Directional, Point, Area }
-	public class Light : Behaviour {
-		public LightType type = LightType.Point;
-		public Color color = Color.white;
-		public float intensity = 1f;
-		public float range = 10f;
-		public float spotAngle = 30f;
-	}
-
-	/// <summary>Nothing is drawn.</summary>
 	public static class Gizmos {
 		public static Color color { get; set; } = Color.white;
 		public static void DrawLine(Vector3 from, Vector3 to) { }
-		public static void DrawRay(Vector3 from, Vector3 direction) { }
-		public static void DrawSphere(Vector3 center, float radius) { }
-		public static void DrawWireSphere(Vector3 center, float radius) { }
-		public static void DrawCube(Vector3 center, Vector3 size) { }
-		public static void DrawWireCube(Vector3 center, Vector3 size) { }
-		public static void DrawIcon(Vector3 center, string name) { }
 	}
 }

@@ -1,7 +1,7 @@
 /*
  * Stand-in for Unity's Resources and TextAsset: not Unity. Prefabs come from Host.BuildPrefab /
  * RegisterPrefab; text assets are read from the files under Host.ResourcesFolder (any extension);
- * art (materials, sprites, meshes, textures, clips) is a blank placeholder named by the path.
+ * art (materials, sprites, meshes) is a blank placeholder named by the path.
  */
 using System;
 using System.Collections.Generic;
@@ -28,7 +28,7 @@ namespace UnityEngine {
 	public static class Resources {
 		internal static readonly Dictionary<string, GameObject> prefabs = new Dictionary<string, GameObject>();
 		static readonly Dictionary<string, Object> placeholders = new Dictionary<string, Object>();
-		static readonly Type[] artTypes = { typeof(Material), typeof(Sprite), typeof(Mesh), typeof(Texture2D), typeof(Texture), typeof(AudioClip), typeof(Shader), typeof(RuntimeAnimatorController) };
+		static readonly Type[] artTypes = { typeof(Material), typeof(Sprite), typeof(Mesh) };
 
 		internal static void Reset() { prefabs.Clear(); placeholders.Clear(); }
 		internal static string Normalize(string path) { return (path ?? "").Replace('\\', '/').Trim('/'); }
@@ -53,7 +53,7 @@ namespace UnityEngine {
 				string key = art.Name + ":" + path;
 				Object o;
 				if (!placeholders.TryGetValue(key, out o) || o == null) {
-					o = art == typeof(Material) ? new Material((Shader)null) : art == typeof(Texture2D) ? new Texture2D(1, 1) : (Object)Activator.CreateInstance(art);
+					o = (Object)Activator.CreateInstance(art, true);
 					o.name = Path.GetFileName(path);
 					placeholders[key] = o;
 				}
@@ -73,13 +73,5 @@ namespace UnityEngine {
 				if (Path.GetFileNameWithoutExtension(f) == stem && !f.EndsWith(".meta")) return f;
 			return null;
 		}
-		public static T[] LoadAll<T>(string path) where T : Object { T one = Load<T>(path); return one == null ? new T[0] : new[] { one }; }
-		public static void UnloadAsset(Object assetToUnload) { }
-		public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation(); }
-	}
-
-	public class AsyncOperation : YieldInstruction {
-		public bool isDone { get { return true; } }
-		public float progress { get { return 1f; } }
 	}
 }
