@@ -1,8 +1,8 @@
 /*
  * The start's public face, shared by Program and the tests: boot the game in a data folder (the
  * prefabs and the scene "Main" built by this project's code), step frames, and play the player's
- * part: touches at screen points (from world points through the main camera), presses of named UI
- * buttons and of a cloud's action buttons, keys, pause/resume, quit.
+ * part: touches at screen points (from world points through the main camera), two-finger pinches,
+ * presses of named UI buttons and of a cloud's action buttons, keys, pause/resume, quit.
  */
 using System.Collections.Generic;
 using System.IO;
@@ -126,6 +126,24 @@ namespace Example {
 				Step();
 			}
 			SetTouch(TouchPhase.Ended, to);
+			Step();
+		}
+
+		/// <summary>Two fingers on either side of center (along x), from distance from to distance
+		/// to apart over the given seconds, then lifted: spreading zooms in, pinching zooms out.</summary>
+		public static void Pinch(Vector2 center, float from, float to, float seconds = 0.5f) {
+			touch = null;
+			int moves = Mathf.Max(1, (int)(seconds / StepSeconds));
+			Vector2 last = new Vector2(from / 2, 0);
+			for (int i = 0; i <= moves + 1; i++) {
+				Vector2 half = new Vector2(Mathf.Lerp(from, to, (float)Mathf.Min(i, moves) / moves) / 2, 0);
+				TouchPhase phase = i == 0 ? TouchPhase.Began : i > moves ? TouchPhase.Ended : TouchPhase.Moved;
+				Host.SetTouches(new Touch { fingerId = 0, position = center - half, deltaPosition = last - half, phase = phase },
+					new Touch { fingerId = 1, position = center + half, deltaPosition = half - last, phase = phase });
+				last = half;
+				Step();
+			}
+			Host.SetTouches();
 			Step();
 		}
 		#endregion

@@ -8,6 +8,7 @@
  *   tap-tile X/Y                             tap the screen point of tile Y on island X
  *   drag-tile X1/Y1 X2/Y2 [SECONDS]          drag from over one tile to another (moves a cloud there)
  *   drag-cloud N|NAME X/Y [SECONDS]          drag cloud N of CloudManager.CloudsInGame (or named) onto tile X/Y
+ *   pinch X Y D1 D2 [SECONDS]                two fingers around X Y from D1 to D2 pixels apart (D2 > D1 zooms in)
  *   action NAME                              press the open cloud canvas button of the action NAME
  *                                            (or of the first action whose icon is NAME, e.g. Rain)
  *   button NAME                              press the active button named NAME (or ending in path NAME)
@@ -95,6 +96,9 @@ namespace Example {
 				break;
 			case "drag-cloud":
 				Game.DragCloud(a[0], Tile(a[1])[0], Tile(a[1])[1], a.Length > 2 ? F(a[2]) : 0.5f);
+				break;
+			case "pinch":
+				Game.Pinch(new Vector2(F(a[0]), F(a[1])), F(a[2]), F(a[3]), a.Length > 4 ? F(a[4]) : 0.5f);
 				break;
 			case "action":
 				Game.PressAction(a[0]);

@@ -122,6 +122,7 @@ namespace Example {
 			GameObject effect = Path(go, "CloudEffect");
 			ParticleSystem rain = Add<ParticleSystem>(effect, "Rain");
 			ParticleSystem lightning = Add<ParticleSystem>(effect, "Lightning");
+			rain.playOnAwake = lightning.playOnAwake = false;   // CloudEffect plays them during an action
 			lightning.gameObject.Add<CloudLightningCollision>();
 			effect.Add<CloudEffect>().Set("rain", rain).Set("lightning", lightning);
 
@@ -143,7 +144,10 @@ namespace Example {
 			go.Add<Seeker>();
 			go.Add<AI>().Set("selectRandomActions", true);
 			GameObject visuals = Path(go, "Visuals");
-			visuals.Add<Animator>();
+			// The controller's dance and jump play a clip, then go back to an idle state.
+			Animator animator = visuals.Add<Animator>();
+			animator.AddBoolState("Dancing", "Dance", "Idle");
+			animator.AddBoolState("Jumping", "Jump", "testIdle");
 			Model(visuals, "beetle_GRP");
 			foreach (string tool in new[] { "scythe_GRP", "axe_GRP", "tool_GRP" }) {
 				Model(visuals, tool, false);
@@ -204,6 +208,7 @@ namespace Example {
 			}
 			if (tile is TempleTile) {
 				go.tag = "temple";
+				tile.Set("maxTempleLevel", 5);   // a model a god level, level5 included (RotateModel turns it)
 			}
 			if (tile is StockpileTile) {
 				Stockpile(go, tile);

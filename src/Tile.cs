@@ -240,13 +240,13 @@ public abstract class Tile : BaseBehaviour, ISimulatable, IXmlStorable<TileXml> 
 		Singleton<ActionManager>.Instance.TriggerActionEnded(action, coordinates);
 	}
 	/// <summary>
-	/// Stops the current action without a result; its cost is not refunded.
+	/// Stops the current action without a result; its cost is not refunded. It is cleared through
+	/// the setter, so tiles that share their action (an obstacle group) stop it too.
 	/// </summary>
 	public virtual void CancelAction() {
 		Action action = currentAction;
 		if (action == null) return;
-		currentAction = null;
-		TimeSinceActionStart = 0;
+		CurrentAction = null;
 		if (ActionCanceled != null) {
 			ActionCanceled(action);
 		}

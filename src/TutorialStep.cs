@@ -3,7 +3,8 @@
  * actions, starts the trigger and shows the first pre slide. OnClick advances the slides; after
  * the last one the step waits in Action for the trigger or, with no trigger or a blank one, goes
  * straight to the post slides. The trigger's event calls OnValidAction, which destroys the action
- * object, gives rewards and starts the post slides, and passing the last post slide raises Done.
+ * object and starts the post slides, and passing the last post slide raises Done; the tutorial then
+ * deactivates the step, which gives its rewards.
  * Load and Save keep state and currentSlide so Resume can redraw the same point, and language
  * changes redraw the current slide.
  */
@@ -458,8 +459,7 @@ public class TutorialStep : IXmlStorable<TutorialStepXml>
 			state = TutorialStepState.Post;
 			// Reset so the following PostSlide call advances to post slide 0.
 			currentSlide = -1;
-			// Rewards come before the post slides, which then run click by click.
-			GiveRewards();
+			// Rewards are given once, by Deactivate when the tutorial moves past this step.
 			PostSlide();	// Moving on
 		}
 	}

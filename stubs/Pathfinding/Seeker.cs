@@ -1,7 +1,9 @@
 /*
  * Stand-in for the A* Pathfinding package's Seeker component: not the package. StartPath makes the
- * straight path [start, end] and hands it to the callback on the next frame, as a path search would
- * finish later; a newer StartPath on the same Seeker supersedes a path not yet delivered.
+ * straight path [start, end] over a flat graph (the start taken to the end's height, as a path's
+ * points lie on the graph, not where the walker hovers) and hands it to the callback on the next
+ * frame, as a path search would finish later; a newer StartPath on the same Seeker supersedes a path
+ * not yet delivered.
  */
 using System.Collections;
 using UnityEngine;
@@ -12,7 +14,7 @@ namespace Pathfinding {
 
 		public Path StartPath(Vector3 start, Vector3 end, OnPathDelegate callback) {
 			Path path = new Path();
-			path.vectorPath.Add(start);
+			path.vectorPath.Add(new Vector3(start.x, end.y, start.z));
 			path.vectorPath.Add(end);
 			pending = path;
 			StartCoroutine(Deliver(path, callback));

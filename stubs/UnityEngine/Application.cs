@@ -39,22 +39,40 @@ namespace UnityEngine {
 		public static void Quit() { Host.QuitRequested = true; }
 	}
 
+	/// <summary>Game time advances by each frame's deltaTime (times timeScale). FixedUpdate runs in
+	/// steps of fixedDeltaTime, as many a frame as bring fixedTime up to time; during them time is
+	/// fixedTime and deltaTime is fixedDeltaTime.</summary>
 	public static class Time {
-		static float scale = 1f;
-		public static float time { get; internal set; }
-		public static float deltaTime { get; internal set; }
+		static float scale = 1f, frameTime, frameDelta;
+		static bool inFixedStep;
+		public static float time { get { return inFixedStep ? fixedTime : frameTime; } }
+		public static float deltaTime { get { return inFixedStep ? fixedDeltaTime : frameDelta; } }
+		public static float fixedTime { get; private set; }
 		public static float fixedDeltaTime { get; set; } = 0.02f;
 		public static int frameCount { get; internal set; }
 		public static float timeScale { get { return scale; } set { scale = Math.Max(0f, value); } }
 
+		/// <summary>The frame's time and deltaTime, also during fixed steps.</summary>
+		internal static float FrameTime { get { return frameTime; } }
+		internal static float FrameDelta { get { return frameDelta; } }
+
 		internal static void Advance(float dt) {
 			frameCount++;
-			deltaTime = dt * scale;
-			time += deltaTime;
-			fixedDeltaTime = deltaTime;
+			frameDelta = dt * scale;
+			frameTime += frameDelta;
 		}
+		/// <summary>Starts the next fixed step if one is due by this frame's time.</summary>
+		internal static bool BeginFixedStep() {
+			inFixedStep = false;
+			if (fixedDeltaTime <= 0f || fixedTime + fixedDeltaTime > frameTime + 1e-5f) return false;
+			fixedTime += fixedDeltaTime;
+			inFixedStep = true;
+			return true;
+		}
+		internal static void EndFixedStep() { inFixedStep = false; }
 		internal static void Reset() {
-			time = deltaTime = 0f;
+			frameTime = frameDelta = fixedTime = 0f;
+			inFixedStep = false;
 			fixedDeltaTime = 0.02f;
 			scale = 1f;
 			frameCount = 0;

@@ -1,8 +1,9 @@
 /*
  * Stand-in for Unity's Animator, ParticleSystem and AudioSource: not Unity.
- * Plain holders: the Animator keeps its parameters and the state last played, the ParticleSystem
- * keeps its play state and the particles set on it, the AudioSource keeps its settings. No animation,
- * particle or sound is produced.
+ * Plain holders: the Animator keeps its parameters and its current state (the one last played, or a
+ * bool state the start gave it: entered while its bool is set, left for its exit state when its clip
+ * has played), the ParticleSystem keeps its play state and the particles set on it, the AudioSource
+ * keeps its settings. No animation, particle or sound is produced.
  */
 using System;
 using System.Collections.Generic;
@@ -17,10 +18,27 @@ namespace UnityEngine {
 	}
 
 	public class Animator : Behaviour {
+		/// <summary>A state the controller enters (from any other) while the bool parameter is true; it
+		/// plays for length seconds, then transitions to exitState.</summary>
+		[Serializable]
+		public class BoolState {
+			public string parameter, state, exitState;
+			public float length;
+		}
+
 		readonly Dictionary<int, object> parameters = new Dictionary<int, object>();
-		int stateHash, stateShortHash;
+		[SerializeField] List<BoolState> boolStates = new List<BoolState>();
+		string current, next;
+		BoolState playing;
+		float enteredAt;
+		int transitionFrame = -1;
 		/// <summary>The name of the state last played (null before any Play).</summary>
 		public string playedState { get; private set; }
+
+		/// <summary>Stands in for a transition of the controller asset: see BoolState.</summary>
+		public void AddBoolState(string parameter, string state, string exitState, float length = 1.5f) {
+			boolStates.Add(new BoolState { parameter = parameter, state = state, exitState = exitState, length = length });
+		}
 
 		/// <summary>A stable hash of the name (CRC-32 of its UTF-8 bytes).</summary>
 		public static int StringToHash(string name) {
@@ -34,8 +52,8 @@ namespace UnityEngine {
 
 		T Get<T>(int id) { object v; return parameters.TryGetValue(id, out v) && v is T ? (T)v : default(T); }
 		void Set(string name, object v) { parameters[StringToHash(name)] = v; }
-		public void SetBool(string name, bool value) { Set(name, value); }
-		public void SetBool(int id, bool value) { parameters[id] = value; }
+		public void SetBool(string name, bool value) { Set(name, value); Evaluate(); }
+		public void SetBool(int id, bool value) { parameters[id] = value; Evaluate(); }
 		public bool GetBool(string name) { return Get<bool>(StringToHash(name)); }
 		public bool GetBool(int id) { return Get<bool>(id); }
 		public void SetInteger(string name, int value) { Set(name, value); }
@@ -51,17 +69,45 @@ namespace UnityEngine {
 		public void ResetTrigger(string name) { Set(name, false); }
 		public void ResetTrigger(int id) { parameters[id] = false; }
 
-		/// <summary>Records the state; a name without a layer path also answers to "Base Layer.name".</summary>
+		/// <summary>Goes to the state at once (no transition).</summary>
 		public void Play(string stateName, int layer = -1, float normalizedTime = 0f) {
 			playedState = stateName;
-			stateShortHash = StringToHash(stateName);
-			stateHash = stateName.Contains(".") ? stateShortHash : StringToHash("Base Layer." + stateName);
+			Enter(stateName, null);
 		}
 		public void StopPlayback() { }
-		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo { hash = stateHash, shortHash = stateShortHash }; }
-		public AnimatorStateInfo GetNextAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo { hash = stateHash, shortHash = stateShortHash }; }
-		/// <summary>There is no state machine, so never.</summary>
-		public bool IsInTransition(int layerIndex) { return false; }
+
+		void Enter(string state, BoolState bs) {
+			current = state;
+			playing = bs;
+			enteredAt = Time.FrameTime;
+			next = null;
+			transitionFrame = -1;
+		}
+		/// <summary>Brings the state up to now (frame time): a bool state whose clip ended during this
+		/// frame is in transition to its exit state for this frame, one whose clip ended earlier is in
+		/// its exit state; then a set bool enters its state.</summary>
+		void Evaluate() {
+			if (next != null && Time.frameCount > transitionFrame) Enter(next, null);
+			if (next == null && playing != null && playing.exitState != null && Time.FrameTime - enteredAt >= playing.length) {
+				next = playing.exitState;
+				transitionFrame = Time.frameCount;
+				if (Time.FrameTime - Time.FrameDelta >= enteredAt + playing.length) Enter(next, null);
+			}
+			if (next != null) return;
+			foreach (BoolState bs in boolStates) {
+				if (bs != playing && GetBool(bs.parameter)) { Enter(bs.state, bs); return; }
+			}
+		}
+		static AnimatorStateInfo Info(string state) {
+			if (state == null) return new AnimatorStateInfo();
+			int shortHash = StringToHash(state);
+			return new AnimatorStateInfo { shortHash = shortHash, hash = state.Contains(".") ? shortHash : StringToHash("Base Layer." + state) };
+		}
+		/// <summary>A name without a layer path also answers to "Base Layer.name".</summary>
+		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { Evaluate(); return Info(current); }
+		/// <summary>The state a transition goes to (an empty info when there is none).</summary>
+		public AnimatorStateInfo GetNextAnimatorStateInfo(int layerIndex) { Evaluate(); return Info(next); }
+		public bool IsInTransition(int layerIndex) { Evaluate(); return next != null; }
 	}
 
 	public class ParticleSystem : Component {

@@ -116,7 +116,8 @@ namespace UnityEngine {
 			Resources.prefabs[Resources.Normalize(resourcesPath)] = prefab;
 		}
 
-		/// <summary>One frame of deltaTime seconds: Start, FixedUpdate, Update, coroutines, Invokes,
+		/// <summary>One frame of deltaTime seconds: Start, FixedUpdate (once a fixedDeltaTime step
+		/// due, 0 or more times), Update, coroutines, Invokes,
 		/// LateUpdate, end-of-frame coroutines, then the destroys Destroy asked for. A level that
 		/// Application.LoadLevel asked for during the frame is loaded after it.</summary>
 		public static void Step(float deltaTime) {
@@ -125,7 +126,11 @@ namespace UnityEngine {
 				Time.Advance(deltaTime);
 				Input.BeginFrame();
 				Engine.StartPass();
-				Engine.UpdatePass("FixedUpdate");
+				try {
+					while (Time.BeginFixedStep()) Engine.UpdatePass("FixedUpdate");
+				} finally {
+					Time.EndFixedStep();
+				}
 				Engine.UpdatePass("Update");
 				Engine.RunCoroutines(false);
 				Engine.RunInvokes();
@@ -164,6 +169,7 @@ namespace UnityEngine {
 			Time.Reset();
 			Screen.Reset();
 			Random.Reset();
+			Physics.Reset();
 			LayerMask.ResetNames();
 			UnityEngine.EventSystems.EventSystem.Reset();
 			Application.loadedLevel = 0;

@@ -1,7 +1,8 @@
 /*
  * Stand-in for Unity's Physics queries and colliders (Collider, BoxCollider, SphereCollider,
  * CapsuleCollider, CharacterController, RaycastHit): not Unity. No
- * simulation: rays are tested against each enabled collider's world bounding box.
+ * simulation: rays are tested against each enabled collider's world bounding box, and a
+ * CharacterController's SimpleMove settles it on the top of the box below it.
  */
 using System;
 using System.Collections.Generic;
@@ -45,9 +46,19 @@ namespace UnityEngine {
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo) { return Raycast(ray, out hitInfo, Mathf.Infinity, DefaultRaycastLayers); }
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance) { return Raycast(ray, out hitInfo, maxDistance, DefaultRaycastLayers); }
 
-		/// <summary>Nothing collides in the stand-in, so nothing is kept.</summary>
-		public static void IgnoreLayerCollision(int layer1, int layer2) { }
-		public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore) { }
+		static readonly HashSet<int> ignoredPairs = new HashSet<int>();
+		/// <summary>Kept for CharacterController.SimpleMove: it doesn't stand on a collider whose layer
+		/// ignores its own.</summary>
+		public static void IgnoreLayerCollision(int layer1, int layer2) { IgnoreLayerCollision(layer1, layer2, true); }
+		public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore) {
+			if (layer1 < 0 || layer2 < 0) return;
+			int key = Math.Min(layer1, layer2) * 32 + Math.Max(layer1, layer2);
+			if (ignore) ignoredPairs.Add(key); else ignoredPairs.Remove(key);
+		}
+		public static bool GetIgnoreLayerCollision(int layer1, int layer2) {
+			return ignoredPairs.Contains(Math.Min(layer1, layer2) * 32 + Math.Max(layer1, layer2));
+		}
+		internal static void Reset() { ignoredPairs.Clear(); }
 	}
 
 	public class Collider : Component {
@@ -115,7 +126,9 @@ namespace UnityEngine {
 		}
 	}
 
-	/// <summary>Moves without physics: SimpleMove goes speed x deltaTime on the ground plane; always grounded.</summary>
+	/// <summary>Moves without a physics simulation: SimpleMove goes speed x deltaTime on the ground
+	/// plane, then gravity settles the controller on the top of the nearest collider below its centre
+	/// (none below: it stays at its height). Always grounded.</summary>
 	public class CharacterController : Collider {
 		[SerializeField] Vector3 m_Center = Vector3.zero;
 		[SerializeField] float m_Radius = 0.5f, m_Height = 2f;
@@ -127,8 +140,24 @@ namespace UnityEngine {
 			return new Bounds(m_Center, new Vector3(2f * m_Radius, Math.Max(m_Height, 2f * m_Radius), 2f * m_Radius));
 		}
 		public bool SimpleMove(Vector3 speed) {
-			transform.position += new Vector3(speed.x, 0f, speed.z) * Time.deltaTime;
+			Transform t = transform;
+			t.position += new Vector3(speed.x, 0f, speed.z) * Time.deltaTime;
+			Vector3 centre = t.TransformPoint(m_Center);
+			float bottom = centre.y - bounds.extents.y, ground = float.NegativeInfinity;
+			int layer = gameObject.layer;
+			foreach (Component c in Engine.SceneComponents()) {
+				Collider col = c as Collider;
+				if (col == null || !col.enabled || IsOwn(col.transform) || !col.gameObject.activeInHierarchy || Physics.GetIgnoreLayerCollision(layer, col.gameObject.layer)) continue;
+				Bounds b = col.bounds;
+				if (centre.x >= b.min.x && centre.x <= b.max.x && centre.z >= b.min.z && centre.z <= b.max.z && b.max.y <= centre.y && b.max.y > ground) ground = b.max.y;
+			}
+			if (!float.IsNegativeInfinity(ground)) t.position += new Vector3(0f, ground - bottom, 0f);
 			return true;
+		}
+		/// <summary>On this object or under it.</summary>
+		bool IsOwn(Transform o) {
+			for (; o != null; o = o.parent) if (o == transform) return true;
+			return false;
 		}
 	}
 }
