@@ -29,6 +29,7 @@ namespace Example {
 			Camera camera = cam.Add<Camera>();
 			camera.orthographic = true;
 			camera.orthographicSize = 10;
+			camera.nearClipPlane = -10;   // CameraManager.DragCamera casts onto the plane at the camera's height
 			cam.Add<CameraShake>();
 
 			Obj("EventSystem").Add<EventSystem>();

@@ -104,6 +104,8 @@ public class NatureTests {
 		List<string> effects = new List<string>();
 		FeedbackManager.Instance.IsCloudEffectStart += (c, type) => effects.Add("start " + type);
 		FeedbackManager.Instance.IsCloudEffectStop += (c, type) => effects.Add("stop " + type);
+		int strikes = 0;
+		FeedbackManager.Instance.IsCloudEffectLightning += go => strikes++;
 		Cloud cloud = Game.Clouds[0].GetComponent<Cloud>();
 		ParticleSystem lightning = cloud.GetComponentInChildren<CloudEffect>().transform.Find("Lightning").GetComponent<ParticleSystem>();
 		Tile first = Game.Tile(1, 3), second = Game.Tile(2, 3);
@@ -129,6 +131,7 @@ public class NatureTests {
 		Assert.True(cloud.cancelBoostCanvas.gameObject.activeSelf);
 		Assert.True(lightning.isPlaying);
 		Assert.Equal(new[] { "start Lightning", "stop Lightning", "start Lightning" }, effects);
+		Assert.True(strikes > 0);   // its particles strike: thunder and camera shake
 
 		Game.Run(6.5f);
 		Assert.IsType<GroundTile>(Game.Tile(1, 3));

@@ -156,6 +156,9 @@ public class WorldTests {
 		Boot();
 		Camera camera = Camera.main;
 		Vector3 start = camera.transform.position;
+		Game.Drag(new Vector2(640, 360), new Vector2(820, 360), 1f);   // a finger moved right pans left
+		Assert.True(camera.transform.position.x < start.x - 1);
+		start = camera.transform.position;
 		Transform cloud = Game.Clouds[0];
 		Game.Drag(Game.ToScreen(cloud.position), new Vector2(Screen.width - 10, Screen.height / 2));
 		Assert.True(camera.transform.position.x > start.x);   // scrolled after the cloud near the edge

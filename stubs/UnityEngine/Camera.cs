@@ -9,11 +9,12 @@ namespace UnityEngine {
 
 	public class Camera : Behaviour {
 		[SerializeField] bool m_Orthographic;
-		[SerializeField] float m_OrthographicSize = 5f, m_FieldOfView = 60f;
+		[SerializeField] float m_OrthographicSize = 5f, m_FieldOfView = 60f, m_NearClipPlane = 0.3f;
 
 		public bool orthographic { get { return m_Orthographic; } set { m_Orthographic = value; } }
 		public float orthographicSize { get { return m_OrthographicSize; } set { m_OrthographicSize = value; } }
 		public float fieldOfView { get { return m_FieldOfView; } set { m_FieldOfView = value; } }
+		public float nearClipPlane { get { return m_NearClipPlane; } set { m_NearClipPlane = value; } }
 		public int pixelWidth { get { return Screen.width; } }
 		public int pixelHeight { get { return Screen.height; } }
 		public float aspect { get { return Screen.height == 0 ? 1f : (float)Screen.width / Screen.height; } }
@@ -37,13 +38,13 @@ namespace UnityEngine {
 		public Vector3 ScreenToViewportPoint(Vector3 p) { return new Vector3(p.x / pixelWidth, p.y / pixelHeight, p.z); }
 		Vector3 ViewportToScreenPoint(Vector3 p) { return new Vector3(p.x * pixelWidth, p.y * pixelHeight, p.z); }
 
-		/// <summary>Orthographic: from the screen point on the camera's plane, along the camera's forward.</summary>
+		/// <summary>Orthographic: from the screen point on the near clip plane, along the camera's forward.</summary>
 		public Ray ScreenPointToRay(Vector3 p) { return ViewportPointToRay(ScreenToViewportPoint(p)); }
 		Ray ViewportPointToRay(Vector3 v) {
 			Transform t = transform;
 			if (m_Orthographic) {
 				Vector2 h = HalfExtents(1f);
-				Vector3 origin = t.position + t.right * ((v.x - 0.5f) * 2f * h.x) + t.up * ((v.y - 0.5f) * 2f * h.y);
+				Vector3 origin = t.position + t.forward * m_NearClipPlane + t.right * ((v.x - 0.5f) * 2f * h.x) + t.up * ((v.y - 0.5f) * 2f * h.y);
 				return new Ray(origin, t.forward);
 			}
 			Vector2 e = HalfExtents(1f);

@@ -2,8 +2,9 @@
  * Stand-in for Unity's Animator, ParticleSystem and AudioSource: not Unity.
  * Plain holders: the Animator keeps its parameters and its current state (the one last played, or a
  * bool state the start gave it: entered while its bool is set, left for its exit state when its clip
- * has played), the ParticleSystem keeps its play state and the particles set on it, the AudioSource
- * keeps its settings. No animation, particle or sound is produced.
+ * has played), the ParticleSystem keeps its play state and the particles set on it (while it plays, and
+ * for a particle's lifetime after, it counts one particle of its own), the AudioSource keeps its
+ * settings. No animation, particle or sound is produced.
  */
 using System;
 using System.Collections.Generic;
@@ -119,7 +120,7 @@ namespace UnityEngine {
 		[SerializeField] bool m_PlayOnAwake = true, m_Loop = true;
 		[SerializeField] float m_Duration = 5f, m_StartLifetime = 5f;
 		bool playing;
-		float playStart;
+		float playStart, lastEmit = float.NegativeInfinity;
 		Particle[] particles = new Particle[0];
 
 		public bool playOnAwake { get { return m_PlayOnAwake; } set { m_PlayOnAwake = value; } }
@@ -136,7 +137,14 @@ namespace UnityEngine {
 				return playing;
 			}
 		}
-		public int particleCount { get { return particles.Length; } }
+		/// <summary>While it plays, and for startLifetime after, a system has one live particle
+		/// of its own, unless particles were set.</summary>
+		public int particleCount { get { return Live().Length; } }
+		Particle[] Live() {
+			if (isPlaying) lastEmit = Time.time;
+			if (particles.Length > 0 || Time.time - lastEmit >= m_StartLifetime) return particles;
+			return new[] { new Particle { position = transform.position, lifetime = m_StartLifetime - (Time.time - lastEmit) } };
+		}
 
 		ParticleSystem[] WithChildren(bool withChildren) {
 			return withChildren ? GetComponentsInChildren<ParticleSystem>(true) : new[] { this };
@@ -149,17 +157,28 @@ namespace UnityEngine {
 			}
 		}
 		public void Stop() { Stop(true); }
-		public void Stop(bool withChildren) { foreach (ParticleSystem p in WithChildren(withChildren)) p.playing = false; }
+		public void Stop(bool withChildren) {
+			foreach (ParticleSystem p in WithChildren(withChildren)) {
+				if (p.isPlaying) p.lastEmit = Time.time;
+				p.playing = false;
+			}
+		}
 		public void Clear() { Clear(true); }
-		public void Clear(bool withChildren) { foreach (ParticleSystem p in WithChildren(withChildren)) p.particles = new Particle[0]; }
+		public void Clear(bool withChildren) {
+			foreach (ParticleSystem p in WithChildren(withChildren)) {
+				p.particles = new Particle[0];
+				p.lastEmit = float.NegativeInfinity;
+			}
+		}
 		public bool IsAlive() { return IsAlive(true); }
 		public bool IsAlive(bool withChildren) {
-			foreach (ParticleSystem p in WithChildren(withChildren)) if (p.isPlaying || p.particles.Length > 0) return true;
+			foreach (ParticleSystem p in WithChildren(withChildren)) if (p.isPlaying || p.particleCount > 0) return true;
 			return false;
 		}
 		public int GetParticles(Particle[] result) {
-			int n = Math.Min(result.Length, particles.Length);
-			Array.Copy(particles, result, n);
+			Particle[] live = Live();
+			int n = Math.Min(result.Length, live.Length);
+			Array.Copy(live, result, n);
 			return n;
 		}
 		/// <summary>Keeps the first size particles; those with lifetime &lt;= 0 are dropped.</summary>
