@@ -13,11 +13,6 @@ using Xunit;
 public class ConfirmationTests {
 	const string Confirm = "ActionConfirmationCanvas/Panel/Confirm", Cancel = "ActionConfirmationCanvas/Panel/Cancel";
 
-	static void Boot() {
-		Game.Boot(Path.Combine(Path.GetTempPath(), "confirmation-tests", Guid.NewGuid().ToString("N")));
-		Game.Run(1);
-	}
-
 	static bool ConfirmationOpen {
 		get { return GameObject.Find("ActionConfirmationCanvas") != null; }
 	}
@@ -31,7 +26,7 @@ public class ConfirmationTests {
 
 	[Fact]
 	public void LightningStartsOnlyAfterConfirmation() {
-		Boot();
+		TestGame.Boot();
 		int power = Game.Resource(Resource.cloudPowerName);
 		Tile grass = StartAction(2, 2, "LightningGrass");
 		Assert.True(ConfirmationOpen);
@@ -57,7 +52,7 @@ public class ConfirmationTests {
 
 	[Fact]
 	public void BoostFinishesTheActionForItsMiraclePower() {
-		Boot();
+		TestGame.Boot();
 		int miracle = Game.Resource(Resource.miraclePowerName);
 		Tile ground = StartAction(0, 2, "Grass");
 		Game.Run(1);
@@ -76,7 +71,7 @@ public class ConfirmationTests {
 
 	[Fact]
 	public void BoostIsRefusedWithoutEnoughMiraclePower() {
-		Boot();
+		TestGame.Boot();
 		ResourceManager.Instance.AddResource(Resource.miraclePowerName, -Game.Resource(Resource.miraclePowerName));
 		Tile ground = StartAction(0, 2, "Grass");
 		Game.Run(1);

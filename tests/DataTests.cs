@@ -12,14 +12,9 @@ using SmartLocalization;
 using Xunit;
 
 public class DataTests {
-	static void BootNewGame() {
-		Game.Boot(Path.Combine(Path.GetTempPath(), "data-tests", Guid.NewGuid().ToString("N")));
-		Game.Run(1);
-	}
-
 	[Fact]
 	public void NewGameLoadsTheDataFiles() {
-		BootNewGame();
+		TestGame.Boot();
 		Assert.Empty(Game.Exceptions);
 		Assert.Empty(Game.Errors);
 
@@ -53,7 +48,7 @@ public class DataTests {
 
 	[Fact]
 	public void EveryActionIsFoundByItsTileTypeAndLevel() {
-		BootNewGame();
+		TestGame.Boot();
 		List<ActionXml> actions = XmlParser.LoadResource<ActionsXml>("XML/actions/actions").actions;
 		Assert.Equal(actions.Count, ActionManager.Instance.ActionByName.Count);
 		foreach (ActionXml xml in actions) {

@@ -12,17 +12,10 @@ using UnityEngine;
 using Xunit;
 
 public class JoinTests {
-	static string Boot(string data = null) {
-		data = data ?? Path.Combine(Path.GetTempPath(), "join-tests", Guid.NewGuid().ToString("N"));
-		Game.Boot(data);
-		Game.Run(1);
-		return data;
-	}
-
 	/// <summary>Saves on quit and starts again on the same data folder.</summary>
 	static void Restart(string data) {
 		Game.Quit();
-		Boot(data);
+		TestGame.Boot(data);
 	}
 
 	static Tile Temple {
@@ -43,16 +36,14 @@ public class JoinTests {
 
 	[Fact]
 	public void DebugLogLandsInLogHtml() {
-		string data = Boot();
+		string data = TestGame.Boot();
 		ActionManager.Instance.DebugLog("join test marker");
-		using (FileStream log = new FileStream(Path.Combine(data, "log.html"), FileMode.Open, FileAccess.Read, FileShare.ReadWrite)) {
-			Assert.Contains("join test marker", new StreamReader(log).ReadToEnd());
-		}
+		Assert.Contains("join test marker", TestGame.Log(data));
 	}
 
 	[Fact]
 	public void ResourceTileAndVillageSavedMidHarvestLoadWithTheirTimers() {
-		string data = Boot();
+		string data = TestGame.Boot();
 		Game.Tile(2, 2).CurrentAction = ActionManager.Instance.ActionByName["BuildHut1"];
 		Game.Tile(3, 1).CurrentAction = ActionManager.Instance.ActionByName["RainField"];
 		Game.Run(28);
@@ -76,7 +67,7 @@ public class JoinTests {
 
 	[Fact]
 	public void TappingTheTempleOpensTheRequestAndAcceptStartsThePrayer() {
-		Boot();
+		TestGame.Boot();
 		TempleRequestQuest quest = RequestAppears();
 		Assert.False(PrayerPanelOpen);
 		Game.TapTile(2, 1);
@@ -90,7 +81,7 @@ public class JoinTests {
 
 	[Fact]
 	public void PendingTentRequestTimeSurvivesSaveAndLoad() {
-		string data = Boot();
+		string data = TestGame.Boot();
 		RequestAppears();
 		Game.TapTile(2, 1);
 		Assert.True(Game.PressButton("PrayerGUI/Panel/Accept"));
@@ -113,7 +104,7 @@ public class JoinTests {
 
 	[Fact]
 	public void OpenTentRequestIsThereAfterSaveAndLoad() {
-		string data = Boot();
+		string data = TestGame.Boot();
 		string action = RequestAppears().actionName;
 
 		Restart(data);

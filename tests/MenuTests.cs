@@ -13,13 +13,6 @@ using UnityEngine.UI;
 using Xunit;
 
 public class MenuTests {
-	static string Boot(string data = null) {
-		data = data ?? Path.Combine(Path.GetTempPath(), "menu-tests", Guid.NewGuid().ToString("N"));
-		Game.Boot(data);
-		Game.Run(1);
-		return data;
-	}
-
 	static string SpeechText {
 		get {
 			GameObject canvas = GameObject.Find("SpeechGUI/Canvas");
@@ -37,7 +30,7 @@ public class MenuTests {
 
 	[Fact]
 	public void RainTutorialRewardsOnceAndFinishes() {
-		Boot();
+		TestGame.Boot();
 		Tutorial tutorial = Assert.Single(TutorialController.Instance.Tutorials);
 		int finished = 0;
 		TutorialController.Instance.TutorialFinished += () => finished++;
@@ -61,7 +54,7 @@ public class MenuTests {
 
 	[Fact]
 	public void OptionsChangeVolumeAndLanguageAndSaveThem() {
-		string data = Boot();
+		string data = TestGame.Boot();
 		Assert.True(Game.PressButton("OptionsButton"));
 		Option<Slider>("SoundSlider").value = 0.25f;
 		Option<Slider>("MusicSlider").value = 0.5f;
@@ -76,7 +69,7 @@ public class MenuTests {
 		Assert.Contains("<volume>0.25</volume>", File.ReadAllText(Path.Combine(data, "preferences.xml")));
 
 		Game.Quit();
-		Boot(data);
+		TestGame.Boot(data);
 		Assert.Equal(0.25f, GUIManager.Instance.effectVolume);
 		Assert.Equal(0.5f, GUIManager.Instance.musicVolume);
 		Assert.Equal("da", GUIManager.Instance.currentLanguage);
@@ -90,7 +83,7 @@ public class MenuTests {
 		Directory.CreateDirectory(data);
 		string resources = File.ReadAllText(Path.Combine(Host.ResourcesFolder, "XML/Resources/Starting.xml"));
 		File.WriteAllText(Path.Combine(data, "resources.xml"), resources.Replace("<name>Level</name><amount>1</amount>", "<name>Level</name><amount>3</amount>"));
-		Boot(data);
+		TestGame.Boot(data);
 		Assert.Equal(3, GUIManager.Instance.CurrentLevel);
 		int miracle = Game.Resource(Resource.miraclePowerName), clouds = Game.Clouds.Count;   // 2
 
@@ -110,7 +103,7 @@ public class MenuTests {
 
 	[Fact]
 	public void AudioEventsArePostedForMusicAmbienceCloudsRewardsAndButtons() {
-		Boot();
+		TestGame.Boot();
 		Game.Run(1);   // the ambience follows the population from 1 s on
 		Assert.Contains("PlaySound MusicManager", Posted);
 		Assert.Contains("PlaySound Ambience", Posted);
@@ -136,7 +129,7 @@ public class MenuTests {
 
 	[Fact]
 	public void PoolingScriptsAndVisualHelpersRunOnTheStandIns() {
-		Boot();
+		TestGame.Boot();
 		List<string> logged = new List<string>();
 		Application.LogCallback log = (message, trace, type) => logged.Add(message);
 		Application.logMessageReceived += log;
@@ -199,7 +192,7 @@ public class MenuTests {
 
 	[Fact]
 	public void TileEditorMapClearRemovesItsRows() {
-		Boot();
+		TestGame.Boot();
 		GameObject editor = new GameObject("Editor");
 		foreach (string row in new[] { "0", "1", "2" }) {
 			new GameObject(row).transform.SetParent(editor.transform);

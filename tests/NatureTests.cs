@@ -16,16 +16,6 @@ using UnityEngine.UI;
 using Xunit;
 
 public class NatureTests {
-	static void Boot(bool tutorialDone = false) {
-		string data = Path.Combine(Path.GetTempPath(), "nature-tests", Guid.NewGuid().ToString("N"));
-		Directory.CreateDirectory(data);
-		if (tutorialDone) {
-			File.WriteAllText(Path.Combine(data, "tutorials.xml"), "<ArrayOfTutorialXml />");
-		}
-		Game.Boot(data);
-		Game.Run(1);
-	}
-
 	/// <summary>Drags the first cloud onto tile x/y and presses the action named name there.</summary>
 	static void CloudAction(int x, int y, string name) {
 		Game.DragCloud("0", x, y);
@@ -34,7 +24,7 @@ public class NatureTests {
 
 	[Fact]
 	public void ResourceTileGrowsIsHarvestedAndGivesItsStock() {
-		Boot();
+		TestGame.Boot();
 		int wheat = Game.Resource(Resource.wheatName);
 		CloudAction(3, 1, "RainField");
 		FieldTile field = Assert.IsType<FieldTile>(Game.Tile(3, 1));
@@ -63,7 +53,7 @@ public class NatureTests {
 
 	[Fact]
 	public void GrassAwayFromWaterDriesToGroundWhileTheOasisKeepsWaterFull() {
-		Boot(tutorialDone: true);   // its slides would hold the input
+		TestGame.Boot(tutorialDone: true);   // its slides would hold the input
 		CloudAction(4, 3, "RainDry");
 		Game.Run(16);
 		Assert.IsType<GroundTile>(Game.Tile(4, 3));
@@ -100,7 +90,7 @@ public class NatureTests {
 	[Fact]
 	public void ConfirmedLightningClearsTheObstacleGroupWhileTheCloudIsBusy() {
 		const string Confirm = "ActionConfirmationCanvas/Panel/Confirm";
-		Boot();
+		TestGame.Boot();
 		List<string> effects = new List<string>();
 		FeedbackManager.Instance.IsCloudEffectStart += (c, type) => effects.Add("start " + type);
 		FeedbackManager.Instance.IsCloudEffectStop += (c, type) => effects.Add("stop " + type);
@@ -147,7 +137,7 @@ public class NatureTests {
 
 	[Fact]
 	public void VillagerBringsATemplePrayerThatAcceptGrantsForItsReward() {
-		Boot(tutorialDone: true);
+		TestGame.Boot(tutorialDone: true);
 		Tile temple = Game.Tile(2, 1);
 		TempleRequestQuest quest = null;
 		for (int i = 0; i < 600 && quest == null; i++) {   // a quest starts 10 s in; the villager walks there

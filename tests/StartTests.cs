@@ -9,30 +9,9 @@ using Example;
 using Xunit;
 
 public class StartTests {
-	static string NewDataFolder() {
-		return Path.Combine(Path.GetTempPath(), "start-tests", Guid.NewGuid().ToString("N"));
-	}
-
-	/// <summary>A file of the repository, found by walking up from the test binaries.</summary>
-	static string RepoFile(string relative) {
-		for (DirectoryInfo d = new DirectoryInfo(AppContext.BaseDirectory); d != null; d = d.Parent) {
-			string path = Path.Combine(d.FullName, relative);
-			if (File.Exists(path)) {
-				return path;
-			}
-		}
-		throw new FileNotFoundException(relative);
-	}
-
-	static string Log(string data) {
-		using (var stream = new FileStream(Path.Combine(data, "log.html"), FileMode.Open, FileAccess.Read, FileShare.ReadWrite)) {
-			return new StreamReader(stream).ReadToEnd();
-		}
-	}
-
 	[Fact]
 	public void NewGameRunsAMinuteAndSaves() {
-		string data = NewDataFolder();
+		string data = TestGame.NewFolder();
 		Game.Boot(data);
 		Game.Run(60);
 		Game.Quit();
@@ -40,14 +19,14 @@ public class StartTests {
 			Assert.True(File.Exists(Path.Combine(data, file)), file + " missing");
 		}
 		Assert.Empty(Game.Exceptions);
-		Assert.Contains("World loaded.", Log(data));
-		Assert.DoesNotContain("class=\"exception\"", Log(data));
+		Assert.Contains("World loaded.", TestGame.Log(data));
+		Assert.DoesNotContain("class=\"exception\"", TestGame.Log(data));
 		Assert.Equal(20, Map.Instance.GetTiles().Length);
 	}
 
 	[Fact]
 	public void NextStartLoadsTheSave() {
-		string data = NewDataFolder();
+		string data = TestGame.NewFolder();
 		Game.Boot(data);
 		Game.Run(2);
 		int power = Game.Resource(Resource.cloudPowerName);
@@ -65,11 +44,11 @@ public class StartTests {
 
 	[Fact]
 	public void RainInputTurnsGroundIntoGrass() {
-		string data = NewDataFolder();
+		string data = TestGame.NewFolder();
 		Game.Boot(data);
 		Game.Run(1);
 		Assert.IsType<GroundTile>(Game.Tile(1, 2));
-		InputScript.Load(RepoFile("example/rain.txt")).Run(5, 0.1f);
+		InputScript.Load(TestGame.RepoFile("example/rain.txt")).Run(5, 0.1f);
 		Assert.Equal("Grass", Game.Tile(1, 2).CurrentAction.Name);
 		Game.Run(11);
 		Assert.IsType<GrassTile>(Game.Tile(1, 2));
@@ -78,7 +57,7 @@ public class StartTests {
 
 	[Fact]
 	public void ResetGameRebuildsTheScene() {
-		string data = NewDataFolder();
+		string data = TestGame.NewFolder();
 		Game.Boot(data);
 		Game.Run(2);
 		int power = Game.Resource(Resource.cloudPowerName);

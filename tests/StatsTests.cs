@@ -26,15 +26,6 @@ public class StatsTests {
 		return Path.Combine(Path.GetTempPath(), "stats-tests", Guid.NewGuid().ToString("N"), name);
 	}
 
-	static string RepoFile(string relative) {
-		for (DirectoryInfo d = new DirectoryInfo(AppContext.BaseDirectory); d != null; d = d.Parent) {
-			if (File.Exists(Path.Combine(d.FullName, relative))) {
-				return Path.Combine(d.FullName, relative);
-			}
-		}
-		throw new FileNotFoundException(relative);
-	}
-
 	/// <summary>Boots a fresh game with http_proxy set to the server's port and plays the rain input
 	/// until its action has finished (at about 13.5 s), then to just after the upload began (20.1 s).</summary>
 	static string PlayRain(StatsServer.Server server) {
@@ -43,17 +34,11 @@ public class StatsTests {
 		Rows.Clear();   // the list is static: start as a new process would
 		string data = Temp("save");
 		Game.Boot(data);
-		InputScript.Load(RepoFile("example/rain.txt")).Run(15, 0.1f);
+		InputScript.Load(TestGame.RepoFile("example/rain.txt")).Run(15, 0.1f);
 		Assert.IsType<GrassTile>(Game.Tile(1, 2));
 		Assert.Contains(Rows, r => r.ToString().StartsWith(Row));
 		Game.Run(5.5f);
 		return data;
-	}
-
-	static string Log(string data) {
-		using (FileStream s = new FileStream(Path.Combine(data, "log.html"), FileMode.Open, FileAccess.Read, FileShare.ReadWrite)) {
-			return new StreamReader(s).ReadToEnd();
-		}
 	}
 
 	[Fact]
@@ -88,9 +73,9 @@ public class StatsTests {
 			Thread.Sleep(1000);   // the refused request fails meanwhile
 			Game.Run(10);
 			Assert.Contains(Rows, r => r.ToString().StartsWith(Row));
-			Assert.Contains("csv.count: 1", Log(data));   // it did try
+			Assert.Contains("csv.count: 1", TestGame.Log(data));   // it did try
 			Assert.IsType<GrassTile>(Game.Tile(1, 2));
-			Assert.DoesNotContain("Uploading Complete", Log(data));
+			Assert.DoesNotContain("Uploading Complete", TestGame.Log(data));
 			Assert.Empty(Game.Exceptions);
 			Assert.Empty(Directory.GetFiles(server.Folder, "*", SearchOption.AllDirectories));
 		} finally {

@@ -11,13 +11,6 @@ using Example;
 using Xunit;
 
 public class TileTests {
-	static string Boot() {
-		string data = Path.Combine(Path.GetTempPath(), "tile-tests", Guid.NewGuid().ToString("N"));
-		Game.Boot(data);
-		Game.Run(1);
-		return data;
-	}
-
 	static Action Named(string name) {
 		return ActionManager.Instance.ActionByName[name];
 	}
@@ -32,7 +25,7 @@ public class TileTests {
 
 	[Fact]
 	public void ActionRunsToItsResultType() {
-		Boot();
+		TestGame.Boot();
 		Tile ground = Game.Tile(0, 2), water = Game.Tile(0, 1);
 		Action grass = Named("Grass");
 		int power = Game.Resource(Resource.cloudPowerName), xp = Game.Resource(Resource.xpName);
@@ -60,7 +53,7 @@ public class TileTests {
 
 	[Fact]
 	public void TempleConnectionKeepsActionsThatNeedIt() {
-		Boot();
+		TestGame.Boot();
 		ActionXml xml = new ActionXml { name = "NeedsTemple", requireConnection = true, prerequisiteType = "GroundTile", resultType = "GrassTile" };
 		List<Action> actions = new List<Action> { new Action(xml), Named("Grass") };
 		foreach (Tile tile in Map.Instance.GetTiles()) {
@@ -71,7 +64,7 @@ public class TileTests {
 
 	[Fact]
 	public void CancelledActionGivesNoResult() {
-		Boot();
+		TestGame.Boot();
 		Tile ground = Game.Tile(0, 2);
 		Action grass = Named("Grass");
 		int xp = Game.Resource(Resource.xpName);
@@ -91,7 +84,7 @@ public class TileTests {
 
 	[Fact]
 	public void SavedIslandLoadsBackWithItsRunningAction() {
-		string data = Boot();
+		string data = TestGame.Boot();
 		Action grass = Named("Grass");
 		Game.Tile(0, 2).CurrentAction = grass;
 		Game.Run(3);
@@ -111,7 +104,7 @@ public class TileTests {
 
 	[Fact]
 	public void TileNextToWaterDoesNotDry() {
-		Boot();
+		TestGame.Boot();
 		Game.Tile(0, 2).CurrentAction = Named("Grass");   // next to water and desert
 		Game.Tile(4, 3).CurrentAction = Named("RainDry"); // desert around, no water
 		Game.Run(Named("RainDry").Duration + 0.5f);
@@ -130,7 +123,7 @@ public class TileTests {
 
 	[Fact]
 	public void VillageStoresCloudPowerUntilCollected() {
-		string data = Boot();
+		string data = TestGame.Boot();
 		Action hut = Named("BuildHut1");
 		int population = Game.Resource(Resource.populationName);
 		Game.Tile(2, 2).CurrentAction = hut;

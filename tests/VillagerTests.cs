@@ -15,12 +15,7 @@ using Xunit;
 public class VillagerTests {
 	/// <summary>tutorialDone: without the tutorial, whose speech panel takes the taps while it shows.</summary>
 	static void Boot(bool tutorialDone = false) {
-		string data = Path.Combine(Path.GetTempPath(), "villager-tests", Guid.NewGuid().ToString("N"));
-		Directory.CreateDirectory(data);
-		if (tutorialDone) {
-			File.WriteAllText(Path.Combine(data, "tutorials.xml"), "<ArrayOfTutorialXml />");
-		}
-		Game.Boot(data);
+		Game.Boot(TestGame.NewFolder(tutorialDone));
 		UnityEngine.Random.InitState(11);
 		Game.Run(1);
 	}

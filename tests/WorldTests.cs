@@ -13,13 +13,6 @@ using UnityEngine.UI;
 using Xunit;
 
 public class WorldTests {
-	static string Boot(string data = null) {
-		data = data ?? Path.Combine(Path.GetTempPath(), "world-tests", Guid.NewGuid().ToString("N"));
-		Game.Boot(data);
-		Game.Run(1);
-		return data;
-	}
-
 	static void Start(int x, int y, string action) {
 		Game.Tile(x, y).CurrentAction = ActionManager.Instance.ActionByName[action];
 	}
@@ -39,14 +32,14 @@ public class WorldTests {
 
 	[Fact]
 	public void OfflineProgressRunsTheTimeSinceTheLastSave() {
-		string data = Boot();
+		string data = TestGame.Boot();
 		Start(0, 2, "Grass");       // 10 s
 		Start(3, 1, "RainField");   // 5 s, then GrowField 20 s and HarvestField 20 s
 		Game.Run(2);
 		Game.Quit();
 		XmlParser.Save(DateTime.UtcNow.AddSeconds(-100), "timestamp.xml");   // saved 100 s ago
 
-		Boot(data);
+		TestGame.Boot(data);
 		Assert.IsType<GrassTile>(Game.Tile(0, 2));
 		ResourceTile field = Resources(3, 1);
 		Assert.Equal(ResourceTileStage.Mature, field.Stage);
@@ -57,7 +50,7 @@ public class WorldTests {
 
 	[Fact]
 	public void DraggedCloudEndsOverItsTileAndTakesInWhatItPasses() {
-		Boot();
+		TestGame.Boot();
 		Start(3, 1, "RainField");
 		Game.Run(30);
 		Start(4, 0, "RainForest");
@@ -84,7 +77,7 @@ public class WorldTests {
 
 	[Fact]
 	public void StockIsCollectedByATapOrADrag() {
-		Boot();
+		TestGame.Boot();
 		Start(3, 1, "RainField");
 		Start(3, 2, "RainStone");
 		Start(4, 0, "RainForest");
@@ -104,7 +97,7 @@ public class WorldTests {
 
 	[Fact]
 	public void XpRaisesTheGodLevel() {
-		Boot();
+		TestGame.Boot();
 		int miracle = Game.Resource(Resource.miraclePowerName);
 		Game.PressKey(KeyCode.L);
 		Game.Run(3);
@@ -132,7 +125,7 @@ public class WorldTests {
 
 	[Fact]
 	public void HudAndStockpileShowTheResources() {
-		Boot();
+		TestGame.Boot();
 		Transform hud = ShopMenu.Instance.transform, stockpile = Game.Tile(2, 0).transform;
 		ResourceManager.Instance.AddResource(Resource.cloudPowerName, 5);
 		ResourceManager.Instance.AddResource(Resource.miraclePowerName, 3);
@@ -153,7 +146,7 @@ public class WorldTests {
 
 	[Fact]
 	public void CameraZoomsFollowsACloudAndLerpsToTheStockpile() {
-		Boot();
+		TestGame.Boot();
 		Camera camera = Camera.main;
 		Vector3 start = camera.transform.position;
 		Game.Drag(new Vector2(640, 360), new Vector2(820, 360), 1f);   // a finger moved right pans left
