@@ -26,9 +26,8 @@ public class StartTests {
 
 	[Fact]
 	public void NextStartLoadsTheSave() {
-		string data = TestGame.NewFolder();
-		Game.Boot(data);
-		Game.Run(2);
+		string data = TestGame.Boot();
+		Game.Run(1);
 		int power = Game.Resource(Resource.cloudPowerName);
 		Assert.True(Game.PressButton("ResourcePanel/CloudPowerPanel"));   // opens the shop's cloud power tab
 		Assert.True(Game.PressButton("BuyCloudPower0"));                  // +100
@@ -44,9 +43,7 @@ public class StartTests {
 
 	[Fact]
 	public void RainInputTurnsGroundIntoGrass() {
-		string data = TestGame.NewFolder();
-		Game.Boot(data);
-		Game.Run(1);
+		TestGame.Boot();
 		Assert.IsType<GroundTile>(Game.Tile(1, 2));
 		InputScript.Load(TestGame.RepoFile("example/rain.txt")).Run(5, 0.1f);
 		Assert.Equal("Grass", Game.Tile(1, 2).CurrentAction.Name);
@@ -57,9 +54,8 @@ public class StartTests {
 
 	[Fact]
 	public void ResetGameRebuildsTheScene() {
-		string data = TestGame.NewFolder();
-		Game.Boot(data);
-		Game.Run(2);
+		string data = TestGame.Boot();
+		Game.Run(1);
 		int power = Game.Resource(Resource.cloudPowerName);
 		Game.PressButton("ResourcePanel/CloudPowerPanel");
 		Game.PressButton("BuyCloudPower0");

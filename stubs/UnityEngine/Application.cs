@@ -82,13 +82,14 @@ namespace UnityEngine {
 	/// <summary>Console logging; Logged is raised for every message (type and text).</summary>
 	public static class Debug {
 		public static event System.Action<LogType, string> Logged;
-		public static bool isDebugBuild { get { return Host.DebugBuild; } }
+		/// <summary>False, as in a release player.</summary>
+		public static bool isDebugBuild { get { return false; } }
 
 		static void Write(LogType type, object message) {
 			string text = message == null ? "Null" : message.ToString();
 			string prefix = type == LogType.Log ? "[Log] " : "[" + type + "] ";
 			if (type != LogType.Log) Console.Error.WriteLine(prefix + text);
-			else if (Host.EchoLog) Console.Out.WriteLine(prefix + text);
+			else Console.Out.WriteLine(prefix + text);
 			System.Action<LogType, string> h = Logged;
 			if (h != null) h(type, text);
 			Application.RaiseLog(text, "", type);

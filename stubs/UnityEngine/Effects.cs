@@ -33,8 +33,6 @@ namespace UnityEngine {
 		BoolState playing;
 		float enteredAt;
 		int transitionFrame = -1;
-		/// <summary>The name of the state last played (null before any Play).</summary>
-		public string playedState { get; private set; }
 
 		/// <summary>Stands in for a transition of the controller asset: see BoolState.</summary>
 		public void AddBoolState(string parameter, string state, string exitState, float length = 1.5f) {
@@ -72,7 +70,6 @@ namespace UnityEngine {
 
 		/// <summary>Goes to the state at once (no transition).</summary>
 		public void Play(string stateName, int layer = -1, float normalizedTime = 0f) {
-			playedState = stateName;
 			Enter(stateName, null);
 		}
 		public void StopPlayback() { }

@@ -48,19 +48,8 @@ namespace UnityEngine {
 			set { resourcesFolder = value; }
 		}
 
-		/// <summary>Debug.isDebugBuild (false by default, as in a release player).</summary>
-		public static bool DebugBuild { get; set; }
-
-		/// <summary>Whether Debug.Log's plain messages are written to the console (warnings and errors
-		/// always are; Debug.Logged is raised either way). True by default.</summary>
-		public static bool EchoLog { get; set; } = true;
-
 		/// <summary>Set by Application.Quit; the start ends its loop on it.</summary>
 		public static bool QuitRequested { get; set; }
-
-		/// <summary>Names a layer for LayerMask.NameToLayer/LayerToName (Unity's built-in names and
-		/// 11 "Villagers" are there from the start).</summary>
-		public static void DefineLayer(int layer, string name) { LayerMask.names[layer] = name; }
 
 		/// <summary>Registers the code that builds a level, as a scene file would; Application.LoadLevel
 		/// calls it.</summary>
@@ -159,8 +148,8 @@ namespace UnityEngine {
 		public static void PressKey(KeyCode key) { Input.PressKey(key); }
 
 		/// <summary>Forgets the scene, prefabs, levels, input and time, as a fresh player would start
-		/// (old objects become Unity-null, with no message). PersistentDataPath, ResourcesFolder and
-		/// DebugBuild are settings and are kept.</summary>
+		/// (old objects become Unity-null, with no message). PersistentDataPath and ResourcesFolder
+		/// are settings and are kept.</summary>
 		public static void Reset() {
 			Engine.Reset();
 			levels.Clear();

@@ -342,7 +342,7 @@ namespace UnityEngine {
 		}
 	}
 
-	/// <summary>The project's layer names (Unity's built-in ones plus those Host.DefineLayer adds).</summary>
+	/// <summary>The project's layer names (Unity's built-in ones and the game's "Villagers").</summary>
 	public struct LayerMask {
 		internal static readonly Dictionary<int, string> names = new Dictionary<int, string>();
 		internal static void ResetNames() {
