@@ -88,6 +88,14 @@ namespace Example {
 			Host.SendApplicationPause(false);
 		}
 
+		/// <summary>Lets seconds of real time pass with no frame, as a paused app gets none, and
+		/// moves the clock on by them.</summary>
+		public static void Wait(float seconds) {
+			seconds = Mathf.Max(0, seconds);
+			System.Threading.Thread.Sleep(System.TimeSpan.FromSeconds(seconds));
+			Elapsed += seconds;
+		}
+
 		public static void PressKey(KeyCode key) {
 			Host.PressKey(key);
 		}
@@ -170,11 +178,12 @@ namespace Example {
 		}
 
 		/// <summary>Drags a cloud (by index in CloudsInGame, or by name) onto tile x/y, where it
-		/// snaps and opens its actions.</summary>
+		/// snaps and opens its actions. The finger ends on the point above the tile at the cloud's
+		/// height, as the cloud moves in that plane.</summary>
 		public static void DragCloud(string cloud, int x, int y, float seconds = 0.5f) {
 			int index;
 			Transform c = int.TryParse(cloud, out index) ? Clouds[index] : Clouds.Find(t => t.name == cloud);
-			Drag(ToScreen(c.position), ToScreen(TilePosition(x, y)), seconds);
+			Drag(ToScreen(c.position), ToScreen(TilePosition(x, y) + Vector3.up * c.position.y), seconds);
 		}
 		#endregion
 
@@ -182,15 +191,45 @@ namespace Example {
 		/// <summary>Presses the active, interactable button whose object is named name, or whose
 		/// hierarchy path ends with name ("Panel/Button"): its onClick runs. False if none.</summary>
 		public static bool PressButton(string name) {
-			foreach (Object o in Object.FindObjectsOfType(typeof(Button))) {
-				Button button = (Button)o;
-				if (button.gameObject.activeInHierarchy && button.interactable && Matches(button.transform, name)) {
-					button.onClick.Invoke();
-					return true;
+			Button button = Find<Button>(name);
+			if (button == null) {
+				Debug.LogWarning("No active button named " + name);
+				return false;
+			}
+			Handle(button.onClick.Invoke);
+			return true;
+		}
+
+		/// <summary>Sets the value of the active, interactable slider named name (or ending in path
+		/// name), which fires its onValueChanged as a player's drag would. False if none.</summary>
+		public static bool MoveSlider(string name, float value) {
+			Slider slider = Find<Slider>(name);
+			if (slider == null) {
+				Debug.LogWarning("No active slider named " + name);
+				return false;
+			}
+			Handle(() => slider.value = value);
+			return true;
+		}
+
+		static T Find<T>(string name) where T : Selectable {
+			foreach (Object o in Object.FindObjectsOfType(typeof(T))) {
+				T selectable = (T)o;
+				if (selectable.gameObject.activeInHierarchy && selectable.interactable && Matches(selectable.transform, name)) {
+					return selectable;
 				}
 			}
-			Debug.LogWarning("No active button named " + name);
-			return false;
+			return null;
+		}
+
+		/// <summary>Runs a UI handler as Unity's event system does: an exception is logged
+		/// (Debug.LogException) and the game goes on.</summary>
+		static void Handle(System.Action handler) {
+			try {
+				handler();
+			} catch (System.Exception e) {
+				Debug.LogException(e);
+			}
 		}
 
 		static bool Matches(Transform t, string path) {
@@ -219,7 +258,7 @@ namespace Example {
 				if (i >= 0) {
 					Button button = positions[i].GetComponentsInChildren<Button>(true)[0];
 					if (button.interactable) {
-						button.onClick.Invoke();
+						Handle(button.onClick.Invoke);
 						return true;
 					}
 				}

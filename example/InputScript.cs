@@ -6,15 +6,18 @@
  *   tap X Y                                  touch began then ended
  *   drag X1 Y1 X2 Y2 [SECONDS]               touch down, move, release (default 0.5 s)
  *   tap-tile X/Y                             tap the screen point of tile Y on island X
- *   drag-tile X1/Y1 X2/Y2 [SECONDS]          drag from over one tile to another (moves a cloud there)
+ *   drag-tile X1/Y1 X2/Y2 [SECONDS]          drag from the ground of one tile to another's (pans, collects stock)
  *   drag-cloud N|NAME X/Y [SECONDS]          drag cloud N of CloudManager.CloudsInGame (or named) onto tile X/Y
+ *                                            (the finger ends over the tile at the cloud's height)
  *   pinch X Y D1 D2 [SECONDS]                two fingers around X Y from D1 to D2 pixels apart (D2 > D1 zooms in)
  *   action NAME                              press the open cloud canvas button of the action NAME
  *                                            (or of the first action whose icon is NAME, e.g. Rain)
  *   button NAME                              press the active button named NAME (or ending in path NAME)
+ *   slider NAME VALUE                        set the active slider named NAME (or ending in path NAME) to VALUE
  *   speech                                   press the tutorial speech panel's button
  *   key KEY                                  a key press (UnityEngine.KeyCode name, e.g. L)
- *   pause | resume                           OnApplicationPause(true|false)
+ *   pause | resume                           OnApplicationPause(true|false); from a pause to the next resume
+ *                                            no frame runs and their real time passes (sleep)
  * Events run in time order; one that takes frames (tap, drag) moves the clock on by them.
  */
 using System;
@@ -58,12 +61,16 @@ namespace Example {
 		}
 
 		/// <summary>Plays the events and steps frames of step seconds until seconds of game time have
-		/// passed since boot.</summary>
+		/// passed since boot. From a pause to the next resume no frame runs: the real time between
+		/// them passes (sleep), then the clock moves on to the resume.</summary>
 		public void Run(float seconds, float step) {
 			Game.StepSeconds = step;
-			bool touched = false;
+			bool touched = false, paused = false;
 			foreach (Event e in events) {
-				while ((Game.Elapsed + step / 2 < Mathf.Min(e.time, seconds) || touched) && !Host.QuitRequested) {
+				if (paused && e.kind == "resume") {
+					Game.Wait(Mathf.Min(e.time, seconds) - Game.Elapsed);
+				}
+				while ((Game.Elapsed + step / 2 < Mathf.Min(e.time, seconds) || touched) && !paused && !Host.QuitRequested) {
 					Game.Step(step);
 					touched = false;
 				}
@@ -71,8 +78,11 @@ namespace Example {
 					break;
 				}
 				touched = Execute(e);
+				paused = e.kind == "pause" || paused && e.kind != "resume";
 			}
-			Game.Run(seconds - Game.Elapsed, step);
+			if (!paused) {
+				Game.Run(seconds - Game.Elapsed, step);
+			}
 		}
 
 		/// <summary>Runs one event; true when it set a touch that needs a frame before the next.</summary>
@@ -105,6 +115,9 @@ namespace Example {
 				break;
 			case "button":
 				Game.PressButton(string.Join(" ", a));
+				break;
+			case "slider":
+				Game.MoveSlider(a[0], F(a[1]));
 				break;
 			case "speech":
 				Game.PressSpeech();

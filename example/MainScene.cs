@@ -16,8 +16,10 @@ using static Example.Build;
 namespace Example {
 	public static class MainScene {
 		public const string Name = "Main";
-		/// <summary>The camera looks straight down on the base island (x 0..16, z 0..12).</summary>
-		public static readonly Vector3 CameraPosition = new Vector3(8, 30, 6);
+		/// <summary>The camera is tilted toward the island, as the game's code expects: it looks down
+		/// at 60 degrees onto the centre of the base island (x 0..16, z 0..12) from 40 units away.</summary>
+		public static readonly Quaternion CameraRotation = Quaternion.Euler(60, 0, 0);
+		public static readonly Vector3 IslandCentre = new Vector3(8, 0, 6), CameraPosition = IslandCentre - CameraRotation * Vector3.forward * 40;
 
 		public static void Build() {
 			Obj("HtmlLogger").Add<HtmlLogger>().Set("messageTypes", new[] { "system", "warning", "error", "exception" });
@@ -25,11 +27,11 @@ namespace Example {
 			GameObject cam = Obj("Main Camera");
 			cam.tag = "MainCamera";
 			cam.transform.position = CameraPosition;
-			cam.transform.rotation = Quaternion.Euler(90, 0, 0);
+			cam.transform.rotation = CameraRotation;
 			Camera camera = cam.Add<Camera>();
 			camera.orthographic = true;
 			camera.orthographicSize = 10;
-			camera.nearClipPlane = -10;   // CameraManager.DragCamera casts onto the plane at the camera's height
+			camera.nearClipPlane = -30;   // CameraManager.DragCamera casts onto the plane at the camera's height
 			cam.Add<CameraShake>();
 
 			Obj("EventSystem").Add<EventSystem>();

@@ -185,7 +185,10 @@ namespace Example {
 			}
 			Tile tile = (Tile)Add(go, type);
 			if (type == typeof(VillageTile)) {
-				go.Add<CloudPowerGenerator>();
+				// The rates the village's request panel shows (BuildingReequestsUtilitiy).
+				go.Add<CloudPowerGenerator>().Set("cloudPowerPerPopulation", BuildingReequestsUtilitiy.cloudPowerPerPopulation)
+					.Set("generationRateFactor", BuildingReequestsUtilitiy.generationRateFactor)
+					.Set("generationRateFlatModifier", BuildingReequestsUtilitiy.generationRateFlatModifier).Set("levelMultiplier", BuildingReequestsUtilitiy.levelMultiplier);
 			}
 			if (tile is DryingTile) {
 				Canvas slider = Canvas(go, "TileDryingSliderCanvas", false);
@@ -222,6 +225,8 @@ namespace Example {
 
 		static void Stockpile(GameObject go, Tile tile) {
 			go.tag = "StockPile";
+			// Where StockpileTile.HandleClick moves the camera: where it stands to look at the pile.
+			go.transform.Find("CameraFocusPoint").localPosition = MainScene.CameraPosition - MainScene.IslandCentre;
 			go.Add<Animator>();
 			foreach (string pile in new[] { "grain", "wood", "stone", "limestone", "obsidian" }) {
 				tile.Set(pile + "GameObject", Model(go, "Pile_" + pile, false));

@@ -56,8 +56,8 @@ public class MenuTests {
 	public void OptionsChangeVolumeAndLanguageAndSaveThem() {
 		string data = TestGame.Boot();
 		Assert.True(Game.PressButton("OptionsButton"));
-		Option<Slider>("SoundSlider").value = 0.25f;
-		Option<Slider>("MusicSlider").value = 0.5f;
+		Assert.True(Game.MoveSlider("SoundSlider", 0.25f));
+		Assert.True(Game.MoveSlider("MusicSlider", 0.5f));
 		Assert.True(Game.PressButton("OptionsCanvas/en"));   // shows English: pressing it switches to Danish
 		Assert.Equal("INDSTILLINGER", Option<Text>("OptionsTitle").text);
 		Assert.True(Game.PressButton("CreditsButton"));

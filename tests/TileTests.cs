@@ -133,7 +133,7 @@ public class TileTests {
 		Assert.Equal(population + village.Population, Game.Resource(Resource.populationName));
 		Game.Run(31);
 		int stored = village.StoredCloudPower;
-		Assert.True(stored > 0);
+		Assert.Equal(BuildingReequestsUtilitiy.GetAmountPerInterval(1), stored);   // what the request panel shows
 		Game.Quit();
 
 		Game.Boot(data);
