@@ -5,7 +5,8 @@
  * The callers show the canvas and say what to confirm; the scene wires its confirm button to
  * Confirm and its cancel button to Cancel. Confirm runs the request, Cancel drops it and reopens
  * the cloud menu it came from. A boost costs MiraclePower, as Utilities.FindMiraclePointsNeeded
- * counts it for the action's time left, and is refused when the player has less.
+ * counts it for the action's time left, and is refused when the player has less. A cancel or boost
+ * acts only while the tile still runs the action it was asked about; else Confirm only closes.
  */
 using UnityEngine;
 
@@ -32,12 +33,15 @@ public class ActionConfirmationCanvas : BaseBehaviour {
 	}
 
 	/// <summary>
-	/// Asks to confirm cancelling the action running on tile.
+	/// Asks to confirm cancelling the action running on tile (only that action).
 	/// </summary>
 	public void CancelAction(Transform cloud, Tile tile) {
 		Cloud theCloud = cloud.GetComponent<Cloud>();
+		Action asked = tile.CurrentAction;
 		Ask(delegate () {
-			tile.CancelAction();
+			if (tile.CurrentAction == asked) {
+				tile.CancelAction();
+			}
 			return true;
 		}, delegate () {
 			Singleton<CloudGUI>.Instance.OpenCancelBoostCanvas(theCloud);
@@ -51,7 +55,11 @@ public class ActionConfirmationCanvas : BaseBehaviour {
 	/// </summary>
 	public void BoostAction(Transform cloud, Tile tile, bool growing) {
 		Cloud theCloud = cloud.GetComponent<Cloud>();
+		Action asked = tile.CurrentAction;
 		Ask(delegate () {
+			if (tile.CurrentAction != asked) {
+				return true;
+			}
 			if (tile.CurrentAction == null) {
 				return false;
 			}

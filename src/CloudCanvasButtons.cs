@@ -50,7 +50,8 @@ public class CloudCanvasButtons : BaseBehaviour
     }
     void SetErrorMessage(LanguageManager languageManager)
     {
-        noButtonText.gameObject.GetComponentInChildren<Text>().text = Utilities.GetErrorMessageForTileType(tileActing);
+        if (noButtonText.gameObject.activeSelf)
+            noButtonText.gameObject.GetComponentInChildren<Text>().text = Utilities.GetErrorMessageForTileType(tileActing);
     }
 
     void OnDisable()

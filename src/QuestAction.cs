@@ -119,6 +119,13 @@ public class QuestAction : AIAction {
             }
         }
 
+        Tile tile = FindTile(tileCoords);
+        if (!(tile is GrassTile) && !(tile is VillageTile)) {
+            // The tile changed on the way and can no longer take a hut.
+            this.ai.CancelAndDoRandom();
+            return;
+        }
+
         isEnabled = true;
 
         ai.transform.localRotation = Quaternion.Euler(Vector3.zero);
@@ -128,7 +135,7 @@ public class QuestAction : AIAction {
     }
 
     private void OnLightningTileFinished(Action action) {
-        if (action.Name.StartsWith("Lightning")) {
+        if (action.Name.StartsWith("Lightning") || !Tile) {
             this.ai.CancelAndDoRandom();
         }
     }

@@ -83,4 +83,20 @@ public class ConfirmationTests {
 		Assert.Equal(0, Game.Resource(Resource.miraclePowerName));
 		Assert.Empty(Game.Exceptions);
 	}
+
+	[Fact]
+	public void ACancelConfirmedAfterItsActionEndedOnlyCloses() {
+		TestGame.Boot();
+		ResourceTile field = (ResourceTile)StartAction(3, 1, "RainField");
+		Assert.True(Game.PressButton("CancelBoostCanvas/StopButton"));
+		Game.Run(30);
+		Assert.True(ConfirmationOpen);
+		Assert.Equal("HarvestField", field.CurrentAction.Name);   // the rain has ended
+		Assert.True(Game.PressButton(Confirm));
+		Assert.False(ConfirmationOpen);
+		Assert.Equal("HarvestField", field.CurrentAction.Name);
+		Game.Run(20);
+		Assert.Equal(ResourceTileStage.Mature, field.Stage);
+		Assert.Empty(Game.Exceptions);
+	}
 }

@@ -55,6 +55,7 @@ public class MenuTests {
 	[Fact]
 	public void OptionsChangeVolumeAndLanguageAndSaveThem() {
 		string data = TestGame.Boot();
+		Game.DragCloud("0", 1, 2);   // its action canvas listens for the language too
 		Assert.True(Game.PressButton("OptionsButton"));
 		Assert.True(Game.MoveSlider("SoundSlider", 0.25f));
 		Assert.True(Game.MoveSlider("MusicSlider", 0.5f));

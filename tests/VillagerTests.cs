@@ -119,6 +119,31 @@ public class VillagerTests {
 	}
 
 	[Fact]
+	public void AQuestVillagerLeavesGrassThatBecameAField() {
+		Boot(true);
+		Action grass = ActionManager.Instance.ActionByName["Grass"], toField = ActionManager.Instance.ActionByName["GrassToField"];
+		// Waiting at the base grass 2/2.
+		AI waiter = null;
+		Assert.True(Until(() => (waiter = Villagers.Find(v => QuestOn(v, 2, 2))) != null, 30));
+		Game.Tile(2, 2).CurrentAction = toField;
+		Game.Tile(2, 2).BoostAction();
+		Game.Step();
+		Assert.IsType<FieldTile>(Game.Tile(2, 2));
+		Assert.False(waiter.CurrentAction is QuestAction);
+		// On the way to new grass 0/2.
+		Game.Tile(0, 2).CurrentAction = grass;
+		Game.Tile(0, 2).BoostAction();
+		Assert.True(Until(() => Villagers.Exists(v => v.CurrentAction is MoveToAction && Vector3.Distance(((MoveToAction)v.CurrentAction).targetPosition, Beside(0, 2)) < 0.01f), 10));
+		Game.Tile(0, 2).CurrentAction = toField;
+		Game.Tile(0, 2).BoostAction();
+		Game.Run(20);
+		Assert.True(Villagers.TrueForAll(v => !(v.CurrentAction is QuestAction)));
+		Game.TapTile(2, 2);
+		Game.TapTile(0, 2);
+		Assert.Empty(Game.Exceptions);
+	}
+
+	[Fact]
 	public void VillagersHarvest() {
 		Boot();
 		Game.DragCloud("0", 3, 1);
