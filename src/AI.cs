@@ -49,6 +49,11 @@ public class AI : BaseBehaviour
     /// </summary>
     public void OnActionDone(object sender, DoneEventArgs e)
     {
+        // An action that SetAction interrupts is no longer current when its Done arrives here, and
+        // the action SetAction starts takes its place.
+        if (sender != CurrentAction)
+            return;
+
         CurrentAction = null;
         ResetAnimatorVariables();
 
@@ -86,14 +91,16 @@ public class AI : BaseBehaviour
     {
         if (CurrentAction != null)
         {
-            // Clearing before the interrupt means the interrupted action's Done callback into
-            // OnActionDone finds nothing queued to start.
+            // The queue is cleared and CurrentAction nulled before the interrupt, so the
+            // interrupted action's Done callback into OnActionDone starts nothing.
+            AIAction interrupted = CurrentAction;
+            CurrentAction = null;
             actionQueue.Clear();
-            CurrentAction.Interrupt();
+            interrupted.Interrupt();
 
-            if (CurrentAction.oneTime)
+            if (interrupted.oneTime)
             {
-                CurrentAction.Done -= OnActionDone;
+                interrupted.Done -= OnActionDone;
             }
         }
 
@@ -122,15 +129,15 @@ public class AI : BaseBehaviour
             chanceSum += i;
 
         // With weights 3, 2 and 2 the sum is 7 and random is 0 to 6. Running totals are 3, 5 and
-        // 7, so 0 to 3 picks the first entry, 4 or 5 the second and 6 the third. With no actions
-        // the sum is 0 and the result is null.
+        // 7, so 0 to 2 picks the first entry, 3 or 4 the second and 5 or 6 the third. With no
+        // actions the sum is 0 and the result is null.
         int random = Random.Range(0, chanceSum);
         int effectiveChance = 0;
 
         foreach (KeyValuePair<AIAction, int> action in actions)
         {
             effectiveChance += action.Value;
-            if (random <= effectiveChance)
+            if (random < effectiveChance)
                 return action.Key;
 
         }

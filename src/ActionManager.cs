@@ -41,6 +41,10 @@ public class Action : IXmlStorable<ActionXml>, System.IComparable<Action> {
         }
 
         if (Cost[0].Amount == other.Cost[0].Amount) {
+            if (SpriteOfAction.Equals("Rain") == other.SpriteOfAction.Equals("Rain")) {
+                return 0;
+            }
+
             if (SpriteOfAction.Equals("Rain")) {
                 return -1;
             }
@@ -170,9 +174,9 @@ public class ActionManager : Singleton<ActionManager> {
         // If we have actions which are generic for a certain prerequisite, and actions which are generic for a certain level
         // they should also end up here.
         if (!matchExact) {
-            actionList.AddRange(this.GetActions(Action.AnyType, Action.AnyLevel, availableToPlayer, true, true));
-            actionList.AddRange(this.GetActions(prerequisiteType, Action.AnyLevel, availableToPlayer, true, true));
-            actionList.AddRange(this.GetActions(Action.AnyType, prerequisiteLevel, availableToPlayer, true, true));
+            actionList.AddRange(this.GetActions(Action.AnyType, Action.AnyLevel, availableToPlayer, checkGodlevel, true));
+            actionList.AddRange(this.GetActions(prerequisiteType, Action.AnyLevel, availableToPlayer, checkGodlevel, true));
+            actionList.AddRange(this.GetActions(Action.AnyType, prerequisiteLevel, availableToPlayer, checkGodlevel, true));
         }
 
         return actionList;

@@ -89,6 +89,8 @@ public class MoveRandomAction : AIAction
             return;
 
         // Resets the path state so a reused instance starts clean on its next Trigger.
+        if (path != null)
+            path.Release(this);
         path = null;
         currentWaypoint = 0;
         isEnabled = false;
@@ -115,16 +117,17 @@ public class MoveRandomAction : AIAction
 
     public void OnPathComplete(Path p)
     {
-        // A one-time action that has already finished has dropped its AI, so a path result that
-        // arrives late is ignored.
-        if (ai == null || ai.animator == null)
+        // A one-time action that has already finished has dropped its AI, and an interrupted one
+        // is no longer enabled, so a path result that arrives late is ignored.
+        if (ai == null || ai.animator == null || !isEnabled)
             return;
-        // Claim and Release are paired on both branches, so the path's claim count is left
-        // unchanged.
+        // A path kept for walking stays claimed until it is replaced or OnDone drops it; an
+        // error path is released at once.
         p.Claim(this);
         if (!p.error)
         {
-            p.Release(this);
+            if (path != null)
+                path.Release(this);
             path = p;
             currentWaypoint = 0;
 

@@ -136,7 +136,8 @@ public class Request : BaseBehaviour, IXmlStorable<RequestXml>
     {
         CancelInvoke("UpdateTime");
         TaskStatusChange += OnTaskChange;
-        if (TaskDuration > 0)
+        // A loaded request keeps the deadline it was saved with.
+        if (TaskDuration > 0 && deadline == default(DateTime))
         {
             DateTime now = DateTime.Now;
             now = now.Add(new TimeSpan(0,0,(int)TaskDuration));

@@ -67,9 +67,9 @@ public static class Utilities {
 		int miracleNeeded = FindMiraclePointsNeeded (duration);
 		
 		if (miracleNeeded <= Singleton<ResourceManager>.Instance.GetResource(Resource.miraclePowerName).Amount) {
-			return false;
+			return true;
 		}
-		return true;
+		return false;
 	}
 
 	public static List<Action> FilterActions(List<Action> allActions, Tile target){

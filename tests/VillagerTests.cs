@@ -1,9 +1,10 @@
 /*
  * The villagers: they live (walk to random tiles and arrive there on the ground, dance and idle, each
  * action ending in the next), one walks to new grass and builds a hut when the player accepts its
- * request and comes again to raise the village after a god level, one harvests a field that is
- * ready, and a larger population brings a new villager from the temple. Each test boots the scene
- * built by example/'s own code in a fresh data folder.
+ * request and comes again to raise the village after a god level, one whose grass is changed leaves
+ * it and walks to grass that waits for a free villager, one harvests a field that is ready, and a
+ * larger population brings a new villager from the temple. Each test boots the scene built by
+ * example/'s own code in a fresh data folder.
  */
 using System;
 using System.Collections.Generic;
@@ -140,6 +141,30 @@ public class VillagerTests {
 		Assert.True(Villagers.TrueForAll(v => !(v.CurrentAction is QuestAction)));
 		Game.TapTile(2, 2);
 		Game.TapTile(0, 2);
+		Assert.Empty(Game.Exceptions);
+	}
+
+	[Fact]
+	public void AQuestVillagerSentAwayWalksToTheGrassThatWaitsForOne() {
+		Boot(true);
+		Action grass = ActionManager.Instance.ActionByName["Grass"];
+		AI waiter = null;
+		Assert.True(Until(() => (waiter = Villagers.Find(v => QuestOn(v, 2, 2))) != null, 30));
+		// The other two villagers go to new grass 0/2 and 1/2; grass 3/0 then waits for a villager.
+		foreach (int x in new[] { 0, 1 }) {
+			Game.Tile(x, 2).CurrentAction = grass;
+			Game.Tile(x, 2).BoostAction();
+		}
+		Game.Tile(3, 0).CurrentAction = grass;
+		Game.Tile(3, 0).BoostAction();
+		Game.Step();
+		Assert.True(Villagers.TrueForAll(v => !v.IsIdle()));
+		// The waiter's grass becomes a field: it leaves 2/2 and walks to 3/0.
+		Game.Tile(2, 2).CurrentAction = ActionManager.Instance.ActionByName["GrassToField"];
+		Game.Tile(2, 2).BoostAction();
+		Assert.IsType<MoveToAction>(waiter.CurrentAction);
+		Assert.True(Until(() => QuestOn(waiter, 3, 0), 30));
+		Assert.True(Vector3.Distance(Beside(3, 0), waiter.transform.position) < 0.01f);
 		Assert.Empty(Game.Exceptions);
 	}
 
