@@ -72,6 +72,7 @@ public class DataGathering : Singleton<DataGathering> {
 
 			string path = Application.persistentDataPath + "/" + uploadDate.ToString("dd-MM-yyyy HH-mm-ss") + ".csv";
             
+			List<CSVStructure> uploaded = new List<CSVStructure>(csv);
 			StringBuilder textToUpload = new StringBuilder ();
 			textToUpload.AppendLine (csv[0].ColoumnNames());
 			foreach (CSVStructure s in csv)
@@ -88,7 +89,7 @@ public class DataGathering : Singleton<DataGathering> {
 			
 			if (w.isDone && string.IsNullOrEmpty(w.error)) {
 				DebugLog("Uploading Complete");
-                csv.Clear();
+                csv.RemoveAll(uploaded.Contains);
                 System.IO.File.Delete(path);
 			}
 		}

@@ -38,7 +38,7 @@ public class PreferencesPersistence
         XmlParser.Save<List<PreferenceXml>>(startingPreferences, filename);
       } catch (Exception e) {
         persistence.DebugLogException(e);
-        return preferences;
+        return startingPreferences.Select(xml => new Preference(xml)).ToList();
       }
     }
     try {

@@ -38,7 +38,7 @@ public class ResourcePersistence : PersistenceProvider<List<Resource>>
         XmlParser.Save<List<ResourceXml>>(startingResources, filename);
       } catch (Exception e) {
         persistence.DebugLogException(e);
-        return resources;
+        return startingResources.Select(xml => new Resource(xml)).ToList();
       }
     }
     try {

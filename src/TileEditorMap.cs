@@ -61,6 +61,8 @@ public class TileEditorMap : BaseBehaviour {
 			for(int i = 0; i < tiles.Length; i++) {//de tiles vi har i dag skal beholdes
 				if(i < (columns * rows)){
 					array[i] = tiles[i];
+				}else if(tiles[i] != null) {
+					DestroyImmediate(tiles[i].gameObject);
 				}
 			}
 			tiles = array;

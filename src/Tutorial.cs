@@ -112,7 +112,7 @@ public class Tutorial : BaseBehaviour, IXmlStorable<TutorialXml>
                 return;
             }
 
-            if (currentStep >= 0 && currentStep < steps.Count)
+            if (currentStep >= 0 && currentStep < steps.Count && steps[currentStep].GetTrigger() != null)
             {
                 steps[currentStep].GetTrigger().OnActionStarted(action, tile);
             }
@@ -125,7 +125,7 @@ public class Tutorial : BaseBehaviour, IXmlStorable<TutorialXml>
                 return;
             }
 
-            if (currentStep >= 0 && currentStep < steps.Count)
+            if (currentStep >= 0 && currentStep < steps.Count && steps[currentStep].GetTrigger() != null)
             {
                 steps[currentStep].GetTrigger().OnActionEnded(action, coordinates);
             }
@@ -138,7 +138,7 @@ public class Tutorial : BaseBehaviour, IXmlStorable<TutorialXml>
                 return;
             }
 
-            if (currentStep >= 0 && currentStep < steps.Count)
+            if (currentStep >= 0 && currentStep < steps.Count && steps[currentStep].GetTrigger() != null)
             {
                 steps[currentStep].GetTrigger().OnActionCancelled(action, tile);
             }

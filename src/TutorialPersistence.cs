@@ -36,7 +36,7 @@ public class TutorialPersistence : PersistenceProvider<List<Tutorial>>
         XmlParser.Save<List<TutorialXml>>(startingTutorials, filename);
       } catch (System.Exception e) {
         persistence.DebugLogException(e);
-        return tutorials;
+        return startingTutorials.Select(xml => xml.Create()).ToList();
       }
     }
     

@@ -496,9 +496,9 @@ public class TutorialStep : IXmlStorable<TutorialStepXml>
 		{
 			rewards.Add(reward.Create());
 		}
-		// The xml object's Create picks the trigger subclass matching its own type; the new
-		// trigger is not activated here.
-		SetTrigger(xml.trigger.Create());
+		// The xml object's Create picks the trigger subclass matching its own type (none for a step
+		// saved without one); the new trigger is not activated here.
+		SetTrigger(xml.trigger != null ? xml.trigger.Create() : null);
 	}
 
 	/// <summary>
@@ -516,7 +516,7 @@ public class TutorialStep : IXmlStorable<TutorialStepXml>
 		xml.state = state;
 		xml.actionPrefabName = ActionPrefabName;
 		// Called without xml, so each trigger subclass creates its own matching xml type.
-		xml.trigger = trigger.Save();
+		xml.trigger = trigger != null ? trigger.Save() : null;
 		xml.restrictedActions = restrictedActions;
 		xml.showPreslideDuringAction = showSlideDuringAction;
 

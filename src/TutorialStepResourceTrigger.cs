@@ -40,7 +40,8 @@ public class TutorialStepResourceTrigger : TutorialStepTrigger
 
 	public override void Activate()
 	{
-		// Listen to resource changes
+		// Listen to resource changes, once however often the trigger is activated
+		ResourceManager.Instance.ResourceChanged -= OnResourceChanged;
 		ResourceManager.Instance.ResourceChanged += OnResourceChanged;
 	}
 

@@ -42,8 +42,8 @@ public class TutorialStepReward : IXmlStorable<TutorialStepRewardXml>
 	/// <param name="xml">File to load information from.</param>
 	public void Load(TutorialStepRewardXml xml)
 	{
-		// Always builds a new Resource from the xml, replacing any previous one.
-		resource = new Resource(xml.resourceXml);
+		// Builds a new Resource from the xml, replacing any previous one; none if the xml has none.
+		resource = xml.resourceXml != null ? new Resource(xml.resourceXml) : null;
 	}
 
 	/// <summary>
@@ -58,7 +58,7 @@ public class TutorialStepReward : IXmlStorable<TutorialStepRewardXml>
 			xml = new TutorialStepRewardXml();
 		}
 
-		xml.resourceXml = resource.Save();
+		xml.resourceXml = resource != null ? resource.Save() : null;
 
 		return xml;
 	}

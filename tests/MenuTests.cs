@@ -1,5 +1,6 @@
 /*
- * Jobs 19-21, 23, 26, 27: the rain tutorial, the options menu, the shop's cloud, the Fabric events,
+ * Jobs 19-21, 23, 26, 27: the rain tutorial, a tutorial step with no trigger and a reward with no
+ * resource saved and loaded again, the options menu, the shop's cloud, the Fabric events,
  * the components a scene attaches and the tile editor's Clear. Each test boots the scene built by
  * example/'s own code in a fresh data folder.
  */
@@ -49,6 +50,33 @@ public class MenuTests {
 		Assert.Equal(power - 5 + 10, Game.Resource(Resource.cloudPowerName));   // rain costs 5, the step gives 10 once
 		Assert.Equal(TutorialStage.Completed, tutorial.Stage);
 		Assert.Equal(1, finished);
+		Assert.Empty(Game.Exceptions);
+	}
+
+	[Fact]
+	public void AStepWithoutTriggerAndARewardWithoutResourceAreSavedAndLoaded() {
+		string data = TestGame.Boot(tutorialDone: true);
+		Game.DragCloud("0", 1, 2);
+		Assert.True(Game.PressAction("Rain"));
+		Tutorial built = new GameObject("Built").AddComponent<Tutorial>();
+		List<TutorialStepReward> rewards = new List<TutorialStepReward> { new TutorialStepReward(), new TutorialStepReward(new Resource { Name = Resource.cloudPowerName, Amount = 10 }) };
+		List<TutorialInfoSlide> slides = new List<TutorialInfoSlide> { new TutorialInfoSlide("TutorialRainStart", "UI_04/Cloud") };
+		built.Initialize(new TutorialTimeTrigger(0), new List<TutorialStep> { new TutorialStep(slides, new List<TutorialInfoSlide>(), rewards, null, null) });
+		Game.Run(11);   // the rain ends while the step shows its slide
+		Assert.IsType<GrassTile>(Game.Tile(1, 2));
+		Assert.Equal("Drag a cloud onto bare ground and press the rain button.", SpeechText);
+		Game.Quit();
+		Assert.Empty(Game.Exceptions);
+
+		Game.Boot(data);
+		Game.Run(1);
+		Assert.Equal("Drag a cloud onto bare ground and press the rain button.", SpeechText);
+		int power = Game.Resource(Resource.cloudPowerName);
+		Assert.True(Game.PressSpeech());   // no trigger: straight past the step
+		Game.Run(1);
+		Assert.Null(SpeechText);
+		Assert.Equal(power + 10, Game.Resource(Resource.cloudPowerName));
+		Assert.Equal(TutorialStage.Completed, Assert.Single(TutorialController.Instance.Tutorials).Stage);
 		Assert.Empty(Game.Exceptions);
 	}
 

@@ -1,8 +1,9 @@
 /*
  * Play statistics (issue 8): a game started with http_proxy pointing at the stand-in stats server
  * (stubs/StatsServer) uploads DataGathering's CSV there after the rain input (example/rain.txt)
- * finished its action, and empties its list; with the server stopped the game goes on and keeps
- * its rows. WWW reads http_proxy at each request, so the test sets it in its own process.
+ * finished its action, and empties its list of the rows it sent, keeping a row gathered while the
+ * request was on its way; with the server stopped the game goes on and keeps its rows. WWW reads
+ * http_proxy at each request, so the test sets it in its own process.
  */
 using System;
 using System.Collections.Generic;
@@ -56,6 +57,27 @@ public class StatsTests {
 			string[] lines = File.ReadAllLines(Assert.Single(files));
 			Assert.Equal("Event Name, Type, Value, Time stamp", lines[0]);
 			Assert.StartsWith(Row, Assert.Single(lines.Skip(1)));
+			Assert.Empty(Game.Exceptions);
+		} finally {
+			server.Stop();
+			Environment.SetEnvironmentVariable("http_proxy", proxy);
+		}
+	}
+
+	[Fact]
+	public void ARowGatheredDuringTheUploadIsKeptForTheNext() {
+		StatsServer.Server server = new StatsServer.Server();
+		server.Start(0, Temp("uploads"));
+		try {
+			string data = PlayRain(server);
+			DataGathering.Instance.GatherData("OnTileActionFinished", "Tile Position", "(8; 0; 4)");
+			for (int i = 0; !TestGame.Log(data).Contains("Uploading Complete") && i < 1000; i++) {
+				Thread.Sleep(10);
+				Game.Step(0.01f);
+			}
+			Assert.StartsWith("OnTileActionFinished, Tile Position, (8; 0; 4), ", Assert.Single(Rows).ToString());
+			string[] files = Directory.GetFiles(server.Folder, "*.csv", SearchOption.AllDirectories);
+			Assert.StartsWith(Row, Assert.Single(File.ReadAllLines(Assert.Single(files)).Skip(1)));
 			Assert.Empty(Game.Exceptions);
 		} finally {
 			server.Stop();
