@@ -203,7 +203,7 @@ public class Cloud : BaseBehaviour, IXmlStorable<CloudXml> {
 		if (currentResourceTile != null) {
 			currentResourceTile.CloseFeedbackCanvas();
 			currentResourceTile.HasCloudAbove = null;
-			currentResourceTile = resTile;
+			currentResourceTile = null;
 		}
 	}
 	//action based on manager metods

@@ -80,6 +80,11 @@ public class CloudCanvasButtons : BaseBehaviour
 
         actionsToDisplay = Singleton<ActionManager>.Instance.GetActions(tileActing.GetType().Name, tileActing.Level, true, true, false);
         buttonsPosition = CalculateButtonPositions(actionsToDisplay.Count);
+        noButtonText.gameObject.SetActive(actionsToDisplay.Count == 0);
+        if (actionsToDisplay.Count == 0)
+        {
+            noButtonText.gameObject.GetComponentInChildren<Text>().text = Utilities.GetErrorMessageForTileType(tileActing);
+        }
 
         for (int i = 0; i < actionsToDisplay.Count; i++)
         {
@@ -103,6 +108,10 @@ public class CloudCanvasButtons : BaseBehaviour
         cloud = theCloud;
 
         int numberOfActions = displayedActions.Count;
+        if (tileActing != null && tileActing.GetComponent<DryingTile>() != null)
+        {
+            tileActing.GetComponent<DryingTile>().DryingFinished -= OnDryingFinished;
+        }
         tileActing = targetTile;
 
         /*

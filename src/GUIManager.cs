@@ -159,7 +159,7 @@ public class GUIManager : Singleton<GUIManager>
         {
             language = new Preference(Preference.languageName, 1, true);
         }
-        else if (currentLanguage == "en")
+        else
         {
             language = new Preference(Preference.languageName, 0, true);
         }

@@ -74,6 +74,8 @@ public class OptionsMenu : Singleton<OptionsMenu> {
 			InputController.UIOpen = true;
 			effectSlider = optionsMenu.transform.Find("SoundSlider").GetComponent<Slider>();
 			musicSlider = optionsMenu.transform.Find("MusicSlider").GetComponent<Slider>();
+			effectSlider.onValueChanged.RemoveListener(OnEffectSliderChange);
+			musicSlider.onValueChanged.RemoveListener(OnMusicSliderChange);
 			effectSlider.onValueChanged.AddListener(OnEffectSliderChange);
 			musicSlider.onValueChanged.AddListener(OnMusicSliderChange);
 			effectSlider.value = (GUIManager.Instance.effectVolume);

@@ -25,9 +25,9 @@ public class TileController : Singleton<TileController> {
         }
         set
         {
-            if (value == null && this.selectedTile != null && TileSelected != null)
+            if (value == null && this.selectedTile != null && TileDeselected != null)
             {
-                this.TileSelected(this.selectedTile);
+                this.TileDeselected(this.selectedTile);
             }
             this.selectedTile = value;
 

@@ -82,7 +82,7 @@ public class ShopMenu : Singleton<ShopMenu> {
 		int y = Screen.height / 5;
 		
 		Ray ray = Camera.main.ScreenPointToRay(new Vector3(x, y));
-		Plane plane = new Plane(Vector3.up, Cloud.GetComponent<Cloud>().cloudHeight);
+		Plane plane = new Plane(Vector3.up, -Cloud.GetComponent<Cloud>().cloudHeight);
 		float distance;
 		
 		if(plane.Raycast(ray, out distance)) {

@@ -1,7 +1,7 @@
 /*
- * Jobs 19-21, 23, 26, 27: the rain tutorial, the options menu, the shop's cloud, the Fabric events,
- * the components a scene attaches and the tile editor's Clear. Each test boots the scene built by
- * example/'s own code in a fresh data folder.
+ * Jobs 19-21, 23, 26, 27: the rain tutorial, the options menu (also over saved preferences that
+ * have no language), the shop's cloud, the Fabric events, the components a scene attaches and the
+ * tile editor's Clear. Each test boots the scene built by example/'s own code in a fresh data folder.
  */
 using System;
 using System.Collections.Generic;
@@ -75,6 +75,21 @@ public class MenuTests {
 		Assert.Equal(0.5f, GUIManager.Instance.musicVolume);
 		Assert.Equal("da", GUIManager.Instance.currentLanguage);
 		Assert.Equal("RULLETEKSTER", Option<Text>("CreditsButton/Text").text);
+		Assert.Empty(Game.Exceptions);
+	}
+
+	[Fact]
+	public void OptionsSaveTheLanguageShownWhenTheSavedPreferencesHaveNone() {
+		string data = TestGame.NewFolder();
+		File.WriteAllText(Path.Combine(data, "preferences.xml"), "<ArrayOfPreferenceXml>"
+			+ "<PreferenceXml><name>soundVolume</name><active>true</active><volume>0.25</volume></PreferenceXml>"
+			+ "<PreferenceXml><name>musicVolume</name><active>true</active><volume>1</volume></PreferenceXml></ArrayOfPreferenceXml>");
+		TestGame.Boot(data);
+		Assert.True(Game.PressButton("OptionsButton"));
+		Assert.True(Game.PressButton("CloseOptions"));
+		string saved = File.ReadAllText(Path.Combine(data, "preferences.xml"));
+		Assert.Contains("<volume>0.25</volume>", saved);
+		Assert.Contains("<name>currentLanguage</name>", saved);
 		Assert.Empty(Game.Exceptions);
 	}
 

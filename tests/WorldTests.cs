@@ -1,7 +1,9 @@
 /*
  * The world around the player's touches: time passed since the last save is simulated at load,
- * a dragged cloud ends over its tile and takes in what it passes over, stock is collected by a tap
- * or a drag, XP raises the god level, the HUD and the stockpile show the resources, and the camera
+ * a dragged cloud ends over its tile and takes in what it passes over, a cloud over a resource tile
+ * another cloud hovers over leaves it to that cloud, a cloud canvas reopened on another tile keeps
+ * that tile's buttons when the first tile dries, stock is collected by a tap or a drag, XP raises the
+ * god level, the HUD and the stockpile show the resources (a tap elsewhere deselects it), and the camera
  * zooms, follows a cloud and lerps to the stockpile. Each test boots the scene built by example/'s
  * own code in a fresh data folder and plays through example's Game API.
  */
@@ -76,6 +78,39 @@ public class WorldTests {
 	}
 
 	[Fact]
+	public void ACloudOverAnotherCloudsResourceTileLeavesItToThatCloud() {
+		TestGame.Boot();
+		Transform first = Game.Clouds[0];
+		Game.DragCloud("0", 3, 1);
+		Game.DragCloud("1", 3, 2);   // the second cloud hovers over the stone
+		Game.DragCloud("1", 3, 1);   // and then over the field the first one hovers over
+		for (int i = 0; i < 5; i++) {
+			Game.Step();
+			Assert.Equal(first, Resources(3, 1).HasCloudAbove);
+		}
+		Assert.Null(Resources(3, 2).HasCloudAbove);
+		Assert.Empty(Game.Exceptions);
+	}
+
+	[Fact]
+	public void ACloudCanvasReopenedOnAnotherTileKeepsItsButtonsWhenTheFirstTileDries() {
+		TestGame.Boot(tutorialDone: true);
+		Start(4, 3, "RainDry");
+		Game.Run(16);
+		Start(4, 3, "Grass");
+		Game.Run(11);
+		Assert.IsType<GrassTile>(Game.Tile(4, 3));
+		Game.DragCloud("0", 4, 3);   // the canvas shows the grass's actions
+		Game.DragCloud("0", 1, 2);   // and then the ground's
+		Game.Run(1000, 5);           // the grass dries to ground
+		Assert.IsType<GroundTile>(Game.Tile(4, 3));
+		Assert.True(Game.PressAction("Grass"));
+		Assert.Equal("Grass", Game.Tile(1, 2).CurrentAction.Name);
+		Assert.Null(Game.Tile(4, 3).CurrentAction);
+		Assert.Empty(Game.Exceptions);
+	}
+
+	[Fact]
 	public void StockIsCollectedByATapOrADrag() {
 		TestGame.Boot();
 		Start(3, 1, "RainField");
@@ -134,6 +169,8 @@ public class WorldTests {
 		Game.Run(2);
 		Assert.True(stockpile.Find("Pile_grain").gameObject.activeSelf);
 
+		Tile deselected = null;
+		TileController.Instance.TileDeselected += tile => deselected = tile;
 		Game.TapTile(2, 0);
 		Assert.True(stockpile.Find("InfoCanvas").gameObject.activeSelf);
 		Assert.Equal(Game.Resource(Resource.wheatName).ToString(), Text(stockpile, "InfoCanvas/wheat/Amount"));
@@ -141,6 +178,7 @@ public class WorldTests {
 		Assert.NotEqual("StockpileLabelGrain", Text(stockpile, "InfoCanvas/wheat/Label"));
 		Game.TapTile(0, 2);
 		Assert.False(stockpile.Find("InfoCanvas").gameObject.activeSelf);
+		Assert.Equal(Game.Tile(2, 0), deselected);
 		Assert.Empty(Game.Exceptions);
 	}
 
