@@ -193,6 +193,7 @@ public abstract class DryingTile : Tile {
         if (GetType().Name.Equals(degenerateTileType))
         {
             Level = degenerateTileLevel;
+            Dryness = 0;
             newTile = gameObject;
         }
         else
@@ -224,8 +225,8 @@ public abstract class DryingTile : Tile {
     /// that the drying process is advanced. <see cref="Tile.CancelAction"/>
     /// </summary>
     public override void CancelAction() {
-        AdvanceTime(TimeManager.deltaTime);
         base.CancelAction();
+        AdvanceTime(TimeManager.deltaTime);
     }
     /// <summary>
     /// Sneak a neat trick, if an action is finshed whenever we boost it, it still has the chance

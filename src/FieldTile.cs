@@ -18,6 +18,5 @@ public class FieldTile : ResourceTile {
         base.RotateModel(rotation);
         transform.Find("FieldGrown0").transform.Rotate(Vector3.up, 90*rotation);
         transform.Find("FieldGrowing0").transform.Rotate(Vector3.up, 90*rotation);
-        transform.Find("FieldGrowing0").transform.Rotate(Vector3.up, 90*rotation);
     }
 }

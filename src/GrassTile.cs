@@ -7,10 +7,19 @@ using UnityEngine;
 public class GrassTile : DryingTile {
 
 	[SerializeField] private GameObject construction;
+	private ActionManager actionManager;
 
     protected override void Awake(){
         base.Awake();
-        Singleton<ActionManager>.Instance.ActionStarted += ConstructHut;
+        actionManager = Singleton<ActionManager>.Instance;
+        actionManager.ActionStarted += ConstructHut;
+    }
+
+    protected override void OnDestroy(){
+        base.OnDestroy();
+        if (actionManager != null) {
+            actionManager.ActionStarted -= ConstructHut;
+        }
     }
 
     private void ConstructHut(Action ac, Tile tile){

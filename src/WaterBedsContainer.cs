@@ -134,7 +134,7 @@ using System;
             // With all four orthogonal neighbours, the number of filled diagonals decides. 0 gives
             // waterBed7. 1 gives waterBed8 at 180° from that diagonal. 2 gives waterBed13 if they
             // are opposite, else waterBed11 turned from their shared orthogonal. 3 gives waterBed5
-            // turned from the middle diagonal. 4 gives null, so no bed shows.
+            // turned from the middle diagonal. 4 gives waterBed12.
             if (diagPos.Count <= 0)
             {
                 WaterBed = waterBed7;
@@ -166,7 +166,7 @@ using System;
             }
             else if (diagPos.Count <= 4)
             {
-                WaterBed = null;
+                WaterBed = waterBed12;
             }
 
             return WaterBed;

@@ -73,6 +73,14 @@ public class WaterTile : DryingTile, IWateringTile {
 		this.formation.tiles.Add (this);
 	}
 
+	public override void Load (TileXml xml) {
+		base.Load (xml);
+		// A loaded watering action is counted as the setter counts a new one.
+		if (this.CurrentAction != null && this.CurrentAction.Watering) {
+			this.Formation.TilesBeingWatered += 1;
+		}
+	}
+
 	protected override void Start () {
 		base.Start ();
 		this.UpdateMaterial ();
@@ -143,9 +151,8 @@ public class WaterTile : DryingTile, IWateringTile {
 			this.Formation.TilesBeingWatered -= 1;
 		}
 
-		// Advances time by one tick and clears IsWatered before the base cancel, with the watering
-		// counter already lowered.
-		this.AdvanceTime (TimeManager.deltaTime);
+		// Clears IsWatered before the base cancel, which then advances time by one tick, with the
+		// watering counter already lowered.
 		this.IsWatered = false;
 
 		base.CancelAction ();
@@ -265,15 +272,17 @@ public class WaterTile : DryingTile, IWateringTile {
 
 	// Merges this tile's formation with the formation of the given tile.
 	protected void MergeFormationWith (WaterTile waterTile) {
-		// The absorbed tiles are added first, then the oasis flags are ORed, then each absorbed
-		// tile gets the merged formation through the setter. The loop keeps enumerating the old
-		// set, so reassigning waterTile itself partway through does not change what it visits.
+		// The absorbed tiles are added first, then the oasis flags are ORed and the watering
+		// counts added, then each absorbed tile gets the merged formation through the setter. The
+		// loop keeps enumerating the old set, so reassigning waterTile itself partway through does
+		// not change what it visits.
 		foreach (WaterTile tile in waterTile.Formation.tiles) {
 			this.Formation.tiles.Add (tile);
 		}
 
 		this.Formation.IsConnectedToOasis = this.Formation.IsConnectedToOasis
 			|| waterTile.Formation.IsConnectedToOasis;
+		this.Formation.TilesBeingWatered += waterTile.Formation.TilesBeingWatered;
 
 		foreach (WaterTile tile in waterTile.Formation.tiles) {
 			tile.Formation = this.Formation;
@@ -327,8 +336,8 @@ public class WaterTile : DryingTile, IWateringTile {
             // handled afterwards.
             if (!connectedToOasis)
             {
+                processed.RemoveWhere(waterTile => connectedTiles.Contains(waterTile) && !sameTypeConnected.Contains(waterTile));
                 connectedTiles = sameTypeConnected;
-                processed.RemoveWhere(waterTile => !sameTypeConnected.Contains(waterTile));
             }
 
 			waterTileFormation.tiles = connectedTiles;
@@ -344,8 +353,11 @@ public class WaterTile : DryingTile, IWateringTile {
 					connectedTile.UpdateNeighboursWatered ();
 				}
 
-				// Assign new water tile formation.
+				// Assign new water tile formation, which counts the watering actions of its tiles.
 				connectedTile.Formation = waterTileFormation;
+				if (connectedTile.CurrentAction != null && connectedTile.CurrentAction.Watering) {
+					waterTileFormation.TilesBeingWatered += 1;
+				}
 			}
 
 			if (Debug.isDebugBuild) {
@@ -382,7 +394,8 @@ public class WaterTile : DryingTile, IWateringTile {
 		processedTiles.Add (this);
 		connected.Add (this);
         // Becomes null once the chain crosses a change of water state and stays null deeper, so
-        // tiles beyond that change count as connected but never as the same type.
+        // tiles beyond that change count as connected, and as the same type only when a chain of
+        // their own state reaches them too.
         if(sameTypeConnected != null) sameTypeConnected.Add (this);
 
 		// Go trough all neighbours:
@@ -406,8 +419,11 @@ public class WaterTile : DryingTile, IWateringTile {
 			
 			WaterTile waterTile = neighbour as WaterTile;
 			// processedTiles marks tiles visited in this fill and also tiles claimed by earlier
-			// fills in the same rebuild.
-			if (waterTile == null || processedTiles.Contains (waterTile)) {
+			// fills in the same rebuild. A tile of this fill first reached across a change of water
+			// state is entered again from a tile of its own state, so that it joins the same type.
+			bool rejoins = sameTypeConnected != null && connected.Contains (waterTile)
+				&& !sameTypeConnected.Contains (waterTile) && this.IsWatering () == waterTile.IsWatering ();
+			if (waterTile == null || processedTiles.Contains (waterTile) && !rejoins) {
 				continue;
 			}
             bool sameType;

@@ -1,7 +1,10 @@
 /*
  * Nature and the temple: a resource tile rained on grows, is harvested and ends Mature with stock
  * that a tap collects; a grass tile away from water dries and degenerates to ground while the water
- * by the oasis stays full; lightning confirmed on one obstacle clears its whole group while the
+ * by the oasis stays full; a tile that dries into its own type starts drying anew; water with water
+ * all around shows the full bed; a rained bed joins the water around it in one formation, and rain
+ * on beds blocks drying until it ends, through a load, a merge and a rebuild of formations (saved
+ * islands with water tiles); lightning confirmed on one obstacle clears its whole group while the
  * cloud shows it is busy; after the tutorial a villager walks to the temple with a prayer request
  * that the player accepts for its reward. Each test boots the scene built by example/'s own code in
  * a fresh data folder and plays through the cloud's and the GUI's own buttons.
@@ -10,6 +13,8 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Xml.Linq;
 using Example;
 using UnityEngine;
 using UnityEngine.UI;
@@ -20,6 +25,36 @@ public class NatureTests {
 	static void CloudAction(int x, int y, string name) {
 		Game.DragCloud("0", x, y);
 		Assert.True(Game.PressAction(name));
+	}
+
+	/// <summary>A data folder (tutorial done) whose saved island is the starting one with drying
+	/// tiles, "x/y Type level" or "x/y Type level action seconds" (a running action), in place of
+	/// the tiles there or on islands added beside it.</summary>
+	static string IslandWith(params string[] tiles) {
+		string data = TestGame.NewFolder(tutorialDone: true);
+		XDocument save = XDocument.Load(Path.Combine(Host.ResourcesFolder, "XML/BaseIsland/tiles.xml"));
+		foreach (string[] t in tiles.Select(spec => spec.Split('/', ' '))) {
+			XElement tile = new XElement("DryingTile", new XElement("parentName", t[0]), new XElement("name", t[1]),
+				new XElement("type", t[2]), new XElement("level", t[3]), new XElement("rotation", 0),
+				new XElement("position", new XElement("x", 4 * int.Parse(t[0])), new XElement("y", 0), new XElement("z", 4 * int.Parse(t[1]))),
+				t.Length > 4 ? new XElement("currentAction", t[4]) : null,
+				new XElement("timeSinceActionStart", t.Length > 4 ? t[5] : "0"), new XElement("dryness", 0));
+			XElement old = save.Descendants("Tiles").Elements().FirstOrDefault(e => (string)e.Element("parentName") == t[0] && (string)e.Element("name") == t[1]);
+			XElement island = save.Descendants("Tiles").FirstOrDefault(e => (string)e.Elements().First().Element("parentName") == t[0]);
+			if (old != null) {
+				old.ReplaceWith(tile);
+			} else if (island != null) {
+				island.Add(tile);
+			} else {
+				save.Root.Add(new XElement("TilesXml", new XElement("Tiles", tile)));
+			}
+		}
+		save.Save(Path.Combine(data, "tiles.xml"));
+		return data;
+	}
+
+	static string[] Coordinates(WaterTileFormation formation) {
+		return formation.tiles.Select(t => t.GetCoordinates()).OrderBy(c => c).ToArray();
 	}
 
 	[Fact]
@@ -84,6 +119,63 @@ public class NatureTests {
 		Assert.Equal(0, Assert.IsType<GrassTile>(Game.Tile(2, 2)).Dryness);
 		Assert.True(Game.Tile(0, 3).transform.Find("Stones").gameObject.activeSelf);
 		Assert.True(Game.Tile(3, 3).transform.Find("Cacti").gameObject.activeSelf);
+		Assert.Empty(Game.Exceptions);
+	}
+
+	[Fact]
+	public void TileThatDriesIntoItsOwnTypeStartsDryingAnew() {
+		TestGame.Boot(IslandWith("4/3 GrassTile 1"));   // desert next to it, no water
+		GrassTile grass = Assert.IsType<GrassTile>(Game.Tile(4, 3));
+		// A prefab that degenerates into its own type and level (no prefab of the start does).
+		typeof(DryingTile).GetField("degenerateTileType", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(grass, "GrassTile");
+		typeof(DryingTile).GetField("degenerateTileLevel", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(grass, 1);
+		int finished = 0;
+		grass.DryingFinished += tile => finished++;
+		Game.Run(1020, 5);
+		Assert.Same(grass, Game.Tile(4, 3));
+		Assert.Equal(1, finished);
+		Assert.InRange(grass.Dryness, 0, 10);
+		Assert.Empty(Game.Exceptions);
+	}
+
+	[Fact]
+	public void WaterWithWaterAllAroundShowsTheFullBed() {
+		// A lake of nine on islands beside the starting one: its middle, 6/1, has water on all sides.
+		TestGame.Boot(IslandWith(Enumerable.Range(0, 9).Select(i => (5 + i / 3) + "/" + (i % 3) + " WaterTile 1").ToArray()));
+		Transform bed = Assert.Single(Game.Tile(6, 1).transform.Find("WaterBedsContainer").Cast<Transform>(), b => b.gameObject.activeSelf);
+		Assert.Equal("waterBed12", bed.name);
+		Assert.Empty(Game.Exceptions);
+	}
+
+	[Fact]
+	public void RainedBedJoinsTheWaterAroundItInOneFormation() {
+		// 3/3 and 4/3 hold water over the dry beds 3/2 and 4/2; rain fills 4/2.
+		TestGame.Boot(IslandWith("3/2 WaterTile 0", "3/3 WaterTile 1", "4/2 WaterTile 0", "4/3 WaterTile 1"));
+		CloudAction(4, 2, "RainWater");
+		Game.Run(11);
+		WaterTile rained = Assert.IsType<WaterTile>(Game.Tile(4, 2));
+		Assert.Equal(1, rained.Level);
+		Assert.Equal(new[] { "3/3", "4/2", "4/3" }, Coordinates(rained.Formation));
+		Assert.Equal(new[] { "3/2" }, Coordinates(((WaterTile)Game.Tile(3, 2)).Formation));
+		Assert.Empty(Game.Exceptions);
+	}
+
+	[Fact]
+	public void RainOnBedsBlocksDryingUntilItEndsAcrossLoadAndRebuild() {
+		// Saved while rain fell on the dry beds 3/2 (5 s left) and 4/2 (9.5 s left).
+		TestGame.Boot(IslandWith("3/2 WaterTile 0 RainWater 5", "3/3 WaterTile 1", "4/2 WaterTile 0 RainWater 0.5", "4/3 WaterTile 1"));
+		WaterTile first = (WaterTile)Game.Tile(3, 2), second = (WaterTile)Game.Tile(4, 2);
+		Assert.Equal(4, first.Formation.tiles.Count);   // loaded and merged into one formation
+		Assert.Equal(2, first.Formation.TilesBeingWatered);
+		Game.Run(5);
+		Assert.Equal(1, first.Level);                  // rebuilt: the bed still rained on is apart
+		Assert.Equal(new[] { "4/2" }, Coordinates(second.Formation));
+		Assert.Equal(1, second.Formation.TilesBeingWatered);
+		Assert.Equal(0, first.Formation.TilesBeingWatered);
+		Game.Run(5);
+		Assert.Equal(1, second.Level);
+		Assert.Same(first.Formation, second.Formation);
+		Assert.Equal(0, second.Formation.TilesBeingWatered);
 		Assert.Empty(Game.Exceptions);
 	}
 

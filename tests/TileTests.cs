@@ -1,13 +1,16 @@
 /*
  * The tile family: an action runs to its result (cost paid, reward given, tile replaced and
  * relinked), a cancelled action has no result, a saved island loads back with its running action,
- * water keeps a neighbour from drying, and a village's stored cloud power is collected. Each test
- * boots the scene built by example/'s own code in a fresh data folder.
+ * a turned field loads with each of its models turned once, water keeps a neighbour from drying,
+ * and a village's stored cloud power is collected. Each test boots the scene built by example/'s
+ * own code in a fresh data folder.
  */
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Text.RegularExpressions;
 using Example;
+using UnityEngine;
 using Xunit;
 
 public class TileTests {
@@ -99,6 +102,18 @@ public class TileTests {
 		Assert.InRange(ground.TimeSinceActionStart, 2.5f, grass.Duration);
 		Game.Run(grass.Duration - 2);
 		Assert.IsType<GrassTile>(Game.Tile(0, 2));
+		Assert.Empty(Game.Exceptions);
+	}
+
+	[Fact]
+	public void TurnedFieldLoadsWithEachModelTurnedOnce() {
+		string data = TestGame.NewFolder();
+		string island = File.ReadAllText(Path.Combine(Host.ResourcesFolder, "XML/BaseIsland/tiles.xml"));
+		File.WriteAllText(Path.Combine(data, "tiles.xml"), Regex.Replace(island, @"(<type>FieldTile</type>\s*<level>1</level>\s*<rotation>)0", "${1}1"));
+		TestGame.Boot(data);
+		Transform field = Assert.IsType<FieldTile>(Game.Tile(3, 1)).transform;
+		Assert.Equal(90, field.Find("FieldGrown0").localRotation.eulerAngles.y, 0.01f);
+		Assert.Equal(90, field.Find("FieldGrowing0").localRotation.eulerAngles.y, 0.01f);
 		Assert.Empty(Game.Exceptions);
 	}
 
