@@ -33,9 +33,9 @@ public class Attractor : MonoBehaviour
         start = transform.position;
         destination = targetCanvas.position;
 
-        StartCoroutine(LerpToTarget());
         // the amount of resource given
         this.amount = Amount;
+        StartCoroutine(LerpToTarget());
     }
 
     public void initialize(Vector3 origin, Transform target, int amount)
@@ -48,8 +48,8 @@ public class Attractor : MonoBehaviour
         start = transform.position;
         destination = target.position;
 
-        StartCoroutine(LerpToTarget());
         this.amount = amount;
+        StartCoroutine(LerpToTarget());
         transform.localScale = Vector3.one;
     }
 

@@ -290,7 +290,6 @@ public class AudioManager : Singleton<AudioManager>
         else if (cloudType == CloudType.Lightning)
         {
             PlayThunderLoop(cloud);
-            isLightning = true;
         }
     }
 

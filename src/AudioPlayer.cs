@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections;
 using PathologicalGames;
 using System.Collections.Generic;
+using System.Linq;
 
 public class AudioPlayer : BaseBehaviour
 {
@@ -249,7 +250,7 @@ public class AudioPlayer : BaseBehaviour
             searchedParent = parent.root;
         }
         
-        foreach (Transform child in searchedParent)
+        foreach (Transform child in searchedParent.Cast<Transform>().ToList())
         {
             if (child.GetComponent<Fabric.EventTrigger>() != null)
             {
@@ -267,7 +268,7 @@ public class AudioPlayer : BaseBehaviour
                             child.parent = pool.transform;
                         }
                         break;
-                    } else { 
+                    } else if (eventName == null) { 
                         StopSoundInProject(childName, child);
                         if (pool.IsSpawned(child))
                         {
@@ -298,7 +299,7 @@ public class AudioPlayer : BaseBehaviour
             trigger.PostEvent();
             ResetTrigger(obj);
         } 
-        else if (GameObject.Find(name).GetComponent<Fabric.AudioComponent>() != null)
+        else if (GameObject.Find(name) != null && GameObject.Find(name).GetComponent<Fabric.AudioComponent>() != null)
         {
             GameObject.Find(name).GetComponent<Fabric.AudioComponent>().Stop();
         }

@@ -36,7 +36,10 @@ public class CameraShake : BaseBehaviour {
                                                          originRotation.w + Random.Range(-intensity, intensity) * 0.2f);
 
             intensity -= shakeDecay;
-
+            if (intensity <= 0f)
+            {
+                maincam.transform.rotation = originRotation;
+            }
         }
     }
 

@@ -32,6 +32,9 @@ public class CloudEffect : BaseBehaviour
 
 
 	private void OnCloudActionStart(CloudType cloudType) {
+		StopAllCoroutines();
+		rain.Stop();
+		lightning.Stop();
 		stopEffect = false;
 		StartEffect(cloudType);
 		Singleton<FeedbackManager>.Instance.OnCloudEffectStart(transform, cloudType);

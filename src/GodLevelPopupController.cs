@@ -53,6 +53,7 @@ public class GodLevelPopupController : Singleton<GodLevelPopupController> {
 	void Trigger(int idx) {
 		if (showing != null) {
 			Destroy(showing);
+			Camera.main.orthographicSize = lastOrthoSize;
 		}
 		GameObject popup = (GameObject)Instantiate(popupPrefabs[idx]);
 		showing = popup;

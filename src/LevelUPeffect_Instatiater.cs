@@ -14,12 +14,12 @@ public class LevelUPeffect_Instatiater : MonoBehaviour
     {
         lvlEffect = GameObject.FindGameObjectWithTag("LVLUP_Effect").GetComponent<ParticleSystem>();
         
-        // The copy starts at the template's world position and rotation, then is parented here.
-        ParticleSystem newEffect = Instantiate(lvlEffect, lvlEffect.transform.position, lvlEffect.transform.rotation) as ParticleSystem;
+        // The copy starts at this object's position with the template's rotation, then is parented here.
+        ParticleSystem newEffect = Instantiate(lvlEffect, transform.position, lvlEffect.transform.rotation) as ParticleSystem;
         newEffect.transform.parent = this.transform;
         newEffect.Play();
         
-        newEffect.gameObject.GetComponent<KillParticle>().KillMe();
+        StartCoroutine(newEffect.gameObject.GetComponent<KillParticle>().KillMe());
 
     }
 }

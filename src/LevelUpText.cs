@@ -18,7 +18,7 @@ public class LevelUpText : BaseBehaviour {
 	protected override void Awake () {
 		base.Awake();
 		
-		if(FatTextKey != null){
+		if(FatTextKey != string.Empty){
 			FatText = transform.Find("Panel/FatText").GetComponent<Text>();
 			
 			FatText.text = LanguageManager.Instance.GetTextValue(FatTextKey);

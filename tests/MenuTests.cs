@@ -1,7 +1,7 @@
 /*
- * Jobs 19-21, 23, 26, 27: the rain tutorial, the options menu, the shop's cloud, the Fabric events,
- * the components a scene attaches and the tile editor's Clear. Each test boots the scene built by
- * example/'s own code in a fresh data folder.
+ * Jobs 19-21, 23, 26, 27: the rain tutorial, the options menu, the shop's cloud, the Fabric events
+ * (and the sounds a stop leaves playing), the components a scene attaches and the tile editor's
+ * Clear. Each test boots the scene built by example/'s own code in a fresh data folder.
  */
 using System;
 using System.Collections.Generic;
@@ -123,8 +123,22 @@ public class MenuTests {
 		Game.DragCloud("1", 2, 2);
 		Assert.True(Game.PressAction("LightningGrass"));
 		Assert.True(Game.PressButton("ActionConfirmationCanvas/Panel/Confirm"));
+		// The lightning music stops every ambience trigger on the island (one from the start, one from the stage switch).
+		Assert.DoesNotContain(GameObject.FindWithTag("temple").transform.root.GetComponentsInChildren<Fabric.EventTrigger>(), t => t._eventName == "Ambience");
 		Game.Run(6);
 		Assert.Subset(new HashSet<string>(Posted), new HashSet<string> { "PlaySound ThunderLoop", "PauseSound MusicManager", "StopSound ThunderLoop", "UnpauseSound MusicManager" });
+		Assert.Empty(Game.Exceptions);
+	}
+
+	[Fact]
+	public void StoppingAVillagersBuildingSoundLeavesItsOtherSounds() {
+		TestGame.Boot();
+		Transform villager = GameObject.FindWithTag("mobs").transform.GetChild(0);
+		Posted.Clear();
+		AudioManager.Instance.VillagerAction("Jump", villager);   // cheering, once
+		AudioManager.Instance.VillagerAction("Idle", villager);   // stops a building loop only
+		Assert.Contains("PlaySound VillagerCheering", Posted);
+		Assert.DoesNotContain("StopSound VillagerCheering", Posted);
 		Assert.Empty(Game.Exceptions);
 	}
 

@@ -1,9 +1,10 @@
 /*
  * The world around the player's touches: time passed since the last save is simulated at load,
  * a dragged cloud ends over its tile and takes in what it passes over, stock is collected by a tap
- * or a drag, XP raises the god level, the HUD and the stockpile show the resources, and the camera
- * zooms, follows a cloud and lerps to the stockpile. Each test boots the scene built by example/'s
- * own code in a fresh data folder and plays through example's Game API.
+ * or a drag, XP raises the god level (its popups play their effect and give back the camera's
+ * size), the HUD and the stockpile show the resources, and the camera zooms, follows a cloud and
+ * lerps to the stockpile. Each test boots the scene built by example/'s own code in a fresh data
+ * folder and plays through example's Game API.
  */
 using System;
 using System.IO;
@@ -110,16 +111,24 @@ public class WorldTests {
 		Assert.Equal("2", Text(GUIManager.Instance.transform, "LevelPanel/LevelText"));
 		Assert.True(GodLevelPopupController.Instance.IsShowingPopup());
 		Assert.NotNull(GameObject.Find("LevelUpText(Clone)"));
-		Game.TapTile(2, 2);   // the level-up effect
+		GameObject.FindWithTag("LVLUP_Effect").transform.position = new Vector3(0, 0, 30);   // the effect's template, away from the popup
+		Game.TapTile(2, 2);   // the level-up effect, played where the popup is
+		Transform effect = GameObject.Find("LVLUP(Clone)").transform;
+		Assert.Equal(effect.position, effect.Find("LVLUP_Effect(Clone)").position);
 		Game.TapTile(2, 2);   // done
 		Assert.False(GodLevelPopupController.Instance.IsShowingPopup());
 		Assert.Equal(10, Camera.main.orthographicSize);
-		// Up to level 5 (100, 200, 400, 800 XP a level), one level at a time, no further.
+		// Up to level 5 (100, 200, 400, 800 XP a level), one level at a time, no further; each popup
+		// takes the place of the one showing, and closing the last gives back the camera's size.
 		ResourceManager.Instance.AddResource(Resource.xpName, 200 + 400 + 800 + 1000);
 		Game.Run(12);
 		Assert.Equal(5, Game.Resource(Resource.levelName));
 		Assert.Equal(miracle + 20, Game.Resource(Resource.miraclePowerName));
 		Assert.True(Game.Tile(2, 1).transform.Find("level5").gameObject.activeSelf);
+		Game.TapTile(2, 2);
+		Game.TapTile(2, 2);
+		Assert.False(GodLevelPopupController.Instance.IsShowingPopup());
+		Assert.Equal(10, Camera.main.orthographicSize);
 		Assert.Empty(Game.Exceptions);
 	}
 

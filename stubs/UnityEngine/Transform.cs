@@ -112,7 +112,17 @@ namespace UnityEngine {
 			return cur;
 		}
 		public Transform FindChild(string name) { return Find(name); }
-		public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
+		/// <summary>As Unity's: by index over the live children, so a child moved away during the loop
+		/// shifts the next one into its place.</summary>
+		public IEnumerator GetEnumerator() { return new Enumerator(this); }
+		class Enumerator : IEnumerator {
+			readonly Transform outer;
+			int index = -1;
+			internal Enumerator(Transform outer) { this.outer = outer; }
+			public object Current { get { return outer.GetChild(index); } }
+			public bool MoveNext() { return ++index < outer.childCount; }
+			public void Reset() { index = -1; }
+		}
 		public int GetSiblingIndex() { return parentTr == null ? Engine.RootIndex(this) : Engine.IndexOfRef(parentTr.children, this); }
 		public void SetSiblingIndex(int index) {
 			if (parentTr == null) return;
