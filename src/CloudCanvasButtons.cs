@@ -81,10 +81,7 @@ public class CloudCanvasButtons : BaseBehaviour
         actionsToDisplay = Singleton<ActionManager>.Instance.GetActions(tileActing.GetType().Name, tileActing.Level, true, true, false);
         buttonsPosition = CalculateButtonPositions(actionsToDisplay.Count);
         noButtonText.gameObject.SetActive(actionsToDisplay.Count == 0);
-        if (actionsToDisplay.Count == 0)
-        {
-            noButtonText.gameObject.GetComponentInChildren<Text>().text = Utilities.GetErrorMessageForTileType(tileActing);
-        }
+        SetErrorMessage(LanguageManager.Instance);
 
         for (int i = 0; i < actionsToDisplay.Count; i++)
         {
