@@ -278,7 +278,7 @@ public class Cloud : BaseBehaviour, IXmlStorable<CloudXml> {
 		ResourceTile hitresource = currentTile.GetComponent<ResourceTile>();
 		if (isTileChanged == false && Selected == true && !isResourceTile(currentTile)) {
 			cloudGui.OpenCloudCanvas(cloudScript, currentTile);
-		} else if (!isTileChanged) {
+		} else if (!isTileChanged && hitresource != null) {
 			cloudGui.OpenBoostGrowingCanvas(cloudScript, hitresource);
 		}
 		transform.FindChild("cloud_base_ANI_nja/cloud_baseAnimExp_RIG_nja:cloud_base_001_GEO").GetComponent<Renderer>().material = cloudBaseMaterial;

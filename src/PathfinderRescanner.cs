@@ -3,13 +3,28 @@ using System.Collections.Generic;
 using UnityEngine;
 
 public class PathfinderRescanner : BaseBehaviour {
+    private PersistenceController persistence;
+    private ActionManager actionManager;
+
     protected override void Awake() {
         base.Awake();
 
-        Singleton<PersistenceController>.Instance.TilesLoaded +=
+        persistence = Singleton<PersistenceController>.Instance;
+        persistence.TilesLoaded +=
             OnTileLoaded;
 
-        Singleton<ActionManager>.Instance.ActionEnded += OnTileUpdate;
+        actionManager = Singleton<ActionManager>.Instance;
+        actionManager.ActionEnded += OnTileUpdate;
+    }
+
+    protected override void OnDestroy() {
+        base.OnDestroy();
+        if (persistence != null) {
+            persistence.TilesLoaded -= OnTileLoaded;
+        }
+        if (actionManager != null) {
+            actionManager.ActionEnded -= OnTileUpdate;
+        }
     }
 
     private void Rescan() {

@@ -61,15 +61,19 @@ public class StockpileTile : Tile
 	private static readonly string format = "{0:D}";
 
 	private ResourceManager resourceManager;
+	private PersistenceController persistence;
+	private LanguageManager languageManager;
 
 	protected override void Awake ()
 	{
 		base.Awake ();
 
 		Singleton<ResourceManager>.Instance.ResourceChanged += UpdateStockpileTile;
-		Singleton<PersistenceController>.Instance.ResourcesLoaded += OnResourcesLoaded;
+		persistence = Singleton<PersistenceController>.Instance;
+		persistence.ResourcesLoaded += OnResourcesLoaded;
 
-		LanguageManager.Instance.OnChangeLanguage +=SetLabels;
+		languageManager = LanguageManager.Instance;
+		languageManager.OnChangeLanguage +=SetLabels;
 
 		resourceManager = Singleton<ResourceManager>.Instance;
 		animator = GetComponent<Animator>();
@@ -80,6 +84,23 @@ public class StockpileTile : Tile
 		base.Start();
 		OnLevelChange(Level);
 		SetInfo();
+	}
+
+	protected override void OnDestroy ()
+	{
+		base.OnDestroy ();
+		if (resourceManager != null)
+		{
+			resourceManager.ResourceChanged -= UpdateStockpileTile;
+		}
+		if (persistence != null)
+		{
+			persistence.ResourcesLoaded -= OnResourcesLoaded;
+		}
+		if (languageManager != null)
+		{
+			languageManager.OnChangeLanguage -= SetLabels;
+		}
 	}
 
 	public override void HandleClick ()
@@ -153,7 +174,7 @@ public class StockpileTile : Tile
 			}
 			else
 			{
-				StartCoroutine(resourceUpdateEnumerator(updateStockpileTime,woodGameObject));
+				StartCoroutine(resourceUpdateEnumerator(updateStockpileTime,woodGameObject,newResource.Name));
 			}
 		}
 		else if (oldResource.Name.Equals(Resource.wheatName))
@@ -164,7 +185,7 @@ public class StockpileTile : Tile
 			}
 			else
 			{
-				StartCoroutine(resourceUpdateEnumerator(updateStockpileTime,grainGameObject));
+				StartCoroutine(resourceUpdateEnumerator(updateStockpileTime,grainGameObject,newResource.Name));
 			}
 		}
 		else if (oldResource.Name.Equals(Resource.stoneName))
@@ -175,7 +196,7 @@ public class StockpileTile : Tile
 			}
 			else
 			{
-				StartCoroutine(resourceUpdateEnumerator(updateStockpileTime,stoneGameObject));
+				StartCoroutine(resourceUpdateEnumerator(updateStockpileTime,stoneGameObject,newResource.Name));
 			}
 		}
 		else if (oldResource.Name.Equals(Resource.limestoneName))
@@ -186,7 +207,7 @@ public class StockpileTile : Tile
 			}
 			else
 			{
-				StartCoroutine(resourceUpdateEnumerator(updateStockpileTime,limestoneGameObject));
+				StartCoroutine(resourceUpdateEnumerator(updateStockpileTime,limestoneGameObject,newResource.Name));
 			}
 		}
 		else if (oldResource.Name.Equals(Resource.obsidianName))
@@ -197,14 +218,17 @@ public class StockpileTile : Tile
 			}
 			else
 			{
-				StartCoroutine(resourceUpdateEnumerator(updateStockpileTime,obsidianGameObject));
+				StartCoroutine(resourceUpdateEnumerator(updateStockpileTime,obsidianGameObject,newResource.Name));
 			}
 		}
 	}
 
-	private IEnumerator resourceUpdateEnumerator (int time, GameObject target)
+	private IEnumerator resourceUpdateEnumerator (int time, GameObject target, string resourceName)
 	{
 		yield return new WaitForSeconds(time);
-		target.SetActive(true);
+		if (resourceManager.GetResource(resourceName).Amount != 0)
+		{
+			target.SetActive(true);
+		}
 	}
 }
