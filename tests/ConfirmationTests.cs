@@ -1,5 +1,5 @@
 /*
- * Issue 4: the confirmation canvas. A lightning action starts on its tile only once the player
+ * The confirmation canvas. A lightning action starts on its tile only once the player
  * confirms it; a confirmed boost finishes the running action at once and takes the MiraclePower
  * its time left costs, and is refused when the player has less. Each test boots the scene built
  * by example/'s own code in a fresh data folder and plays through the cloud's own buttons.

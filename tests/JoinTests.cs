@@ -1,5 +1,5 @@
 /*
- * Issue 7: the parts of the first commit that are now joined. A DebugLog call lands in log.html;
+ * Logging, saves and the temple's requests: a DebugLog call lands in log.html;
  * a resource tile and a village saved mid-harvest load back with their timers; after a level-up a
  * tent request waits at the temple, tapping the temple opens its prayer panel and Accept starts
  * the prayer; the open request and the wait for the next one survive a save and a load. Each test

@@ -1,5 +1,5 @@
 /*
- * Jobs 19-21, 23, 26, 27: the rain tutorial, a tutorial step with no trigger and a reward with no
+ * The tutorial, the menus and the scene's parts: the rain tutorial, a tutorial step with no trigger and a reward with no
  * resource saved and loaded again, the options menu (also over saved preferences that have no
  * language), the shop's cloud, the Fabric events (and the sounds a stop leaves playing), the
  * components a scene attaches and the tile editor's Clear. Each test boots the scene built by

@@ -1,5 +1,5 @@
 /*
- * Play statistics (issue 8): a game started with http_proxy pointing at the stand-in stats server
+ * Play statistics: a game started with http_proxy pointing at the stand-in stats server
  * (stubs/StatsServer) uploads DataGathering's CSV there after the rain input (example/rain.txt)
  * finished its action, and empties its list of the rows it sent, keeping a row gathered while the
  * request was on its way; with the server stopped the game goes on and keeps its rows. WWW reads
