@@ -125,8 +125,8 @@ public class AI : BaseBehaviour
     {
         int chanceSum = 0;
 
-        foreach (int i in actions.Values)
-            chanceSum += i;
+        foreach (int chance in actions.Values)
+            chanceSum += chance;
 
         // With weights 3, 2 and 2 the sum is 7 and random is 0 to 6. Running totals are 3, 5 and
         // 7, so 0 to 2 picks the first entry, 3 or 4 the second and 5 or 6 the third. With no
@@ -134,11 +134,11 @@ public class AI : BaseBehaviour
         int random = Random.Range(0, chanceSum);
         int effectiveChance = 0;
 
-        foreach (KeyValuePair<AIAction, int> action in actions)
+        foreach (KeyValuePair<AIAction, int> entry in actions)
         {
-            effectiveChance += action.Value;
+            effectiveChance += entry.Value;
             if (random < effectiveChance)
-                return action.Key;
+                return entry.Key;
 
         }
         return null;

@@ -107,14 +107,14 @@ public class AIManager : Singleton<AIManager>
     /// </summary>
     private Tile GetTempleTile()
     {
-        foreach (Transform _t in Map.Instance.transform)
+        foreach (Transform column in Map.Instance.transform)
         {
-            foreach (Transform _t2 in _t)
+            foreach (Transform tileTransform in column)
             {
-                var t = _t2.GetComponent<Tile>();
-                if (t is TempleTile)
+                var tile = tileTransform.GetComponent<Tile>();
+                if (tile is TempleTile)
                 {
-                    return t;
+                    return tile;
                 }   
             }
         }
@@ -125,8 +125,8 @@ public class AIManager : Singleton<AIManager>
     private void BuildRandomRequests()
     {
 
-        string seek = "Lvl";
-        string seek2 = "RandomRequest";
+        string levelPrefix = "Lvl";
+        string requestInfix = "RandomRequest";
 
 
         randomRequests = new Dictionary<int, List<Action>>();
@@ -138,7 +138,7 @@ public class AIManager : Singleton<AIManager>
                 
                 // Names follow "Lvl" + level + "RandomRequest" + index, so level 2 and index 3
                 // give "Lvl2RandomRequest3". A missing name throws from the dictionary.
-                randomRequests[lvl].Add(ActionManager.Instance.ActionByName[seek + lvl + seek2 + i]);
+                randomRequests[lvl].Add(ActionManager.Instance.ActionByName[levelPrefix + lvl + requestInfix + i]);
             }
             
         }
@@ -254,30 +254,30 @@ public class AIManager : Singleton<AIManager>
 
     private void CheckAllTiles()
     {
-        foreach (Transform _t in Map.Instance.transform)
+        foreach (Transform column in Map.Instance.transform)
         {
-            foreach (Transform _t2 in _t)
+            foreach (Transform tileTransform in column)
             {
-                var t = _t2.GetComponent<Tile>();
+                var tile = tileTransform.GetComponent<Tile>();
 
                 // The candidates are every grass tile, plus village tiles below level 5 that are
                 // also below the god level. At god level 3 a level 2 village tile is assigned and
                 // a level 3 one is not.
-                if ((t is VillageTile && t.Level < 5) || t is GrassTile)
+                if ((tile is VillageTile && tile.Level < 5) || tile is GrassTile)
                 {
-                    if (t is VillageTile && t.Level >= ResourceManager.Instance.GetResource(Resource.levelName).Amount) 
+                    if (tile is VillageTile && tile.Level >= ResourceManager.Instance.GetResource(Resource.levelName).Amount) 
                     {
                         //only case it skips assigning explorers to tiles with type VillageTile!
                         continue;
                     }
                     // Tiles whose action is still running are left to OnActionEnded, if that
                     // action passes its filter.
-                    if (t.currentAction != null)
+                    if (tile.currentAction != null)
                     {
                         continue;
                     }
                    
-                    AssignVillager(t);
+                    AssignVillager(tile);
                     
                 }
             }

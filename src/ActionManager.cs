@@ -194,7 +194,7 @@ public class ActionManager : Singleton<ActionManager> {
         }
 
         foreach (var xmlAction in actionSet.actions) {
-            xmlAction.prerequisiteLevel = xmlAction.prerequisiteLevel < 0 ? -1 : xmlAction.prerequisiteLevel;
+            xmlAction.prerequisiteLevel = xmlAction.prerequisiteLevel < 0 ? Action.AnyLevel : xmlAction.prerequisiteLevel;
             Action action = new Action(xmlAction);
 
             if (!Actions.ContainsKey(action.PrerequisiteType)) {

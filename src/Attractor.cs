@@ -6,7 +6,7 @@ public class Attractor : MonoBehaviour
     // destination is the movement target
     // moveVelocity is the actual image movement speed
     private Vector3 destination;
-    private Vector3 start;
+    private Vector3 currentPosition;
     private Transform targetCanvas;
     private int amount;
 
@@ -30,7 +30,7 @@ public class Attractor : MonoBehaviour
 
         targetCanvas = target;
 
-        start = transform.position;
+        currentPosition = transform.position;
         destination = targetCanvas.position;
 
         // the amount of resource given
@@ -45,7 +45,7 @@ public class Attractor : MonoBehaviour
         transform.position = origin;
         targetCanvas = target;
 
-        start = transform.position;
+        currentPosition = transform.position;
         destination = target.position;
 
         this.amount = amount;
@@ -63,17 +63,17 @@ public class Attractor : MonoBehaviour
         {
             // The position of the image is set to the move point
             // on every step, so it's making a smooth movement
-            start = Vector3.MoveTowards(start, destination,
+            currentPosition = Vector3.MoveTowards(currentPosition, destination,
                 moveVelocity * Time.deltaTime);
             // The speed of the movement progressively make the image movement faster
             moveVelocity += 5f;
 
-            transform.position = start;
+            transform.position = currentPosition;
 
             // If the distance between the actual position and
             // the destination position is below the threshold,
             // it means the image has just reached the destination
-            if (Vector3.Distance(start, destination) < 10f)
+            if (Vector3.Distance(currentPosition, destination) < 10f)
                 break;
             yield return new WaitForEndOfFrame();
         }

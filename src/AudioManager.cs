@@ -131,9 +131,9 @@ public class AudioManager : Singleton<AudioManager>
         }
     }
     
-    void OnCameraZoomChange(bool obj) 
+    void OnCameraZoomChange(bool zooming) 
     {
-        isZooming = obj;
+        isZooming = zooming;
     }
     
     // Reward from resources
@@ -347,16 +347,16 @@ public class AudioManager : Singleton<AudioManager>
         audioplayer.PlaySoundOnce(eventMenuTap);
     }
     
-    void PlayLightRainLoop(Transform obj) 
+    void PlayLightRainLoop(Transform cloud) 
     {
-        audioplayer.PlaySoundLoop(eventLightRain, obj);
+        audioplayer.PlaySoundLoop(eventLightRain, cloud);
     }
     
-    void PlayThunderLoop(Transform obj) 
+    void PlayThunderLoop(Transform cloud) 
     {
-        string tile = obj.root.GetComponent<Cloud>().CurrentTile.GetType().Name;
-        bool notChangeMusic = !notChangeMusicTiles.Contains(tile);
-        audioplayer.PlaySoundLoop(eventThunderLoop, obj);
+        string tileType = cloud.root.GetComponent<Cloud>().CurrentTile.GetType().Name;
+        bool notChangeMusic = !notChangeMusicTiles.Contains(tileType);
+        audioplayer.PlaySoundLoop(eventThunderLoop, cloud);
         if (amountCloudThunder == 0 && notChangeMusic) //When doesn't exist at least a cloud it changes the music (don't change the music when dragging cloud over cloudnado)
         {
             audioplayer.StopSoundOnObject(GameObject.FindGameObjectWithTag("temple").transform);
@@ -372,16 +372,16 @@ public class AudioManager : Singleton<AudioManager>
         } 
     }
     
-    void OnThunderLoopStop(Transform obj) 
+    void OnThunderLoopStop(Transform cloud) 
     {
-        string tile = obj.root.GetComponent<Cloud>().CurrentTile.GetType().Name;
-        bool notChangeMusic = !notChangeMusicTiles.Contains(tile);
+        string tileType = cloud.root.GetComponent<Cloud>().CurrentTile.GetType().Name;
+        bool notChangeMusic = !notChangeMusicTiles.Contains(tileType);
         if (notChangeMusic)
         {
             amountCloudThunder = amountCloudThunder - 1;
         }
         //Stop sound
-        audioplayer.StopSoundOnObject(obj, eventThunderLoop);
+        audioplayer.StopSoundOnObject(cloud, eventThunderLoop);
         if (amountCloudThunder == 0 && notChangeMusic) 
         {
             audioplayer.StopSound(eventMusicMaya);
@@ -391,9 +391,9 @@ public class AudioManager : Singleton<AudioManager>
         }
     }
     
-    void PlayThunder(GameObject obj)
+    void PlayThunder(GameObject lightning)
     {
-        audioplayer.PlaySoundOnce(eventThunder, obj.transform);
+        audioplayer.PlaySoundOnce(eventThunder, lightning.transform);
     }
     
     public void VillagerAction(string action, Transform villager)

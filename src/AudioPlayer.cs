@@ -40,15 +40,15 @@ public class AudioPlayer : BaseBehaviour
         StartCoroutine(DestroyAfterFinish(audioTrigCache, soundName));
 	}
 	
-    public void PlaySoundOnce(string soundName, Transform obj)
+    public void PlaySoundOnce(string soundName, Transform target)
 	{
         Transform audioTrigCache = pool.Spawn(audioTrigger);
         if (soundName.StartsWith("Villager"))
         {
-            audioTrigCache.SetParent(obj);
+            audioTrigCache.SetParent(target);
         } else
         {
-            audioTrigCache.SetParent(obj.root);
+            audioTrigCache.SetParent(target.root);
         }
         audioTrigCache.localPosition = Vector3.zero;
         audioTrigCache.GetComponent<Fabric.EventTrigger>()._eventName = soundName;
@@ -63,15 +63,15 @@ public class AudioPlayer : BaseBehaviour
         StartCoroutine(LoopBeforeOutroEvent(soundName, time));
     }
 
-    public void PlaySoundLoop(string soundName, Transform obj)
+    public void PlaySoundLoop(string soundName, Transform target)
     {   
         Transform audioTrigCache = pool.Spawn(audioTrigger);
         if (soundName.StartsWith("Villager"))
         {
-            audioTrigCache.SetParent(obj);
+            audioTrigCache.SetParent(target);
         } else
         {
-            audioTrigCache.SetParent(obj.root);
+            audioTrigCache.SetParent(target.root);
         }
         audioTrigCache.localPosition = Vector3.zero;
         audioTrigCache.GetComponent<Fabric.EventTrigger>()._eventName = soundName;
@@ -79,16 +79,16 @@ public class AudioPlayer : BaseBehaviour
         audioTrigCache.GetComponent<Fabric.EventTrigger>().PostEvent();
     }
 
-    public void StartSoundIntroLoopOutro(string soundName, Transform obj = null)
+    public void StartSoundIntroLoopOutro(string soundName, Transform target = null)
     {
-        if (obj == null)
+        if (target == null)
         {
             Fabric.EventManager.Instance.PostEvent(soundName, Fabric.EventAction.PlaySound);
         } 
         else 
         {
             Transform audioTrigCache = pool.Spawn(audioTrigger);
-            audioTrigCache.SetParent(obj.root);
+            audioTrigCache.SetParent(target.root);
             audioTrigCache.localPosition = Vector3.zero;
             audioTrigCache.GetComponent<Fabric.EventTrigger>()._eventName = soundName;
             audioTrigCache.GetComponent<Fabric.EventTrigger>()._eventAction = Fabric.EventAction.PlaySound;
@@ -119,7 +119,7 @@ public class AudioPlayer : BaseBehaviour
 	
     // Sequence, Mixer, Switch, Struck and Music Commands
     
-    public void PlayMusic(string musicName, Transform obj = null)
+    public void PlayMusic(string musicName, Transform target = null)
     {
         Fabric.EventManager.Instance.PostEvent(musicName, Fabric.EventAction.PlaySound);
     }
@@ -147,10 +147,10 @@ public class AudioPlayer : BaseBehaviour
         }
     }
     
-    public void StartAmbience(string ambienceName, GameObject obj)
+    public void StartAmbience(string ambienceName, GameObject target)
     {
         Transform audioTrigCache = pool.Spawn(audioTrigger);
-        audioTrigCache.transform.SetParent(obj.transform.root);
+        audioTrigCache.transform.SetParent(target.transform.root);
         audioTrigCache.transform.localPosition = Vector3.zero;
         audioTrigCache.GetComponent<Fabric.EventTrigger>()._eventName = ambienceName;
         audioTrigCache.GetComponent<Fabric.EventTrigger>()._eventAction = Fabric.EventAction.PlaySound;
@@ -158,11 +158,11 @@ public class AudioPlayer : BaseBehaviour
     }
     
     
-    public void SwitchAmbience(string ambienceName, string stage, GameObject obj)
+    public void SwitchAmbience(string ambienceName, string stage, GameObject target)
     {
-        if(obj.transform.FindChild("AudioTrigger(Clone)") != null) 
+        if(target.transform.FindChild("AudioTrigger(Clone)") != null) 
         {
-            GameObject audioTrigCache = obj.transform.FindChild("AudioTrigger(Clone)").gameObject;
+            GameObject audioTrigCache = target.transform.FindChild("AudioTrigger(Clone)").gameObject;
             audioTrigCache.GetComponent<Fabric.EventTrigger>()._eventAction = Fabric.EventAction.SetSwitch;
             audioTrigCache.GetComponent<Fabric.EventTrigger>()._eventValue = stage;
             audioTrigCache.GetComponent<Fabric.EventTrigger>().PostEvent();
@@ -174,7 +174,7 @@ public class AudioPlayer : BaseBehaviour
             transform.FindChild(path).GetComponent<Fabric.SwitchComponent>()._selectedComponent = transform.FindChild(path + "/" + stage).GetComponent<Fabric.Component>();
             
             Transform audioTrigCache = pool.Spawn(audioTrigger);
-            audioTrigCache.transform.SetParent(obj.transform.root);
+            audioTrigCache.transform.SetParent(target.transform.root);
             audioTrigCache.transform.localPosition = Vector3.zero;
             Fabric.EventTrigger trigger = audioTrigCache.GetComponent<Fabric.EventTrigger>();
             trigger._eventName = ambienceName;
@@ -201,9 +201,9 @@ public class AudioPlayer : BaseBehaviour
      }
     
     // Stop sound of a specific game object
-    public void StopSoundOnObject(Transform obj, string eventName = null)
+    public void StopSoundOnObject(Transform target, string eventName = null)
 	{
-        StartCoroutine(FindAndDestroyAudioTrigger(obj, eventName));
+        StartCoroutine(FindAndDestroyAudioTrigger(target, eventName));
     }
     
     /// <summary>
@@ -290,18 +290,18 @@ public class AudioPlayer : BaseBehaviour
         Fabric.EventManager.Instance.PostEvent(soundName, Fabric.EventAction.StopSound);
     }
     
-    void StopSoundInProject(string name, Transform obj = null) 
+    void StopSoundInProject(string soundName, Transform audioTrig = null) 
     {
-        if (obj != null) 
+        if (audioTrig != null) 
         {
-            Fabric.EventTrigger trigger = obj.GetComponent<Fabric.EventTrigger>();
+            Fabric.EventTrigger trigger = audioTrig.GetComponent<Fabric.EventTrigger>();
             trigger._eventAction = Fabric.EventAction.StopSound;
             trigger.PostEvent();
-            ResetTrigger(obj);
+            ResetTrigger(audioTrig);
         } 
-        else if (GameObject.Find(name) != null && GameObject.Find(name).GetComponent<Fabric.AudioComponent>() != null)
+        else if (GameObject.Find(soundName) != null && GameObject.Find(soundName).GetComponent<Fabric.AudioComponent>() != null)
         {
-            GameObject.Find(name).GetComponent<Fabric.AudioComponent>().Stop();
+            GameObject.Find(soundName).GetComponent<Fabric.AudioComponent>().Stop();
         }
     }
 }

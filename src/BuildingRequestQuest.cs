@@ -103,11 +103,11 @@ public class BuildingRequestQuest : RequestQuest
   {
     base.GetUIElements();
     Transform screenGuiTransform = GameObject.Find("ScreenGUI").transform;
-    foreach (Transform transform in screenGuiTransform)
+    foreach (Transform child in screenGuiTransform)
     {
-      if (transform.name.Equals("RequestGUI"))
+      if (child.name.Equals("RequestGUI"))
       {
-        UIElements = transform.GetComponent<CanvasUIElements>();
+        UIElements = child.GetComponent<CanvasUIElements>();
       }
     }
   }

@@ -12,7 +12,6 @@ public class BuildingRequestQuestXml : RequestQuestXml
     GameObject villager = Singleton<TentRequest>.Instance.SpawnVillager(parentTileCoordinates);
     Action action = new Action();
 		Singleton<ActionManager>.Instance.ActionByName.TryGetValue("BuildHut" + buildingLvl, out action);
-	  BuildingRequestQuest buildingRequestQuest = Singleton<TentRequest>.Instance.CreateBuildRequest(villager, buildingLvl, action);
-    return buildingRequestQuest;
+    return Singleton<TentRequest>.Instance.CreateBuildRequest(villager, buildingLvl, action);
 	}
 }

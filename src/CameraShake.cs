@@ -68,11 +68,11 @@ public class CameraShake : BaseBehaviour {
         maincam.transform.rotation = originRotation;
     }
 
-    private void LightningShake(GameObject obj)
+    private void LightningShake(GameObject lightning)
     {
         // The intensity is 0.1 divided by the distance to the camera's map point, so lightning 10
         // units away gives 0.01.
-        float distance = Vector3.Distance(obj.transform.position, Singleton<CameraManager>.Instance.GetCameraPosOnMap());
+        float distance = Vector3.Distance(lightning.transform.position, Singleton<CameraManager>.Instance.GetCameraPosOnMap());
 
         this.StartShake(lightningShakeTime, 0.1f / distance);
     }
