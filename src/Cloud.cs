@@ -172,9 +172,9 @@ public class Cloud : BaseBehaviour, IXmlStorable<CloudXml> {
 			if (otherTile is ResourceTile)
 				hitresource = (ResourceTile)otherTile;
 			if (hitresource != null) {                
-				if (hitresource.HasCloudAbove == null || hitresource.HasCloudAbove == transform)
+				if (hitresource.CloudAbove == null || hitresource.CloudAbove == transform)
 					SetResourceTile(hitresource);
-				else if (hitresource.HasCloudAbove != transform) {
+				else if (hitresource.CloudAbove != transform) {
 					RemoveResourceTile(hitresource);
 				}
 
@@ -189,10 +189,10 @@ public class Cloud : BaseBehaviour, IXmlStorable<CloudXml> {
 		if (currentResourceTile != null && currentResourceTile != resTile) {
 			cloudGui.CloseBoostGrowingCanvas(cloudScript);
 			currentResourceTile.CloseFeedbackCanvas();
-			currentResourceTile.HasCloudAbove = null;
+			currentResourceTile.CloudAbove = null;
 		}
 		currentResourceTile = resTile;
-		currentResourceTile.HasCloudAbove = transform;
+		currentResourceTile.CloudAbove = transform;
 		cloudGui.OpenBoostGrowingCanvas(cloudScript, resTile);
 		currentResourceTile.OpenFeedbackCanvas();
 
@@ -202,21 +202,21 @@ public class Cloud : BaseBehaviour, IXmlStorable<CloudXml> {
 		cloudGui.CloseBoostGrowingCanvas(cloudScript);
 		if (currentResourceTile != null) {
 			currentResourceTile.CloseFeedbackCanvas();
-			currentResourceTile.HasCloudAbove = null;
+			currentResourceTile.CloudAbove = null;
 			currentResourceTile = null;
 		}
 	}
 	//action based on manager metods
-	private void OnCloudDraggedChanged(Transform obj) {
-		if (obj == transform) {
+	private void OnCloudDraggedChanged(Transform cloud) {
+		if (cloud == transform) {
 			Dragged = true;
 			Selected = true;
 		} else Dragged = false;
 	}
 
 	//action based on manager metods
-	private void OnCloudDeselectedChanged(Transform obj) {
-		if (obj == transform) {
+	private void OnCloudDeselectedChanged(Transform cloud) {
+		if (cloud == transform) {
 			Selected = false;
 		}
 	}
@@ -275,11 +275,11 @@ public class Cloud : BaseBehaviour, IXmlStorable<CloudXml> {
 		currentTile.ActionCanceled -= OnTileActionCanceled;
 		currentTile.ActionFinished -= OnTileActionFinished;
 		currentTile.TileChanged -= OnTileChanged;
-		ResourceTile hitresource = currentTile.GetComponent<ResourceTile>();
+		ResourceTile resourceTile = currentTile.GetComponent<ResourceTile>();
 		if (isTileChanged == false && Selected == true && !isResourceTile(currentTile)) {
 			cloudGui.OpenCloudCanvas(cloudScript, currentTile);
-		} else if (!isTileChanged && hitresource != null) {
-			cloudGui.OpenBoostGrowingCanvas(cloudScript, hitresource);
+		} else if (!isTileChanged && resourceTile != null) {
+			cloudGui.OpenBoostGrowingCanvas(cloudScript, resourceTile);
 		}
 		transform.FindChild("cloud_base_ANI_nja/cloud_baseAnimExp_RIG_nja:cloud_base_001_GEO").GetComponent<Renderer>().material = cloudBaseMaterial;
 
@@ -299,12 +299,12 @@ public class Cloud : BaseBehaviour, IXmlStorable<CloudXml> {
 		currentTile.TileChanged -= OnTileChanged;
 		currentTile.TileReady -= OnTileReady;
 		CurrentTile = null;
-		ResourceTile hitresource = newTile.GetComponent<ResourceTile>();
+		ResourceTile resourceTile = newTile.GetComponent<ResourceTile>();
 
 		if (Selected && !isResourceTile(newTile)) {
 			cloudGui.OpenCloudCanvas(cloudScript, newTile);
 		} else if (Selected) {
-			cloudGui.OpenBoostGrowingCanvas(cloudScript, hitresource);
+			cloudGui.OpenBoostGrowingCanvas(cloudScript, resourceTile);
 		}
 
 		
@@ -313,8 +313,7 @@ public class Cloud : BaseBehaviour, IXmlStorable<CloudXml> {
 	//invoked by tile
 	public void OnTimeLeftChanged(float timeSinceActionStarted, float duration) {
 		ActionDurationCanvasSlider.value = timeSinceActionStarted;
-		var secondsDone = Utilities.SecondsToHoursMinSec(timeSinceActionStarted, duration);
-		ActionDurationCanvasText.text = secondsDone;
+		ActionDurationCanvasText.text = Utilities.SecondsToHoursMinSec(timeSinceActionStarted, duration);
 	}
 
 	private bool isResourceTile(Tile tile) {

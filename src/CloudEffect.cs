@@ -43,7 +43,7 @@ public class CloudEffect : BaseBehaviour
 
 
 
-	private void OnCloudActionFinish(Action ac, string coordinates, CloudType cloudType) {
+	private void OnCloudActionFinish(Action action, string coordinates, CloudType cloudType) {
 		stopEffect = true;
 		Singleton<FeedbackManager>.Instance.OnCloudEffectStop(transform, cloudType);
 	}

@@ -92,8 +92,7 @@ public class CloudManager : Singleton<CloudManager> {
 
 		Plane playerPlane = new Plane(Vector3.up, CloudHit.transform.position);
 		float hitDist = 0.0f;
-		var isBusy = CloudHit.GetComponent<Cloud>().IsBusy;
-		if (!isBusy && playerPlane.Raycast(ray, out hitDist)) {
+		if (!CloudHit.GetComponent<Cloud>().IsBusy && playerPlane.Raycast(ray, out hitDist)) {
 			Vector3 targetPoint = ray.GetPoint(hitDist);
 			CloudHit.position = (new Vector3(targetPoint.x, CloudHit.transform.position.y, targetPoint.z)) + offset;
 			CloudHit.position = Utilities.RestrictToMap(Singleton<Map>.Instance, CloudHit.position, new Vector3(Singleton<Map>.Instance.tileSize * 2, 0, -Singleton<Map>.Instance.tileSize * 2));
@@ -120,16 +119,16 @@ public class CloudManager : Singleton<CloudManager> {
 
 	//***********Coroutines***************
 	IEnumerator snapToTile(Transform cloud, RaycastHit OtherHit) {
-		Vector3 test = OtherHit.transform.position; 
-		test.y = cloud.position.y; //dont want it go down
+		Vector3 targetPosition = OtherHit.transform.position; 
+		targetPosition.y = cloud.position.y; //dont want it go down
 		float i = 0.0f;
 		float rate = 0.2f;
 		while (i < 1.0f) {
 			i += Time.deltaTime * rate;
-			cloud.transform.position = Vector3.Lerp(cloud.transform.position , test, i);
+			cloud.transform.position = Vector3.Lerp(cloud.transform.position , targetPosition, i);
 			if (CloudHit == cloud)
 				yield break;
-			if (cloud.transform.position.x == test.x) {
+			if (cloud.transform.position.x == targetPosition.x) {
 				yield break;
 			}
 			yield return null;

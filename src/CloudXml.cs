@@ -12,8 +12,7 @@ public class CloudXml {
 	public GameObject Create() {
 		GameObject go = UnityEngine.Object.Instantiate(Resources.Load(prefabName), Vector3.zero, Quaternion.identity) as GameObject;
 		go.name = this.name;
-		Cloud cloud = go.GetComponent<Cloud>();
-		cloud.Load(this);
+		go.GetComponent<Cloud>().Load(this);
 		return go;
 	}
 }

@@ -62,14 +62,14 @@ public static class Directions {
 	/// Returns the cardinal direction two diagonals share, in either order; for example NE and SE
 	/// give E. Any other pair gives INV, including two equal diagonals or two opposite ones.
 	/// </summary>
-	public static Direction CommonDirection(Direction directions, Direction directions2){
-		if (directions == Direction.SE && directions2 == Direction.NE || directions == Direction.NE && directions2 == Direction.SE) {
+	public static Direction CommonDirection(Direction direction1, Direction direction2){
+		if (direction1 == Direction.SE && direction2 == Direction.NE || direction1 == Direction.NE && direction2 == Direction.SE) {
 			return Direction.E;
-		} else if (directions == Direction.SW && directions2 == Direction.NW || directions == Direction.NW && directions2 == Direction.SW) {
+		} else if (direction1 == Direction.SW && direction2 == Direction.NW || direction1 == Direction.NW && direction2 == Direction.SW) {
 			return Direction.W;
-		} else if (directions == Direction.SW && directions2 == Direction.SE || directions == Direction.SE && directions2 == Direction.SW) {
+		} else if (direction1 == Direction.SW && direction2 == Direction.SE || direction1 == Direction.SE && direction2 == Direction.SW) {
 			return Direction.S;
-		} else if (directions == Direction.NE && directions2 == Direction.NW || directions == Direction.NW && directions2 == Direction.NE) {
+		} else if (direction1 == Direction.NE && direction2 == Direction.NW || direction1 == Direction.NW && direction2 == Direction.NE) {
 			return Direction.N;
 		} else {
 			return Direction.INV;
@@ -81,13 +81,13 @@ public static class Directions {
 	/// For example, W, E, N gives N, because W and E are opposite. The pairs are checked as (1,2),
 	/// then (2,3), then (3,1); if none is opposite the result is INV.
 	/// </summary>
-	public static Direction GetMiddleDirection(Direction directions, Direction directions2, Direction directions3) {
-		if (opposite[(int)directions] == directions2) {
-			return directions3;
-		} else if (opposite[(int)directions2] == directions3) {
-			return directions;
-		} else if (opposite[(int)directions3] == directions) {
-			return directions2;
+	public static Direction GetMiddleDirection(Direction direction1, Direction direction2, Direction direction3) {
+		if (opposite[(int)direction1] == direction2) {
+			return direction3;
+		} else if (opposite[(int)direction2] == direction3) {
+			return direction1;
+		} else if (opposite[(int)direction3] == direction1) {
+			return direction2;
 		} else
 			return Direction.INV;
 	}
@@ -96,11 +96,11 @@ public static class Directions {
 	/// Returns whichever argument is left of the other. For example, (N, W) gives W because
 	/// leftOf[N] is W. Diagonals never match, since their leftOf entry is INV.
 	/// </summary>
-	public static Direction LeftDirection(Direction directions, Direction directions2) {
-		if (leftOf[(int)directions].Equals(directions2)) {
-			return directions2;
-		} else if (leftOf[(int)directions2].Equals(directions)) {
-			return directions;
+	public static Direction LeftDirection(Direction direction1, Direction direction2) {
+		if (leftOf[(int)direction1].Equals(direction2)) {
+			return direction2;
+		} else if (leftOf[(int)direction2].Equals(direction1)) {
+			return direction1;
 		} else
 			return Direction.INV;
 	}
@@ -109,21 +109,21 @@ public static class Directions {
 	/// Joins two perpendicular cardinal directions into their diagonal, in either order; for
 	/// example E and N give NE. Any other pair gives INV.
 	/// </summary>
-	public static Direction DirectionsTriangle(Direction directions, Direction directions2) {
-		if (directions == Direction.E && directions2 == Direction.N || directions == Direction.N && directions2 == Direction.E) {
+	public static Direction DirectionsTriangle(Direction direction1, Direction direction2) {
+		if (direction1 == Direction.E && direction2 == Direction.N || direction1 == Direction.N && direction2 == Direction.E) {
 			return Direction.NE;
-		} else if (directions == Direction.W && directions2 == Direction.N || directions == Direction.N && directions2 == Direction.W) {
+		} else if (direction1 == Direction.W && direction2 == Direction.N || direction1 == Direction.N && direction2 == Direction.W) {
 			return Direction.NW;
-		} else if (directions == Direction.W && directions2 == Direction.S || directions == Direction.S && directions2 == Direction.W) {
+		} else if (direction1 == Direction.W && direction2 == Direction.S || direction1 == Direction.S && direction2 == Direction.W) {
 			return Direction.SW;
-		} else if (directions == Direction.E && directions2 == Direction.S || directions == Direction.S && directions2 == Direction.E) {
+		} else if (direction1 == Direction.E && direction2 == Direction.S || direction1 == Direction.S && direction2 == Direction.E) {
 			return Direction.SE;
 		} else
 			return Direction.INV;
 	}
 
-	public static bool DirectionsAreOpposite(Direction directions, Direction directions2) {
-		return directions2 == Directions.opposite [(int)directions];
+	public static bool DirectionsAreOpposite(Direction direction1, Direction direction2) {
+		return direction2 == Directions.opposite [(int)direction1];
 	}
 
 	/// <summary>

@@ -89,10 +89,10 @@ public class DryTile : Tile {
     public override void Load(TileXml xml){
 		base.Load(xml);
 
-		DryTileXml xmlSun = xml as DryTileXml;
+		DryTileXml dryXml = xml as DryTileXml;
 
-		if(xmlSun != null) {
-			Decoration = xmlSun.decorationType;
+		if(dryXml != null) {
+			Decoration = dryXml.decorationType;
 		}
 		else {
 			Decoration = DecorationType.None;
@@ -100,20 +100,20 @@ public class DryTile : Tile {
 	}
 
     public override TileXml Save(TileXml xml){
-		DryTileXml xmlSun;
+		DryTileXml dryXml;
 		
 		if(xml == null) {
-			xmlSun = new DryTileXml();
-			xml = xmlSun;
+			dryXml = new DryTileXml();
+			xml = dryXml;
 		}
 		else {
-			xmlSun = xml as DryTileXml;
-			if(xmlSun == null) {
+			dryXml = xml as DryTileXml;
+			if(dryXml == null) {
 				return xml;
 			}
 		}
 
-		xmlSun.decorationType = Decoration;
+		dryXml.decorationType = Decoration;
 
 		return base.Save(xml);
 	}

@@ -72,7 +72,7 @@ public abstract class DryingTile : Tile {
         hasDryNeighbour = false;
         if (tileDryingSliderCanvas != null)
         {
-            sliderCanvas = tileDryingSliderCanvas.GetComponentsInChildren<Slider>(true)[0];
+            drynessSlider = tileDryingSliderCanvas.GetComponentsInChildren<Slider>(true)[0];
         }
     }
     public override void AdvanceTime(float seconds) {
@@ -112,8 +112,8 @@ public abstract class DryingTile : Tile {
             {
 
                 this.tileDryingSliderCanvas.gameObject.SetActive(true);
-                sliderCanvas.maxValue = DrynessThreshold;
-                sliderCanvas.value  = DrynessThreshold-Dryness;
+                drynessSlider.maxValue = DrynessThreshold;
+                drynessSlider.value  = DrynessThreshold-Dryness;
 
             }
             else
@@ -259,5 +259,5 @@ public abstract class DryingTile : Tile {
     private bool hasDryNeighbour;
     [SerializeField] private int degenerateTileLevel;
 
-    private Slider sliderCanvas;
+    private Slider drynessSlider;
 }

@@ -16,10 +16,9 @@ public class FloatingRequestQuestPersistence : PersistenceProvider<List<Floating
     public  bool Save()
     {
         FloatingRequestQuestsXml floatinRequestsXml = new FloatingRequestQuestsXml();
-        foreach (FloatingRequestQuest floatingquestGiver in Singleton<TentRequest>.Instance.floatingRequests)
+        foreach (FloatingRequestQuest floatingRequest in Singleton<TentRequest>.Instance.floatingRequests)
         {
-            FloatingRequestQuestXml requestQuestXml = floatingquestGiver.Save();
-            floatinRequestsXml.floatingRequests.Add(requestQuestXml);
+            floatinRequestsXml.floatingRequests.Add(floatingRequest.Save());
         }
 
         XmlParser.Save<FloatingRequestQuestsXml>(floatinRequestsXml, filename);
@@ -34,8 +33,7 @@ public class FloatingRequestQuestPersistence : PersistenceProvider<List<Floating
             FloatingRequestQuestsXml floatingquestsXml = XmlParser.Load<FloatingRequestQuestsXml>(filename);
             foreach (FloatingRequestQuestXml requestQuestXml in floatingquestsXml.floatingRequests)
             {
-                FloatingRequestQuest requestQuest = requestQuestXml.Create();
-                requestQuests.Add(requestQuest);
+                requestQuests.Add(requestQuestXml.Create());
             }
         }
         return requestQuests;

@@ -35,8 +35,8 @@ public class FloatingTempleRequestQuest : FloatingRequestQuest
     public override void Load(FloatingRequestQuestXml xml)
     {
         base.Load(xml);
-        FloatingTempleRequestQuestXml quest = (FloatingTempleRequestQuestXml)xml;
-        whenToShowRequest = quest.whenToShowRequest;
+        FloatingTempleRequestQuestXml templeQuestXml = (FloatingTempleRequestQuestXml)xml;
+        whenToShowRequest = templeQuestXml.whenToShowRequest;
     }
 
     public override FloatingRequestQuestXml Save(FloatingRequestQuestXml xml = null)
@@ -48,8 +48,8 @@ public class FloatingTempleRequestQuest : FloatingRequestQuest
 
         base.Save(xml);
 
-        FloatingTempleRequestQuestXml templeQuest = (FloatingTempleRequestQuestXml)xml;
-        templeQuest.whenToShowRequest = this.whenToShowRequest;
+        FloatingTempleRequestQuestXml templeQuestXml = (FloatingTempleRequestQuestXml)xml;
+        templeQuestXml.whenToShowRequest = this.whenToShowRequest;
 
         return xml;
     }

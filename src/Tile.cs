@@ -121,7 +121,7 @@ public abstract class Tile : BaseBehaviour, ISimulatable, IXmlStorable<TileXml> 
 	/// <summary>
 	/// The cloud hovering over this tile, if any.
 	/// </summary>
-	public Transform HasCloudAbove { get; set; }
+	public Transform CloudAbove { get; set; }
 	#endregion
 	#region Event handling methods
 	protected override void Awake() {

@@ -87,9 +87,9 @@ public class WorldTests {
 		Game.DragCloud("1", 3, 1);   // and then over the field the first one hovers over
 		for (int i = 0; i < 5; i++) {
 			Game.Step();
-			Assert.Equal(first, Resources(3, 1).HasCloudAbove);
+			Assert.Equal(first, Resources(3, 1).CloudAbove);
 		}
-		Assert.Null(Resources(3, 2).HasCloudAbove);
+		Assert.Null(Resources(3, 2).CloudAbove);
 		Assert.Empty(Game.Exceptions);
 	}
 
