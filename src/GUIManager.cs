@@ -152,8 +152,8 @@ public class GUIManager : Singleton<GUIManager>
     public List<Preference> GetPreferences()
     {
         List<Preference> result = new List<Preference>();
-        Preference Ep = new Preference(Preference.soundVolumeName, effectVolume, true);
-        Preference Mp = new Preference(Preference.musicVolumeName, musicVolume, true);
+        Preference effectPreference = new Preference(Preference.soundVolumeName, effectVolume, true);
+        Preference musicPreference = new Preference(Preference.musicVolumeName, musicVolume, true);
 
         if (currentLanguage == "da")
         {
@@ -164,8 +164,8 @@ public class GUIManager : Singleton<GUIManager>
             language = new Preference(Preference.languageName, 0, true);
         }
 
-        result.Add(Ep);
-        result.Add(Mp);
+        result.Add(effectPreference);
+        result.Add(musicPreference);
         result.Add(language);
 
         return result;

@@ -1,5 +1,5 @@
 using UnityEngine;
-using o = UnityEngine.Object;
+using Object = UnityEngine.Object;
 
 public class GodLevelPopup : BaseBehaviour {
 	#region Serializable variables
@@ -14,7 +14,7 @@ public class GodLevelPopup : BaseBehaviour {
 	#region MonoBehaviour methods
 	protected override void Awake () {
 		base.Awake ();
-		NextPrefabEnumerator();
+		ShowNextPrefab();
 	}
 	
 	void Update () {
@@ -23,7 +23,7 @@ public class GodLevelPopup : BaseBehaviour {
 			AudioManager.Instance.PlayRewardMiraclePower();
 			counter++;
 			if(counter < prefabs.Length) {
-				NextPrefabEnumerator();
+				ShowNextPrefab();
 			} else {
 				GodLevelPopupController.Instance.OnPopupDone(gameObject);
 			}
@@ -32,12 +32,12 @@ public class GodLevelPopup : BaseBehaviour {
 	#endregion
 
 	#region Private methods
-	void NextPrefabEnumerator() {
+	void ShowNextPrefab() {
 		if (currentPrefab != null) {
-			o.Destroy(currentPrefab);
+			Object.Destroy(currentPrefab);
 		}
 		if (counter < prefabs.Length) {
-			currentPrefab = (GameObject) Instantiate(prefabs[counter]);
+			currentPrefab = Instantiate(prefabs[counter]);
 			currentPrefab.transform.parent = this.gameObject.transform;
 		}
 	}

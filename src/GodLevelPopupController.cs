@@ -55,7 +55,7 @@ public class GodLevelPopupController : Singleton<GodLevelPopupController> {
 			Destroy(showing);
 			Camera.main.orthographicSize = lastOrthoSize;
 		}
-		GameObject popup = (GameObject)Instantiate(popupPrefabs[idx]);
+		GameObject popup = Instantiate(popupPrefabs[idx]);
 		showing = popup;
 		
 		AdjustCamera();

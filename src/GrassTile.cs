@@ -22,8 +22,8 @@ public class GrassTile : DryingTile {
         }
     }
 
-    private void ConstructHut(Action ac, Tile tile){
-        if (ac.Name.Equals("BuildHut1") && tile.Equals(this)){
+    private void ConstructHut(Action action, Tile tile){
+        if (action.Name.Equals("BuildHut1") && tile.Equals(this)){
             construction.SetActive(true);
         }
     }

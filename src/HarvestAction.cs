@@ -50,18 +50,18 @@ public class HarvestAction : AIAction
             return;
         }
 
-        var rt = tile as ResourceTile;
+        var resourceTile = tile as ResourceTile;
         _actionName = actionName;
         if (resourceNameToAnimationBool.ContainsKey(_actionName))
         {
             _animationName = resourceNameToAnimationBool[_actionName];
         }
-        _tile = rt;
+        _tile = resourceTile;
         // These subscriptions happen at construction, before Trigger, and the isEnabled guard
         // ignores any event that arrives earlier.
         _tile.ActionCanceled += OnActionCancelled;
 
-        rt.StageChanged += OnStageChanged;
+        resourceTile.StageChanged += OnStageChanged;
     }
 
     public void OnStageChanged(ResourceTile tile, ResourceTileStage newstage)

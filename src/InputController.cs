@@ -44,8 +44,8 @@ public class InputController : Singleton<InputController> {
                     cameraManager.CameraPosition = Camera.main.transform.position;
                     bool cloudHit = false;
 
-                    int tilemask = 10;
-                    int layerMask = 1 << tilemask;
+                    int cloudLayer = 10;
+                    int layerMask = 1 << cloudLayer;
 
                     Ray ray = Camera.main.ScreenPointToRay(Singleton<BaseInput>.Instance.GetPosition());
 

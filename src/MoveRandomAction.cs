@@ -35,8 +35,7 @@ public class MoveRandomAction : AIAction
         Tile randomTile = possibleDestinations[Random.Range(0, possibleDestinations.Count)];
         if (randomTile != null)
         {
-            Vector3 t = randomTile.transform.position;
-            return t;
+            return randomTile.transform.position;
 
         }
         else
@@ -150,13 +149,13 @@ public class MoveRandomAction : AIAction
     {
 
         Transform mapTransform = Singleton<Map>.Instance.transform;
-        int counter2 = 0;
+        int sectionCount = 0;
         foreach (Transform island in mapTransform)
         {
 
             foreach (Transform section in island)
             {
-                counter2 += 1;
+                sectionCount += 1;
                 Tile tile = section.GetComponent<Tile>();
                 if (tile != null)
                 {

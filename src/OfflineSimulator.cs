@@ -74,10 +74,10 @@ public class OfflineSimulator : Singleton<OfflineSimulator>
         ISimulatable minSim = null;
         foreach (ISimulatable simulatable in simulateList)
         {
-            float d = simulatable.GetTimeToNextGameEvent();
-            if (d < minDuration)
+            float timeToNextEvent = simulatable.GetTimeToNextGameEvent();
+            if (timeToNextEvent < minDuration)
             {
-                minDuration = d;
+                minDuration = timeToNextEvent;
                 minSim = simulatable;
             }
         }

@@ -58,16 +58,16 @@ public class ParticleAttractor : BaseBehaviour {
 
         if (attraction == true) {
             if (!PSystem) return;
-            var p = new ParticleSystem.Particle[PSystem.particleCount];
-            int amount=PSystem.GetParticles(p);
+            var particles = new ParticleSystem.Particle[PSystem.particleCount];
+            int amount=PSystem.GetParticles(particles);
             for (int i = 0; i <amount ; i++) {
                 // Dividing by timeFactor halves the step, so at the starting speed of 0.5 a
                 // particle moves 0.25 units per second.
-                p[i].position = moveMethod(p[i].position, targetTransform.position, (moveVelocity * Time.deltaTime) / timeFactor);
+                particles[i].position = moveMethod(particles[i].position, targetTransform.position, (moveVelocity * Time.deltaTime) / timeFactor);
 
                 // With the default MoveTowards, a particle lands exactly on the target once it is
                 // within one step of it.
-                if (p[i].position == targetTransform.position) {
+                if (particles[i].position == targetTransform.position) {
 
                     if (hitStockPileEffect != null) {
                         hitStockPileEffect.transform.position = targetTransform.position;
@@ -78,7 +78,7 @@ public class ParticleAttractor : BaseBehaviour {
                     // cleanup, because the loop breaks and attraction turns off.
                     StartCoroutine("KillParticle");
 
-                    p[i].lifetime = 0;
+                    particles[i].lifetime = 0;
                     attraction = false;
 
                     Singleton<AudioManager>.Instance.PlayStockpileReceive();
@@ -89,7 +89,7 @@ public class ParticleAttractor : BaseBehaviour {
             }
 
 
-            PSystem.SetParticles(p, amount);
+            PSystem.SetParticles(particles, amount);
         }
     }
 

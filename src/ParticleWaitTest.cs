@@ -20,14 +20,14 @@ public class ParticleWaitTest : MonoBehaviour
 		SpawnPool particlesPool = PoolManager.Pools[particlesPoolName];
 		
 		ParticleSystem prefab = particleSystemPrefab;
-		Vector3 prefabXform = particleSystemPrefab.transform.position;
+		Vector3 prefabPosition = particleSystemPrefab.transform.position;
 		Quaternion prefabRot = particleSystemPrefab.transform.rotation;
 
 		while (true)
 		{
 			yield return new WaitForSeconds(spawnInterval);
 			
-			ParticleSystem emitter = particlesPool.Spawn(prefab, prefabXform, prefabRot);
+			ParticleSystem emitter = particlesPool.Spawn(prefab, prefabPosition, prefabRot);
 			
 			// Wait until the particle system is done
 			while (emitter.IsAlive(true) == true)
@@ -35,12 +35,12 @@ public class ParticleWaitTest : MonoBehaviour
 				yield return new WaitForSeconds(3);
 			}
 			
-			ParticleSystem inst = particlesPool.Spawn(prefab, prefabXform, prefabRot);
-			particlesPool.Despawn(inst.transform, 2);
+			ParticleSystem despawnedEmitter = particlesPool.Spawn(prefab, prefabPosition, prefabRot);
+			particlesPool.Despawn(despawnedEmitter.transform, 2);
 			
 			yield return new WaitForSeconds(2);
 
-			particlesPool.Spawn(prefab, prefabXform, prefabRot);
+			particlesPool.Spawn(prefab, prefabPosition, prefabRot);
 		}
 	}	
 }

@@ -36,7 +36,7 @@ public class PathfinderRescanner : BaseBehaviour {
         Rescan();
     }
 
-    void OnTileUpdate(Action action, string str) {
+    void OnTileUpdate(Action action, string coordinates) {
         if (action.ResultType.Equals("GroundTile") || action.ResultType.Equals("WaterTile") || action.ResultType.Contains("Tutorial")) {
             DebugLog("Pathfinder: Refresh");
             StartCoroutine(DelayedScan(1.0f));

@@ -448,16 +448,14 @@ public class PersistenceController : Singleton<PersistenceController> {
     // Saves the last timestamp of the game
     private void SaveTimestamp()
     {
-        DateTime now = DateTime.UtcNow;
-        XmlParser.Save(now, XmlPaths.timestampXmlPath);
+        XmlParser.Save(DateTime.UtcNow, XmlPaths.timestampXmlPath);
     }
 
     // Gets the last timestamp of the game
     private DateTime? LoadTimestamp()
     {
         try {
-            DateTime last = XmlParser.Load<DateTime>(XmlPaths.timestampXmlPath);
-            return last;
+            return XmlParser.Load<DateTime>(XmlPaths.timestampXmlPath);
         } catch {
             return null;
         }

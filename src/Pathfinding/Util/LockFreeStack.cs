@@ -17,8 +17,8 @@ namespace Pathfinding.Util
 				p.next = head;
 				// The swap succeeds only if head still equals the value just linked; otherwise
 				// another push got in first, so the loop relinks and retries.
-				Path path = Interlocked.CompareExchange(ref head, p, p.next);
-				if (path == p.next)
+				Path previousHead = Interlocked.CompareExchange(ref head, p, p.next);
+				if (previousHead == p.next)
 				{
 					break;
 				}
