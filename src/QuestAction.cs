@@ -21,10 +21,10 @@ public class QuestAction : AIAction {
         }
         Tile = FindTile(tileCoords);
 
-        this.DoStuffWithTile();
+        this.SetUpQuest();
     }
 
-    private void DoStuffWithTile() {
+    private void SetUpQuest() {
         var level = 0;
         if (Tile is GrassTile) {
             level = 1;
@@ -99,12 +99,12 @@ public class QuestAction : AIAction {
 
     public override void Trigger() {
         Transform mobs = GameObject.FindGameObjectWithTag("mobs").transform;
-        foreach (Transform go in mobs) {
-            if (go.gameObject == ai.gameObject) {
+        foreach (Transform mob in mobs) {
+            if (mob.gameObject == ai.gameObject) {
                 continue;
             }
 
-            AI triggerAI = go.GetComponent<AI>();
+            AI triggerAI = mob.GetComponent<AI>();
             if (triggerAI.CurrentAction == null) {
                 continue;
             }

@@ -58,21 +58,21 @@ public class Request : BaseBehaviour, IXmlStorable<RequestXml>
     public static Request CreateDummyRequest()
     {
         GameObject go = (GameObject)Instantiate(Resources.Load(RequestXml.prefabName), Vector3.zero, Quaternion.identity);
-        Transform transRefForRequests = GameObject.FindGameObjectWithTag("requests").transform;
-        go.transform.SetParent(transRefForRequests);
+        Transform requestHolder = GameObject.FindGameObjectWithTag("requests").transform;
+        go.transform.SetParent(requestHolder);
 
         Request req = go.GetComponent<Request>();
 
         req.Tasks = new List<RequestTask>();
         req.Rewards = new List<RequestReward>();
-        ActionTask action = new ActionTask();
-        action.actionName = "Dry1ToGround";
+        ActionTask task = new ActionTask();
+        task.actionName = "Dry1ToGround";
 
         ResourceReward xp = new ResourceReward();
         xp.amount = 50;
         xp.resourceName = Resource.xpName;
 
-        req.Tasks.Add(action);
+        req.Tasks.Add(task);
         req.Rewards.Add(xp);
 
         return req;

@@ -30,9 +30,9 @@ public class RequestController : Singleton<RequestController> {
 
 	public void AddRequests(List<Request> reqs)
     {
-		foreach(var i in reqs)
+		foreach(var req in reqs)
         {
-			AddRequest(i);
+			AddRequest(req);
 		}
 	}
 

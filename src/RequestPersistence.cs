@@ -25,8 +25,7 @@ public class RequestPersistence : PersistenceProvider<List<Request>>
 		  Request request = reqTransform.GetComponent<Request>();
     if (request == null)
       continue;
-		  RequestXml requestXml = request.Save();
-			requestsXmlList.requests.Add(requestXml);
+			requestsXmlList.requests.Add(request.Save());
 		}
 		
     Debug.Log("Saving requests.");
@@ -49,8 +48,7 @@ public class RequestPersistence : PersistenceProvider<List<Request>>
 	    RequestsXml requestsXmlList = XmlParser.Load <RequestsXml>(filename);
 	    foreach (RequestXml intermediate in requestsXmlList.requests)
 	    {
-	    	GameObject request = intermediate.Create(requestsTransform);
-	      requestList.Add(request.GetComponent<Request>());
+	      requestList.Add(intermediate.Create(requestsTransform).GetComponent<Request>());
 	    }
     }
     return requestList;

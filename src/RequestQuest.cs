@@ -65,8 +65,8 @@ public class RequestQuest : BaseBehaviour
             {
                 UIElements.canvasRequirements[i].transform.parent.gameObject.SetActive(true);
 
-                string name = action.Cost[i].Name;
-                UIElements.canvasRequirements[i].text = Singleton<ResourceManager>.Instance.GetResource(name).Amount + "/" + action.Cost[i].Amount;
+                string resourceName = action.Cost[i].Name;
+                UIElements.canvasRequirements[i].text = Singleton<ResourceManager>.Instance.GetResource(resourceName).Amount + "/" + action.Cost[i].Amount;
                 if(Singleton<ResourceManager>.Instance.HasEnough(action.Cost[i].Name, action.Cost[i].Amount))
                 {
                     UIElements.canvasRequirements[i].color = Color.black;
@@ -76,7 +76,7 @@ public class RequestQuest : BaseBehaviour
                     UIElements.canvasRequirements[i].color = Color.red;
                 }
 
-                UIElements.canvasRequirementIcons[i].sprite = UIElements.ResourceByName[name];
+                UIElements.canvasRequirementIcons[i].sprite = UIElements.ResourceByName[resourceName];
             }
             else
             {
@@ -118,10 +118,7 @@ public class RequestQuest : BaseBehaviour
 
     private void Accept()
     {
-        bool hasMetRequirements = HasRequirementsBeenMet();
-
-
-        if (hasMetRequirements)
+        if (HasRequirementsBeenMet())
         {
             if(RequestAccepted != null)
             {

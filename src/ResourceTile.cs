@@ -213,8 +213,7 @@ public abstract class ResourceTile : DryingTile {
         harvestIntervalDuration = harvestAction.Duration / resourcesPerHarvest;
         DebugLog("Harvest interval: " + harvestIntervalDuration);
         Timer harvestInterval = new Timer(OnHarvestInterval, harvestIntervalDuration, 1, true);
-        bool retVal = timerBank.AddTimer(intervalTimerName, harvestInterval);
-        if (!retVal) {
+        if (!timerBank.AddTimer(intervalTimerName, harvestInterval)) {
             // Timer already exists, set the callback
             timerBank.GetTimer(intervalTimerName).OnFire = OnHarvestInterval;
         }

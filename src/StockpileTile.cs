@@ -7,8 +7,8 @@ using System.Collections.Generic;
 public class StockpileTile : Tile
 {
 	public static readonly string obsidianIconName = "Obsidian";
-	public static readonly string grainName = "Grain";
-	public static readonly string woodName = "Forest";
+	public static readonly string grainIconName = "Grain";
+	public static readonly string woodIconName = "Forest";
 	public static readonly string stoneIconName = "Stone";
 	public static readonly string limestoneIconName = "Limestone";
 
@@ -149,9 +149,9 @@ public class StockpileTile : Tile
 	{
 		obsidianIcon.sprite = Resources.Load<Sprite>("UI_04/" + obsidianIconName);
 		limestoneIcon.sprite = Resources.Load<Sprite>("UI_04/" + limestoneIconName);
-		woodIcon.sprite = Resources.Load<Sprite>("UI_04/" + woodName);
+		woodIcon.sprite = Resources.Load<Sprite>("UI_04/" + woodIconName);
 		stoneIcon.sprite = Resources.Load<Sprite>("UI_04/" + stoneIconName);
-		wheatIcon.sprite = Resources.Load<Sprite>("UI_04/" + grainName);
+		wheatIcon.sprite = Resources.Load<Sprite>("UI_04/" + grainIconName);
 	}
 
 	private void OnResourcesLoaded (List<Resource> resources)

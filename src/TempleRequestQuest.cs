@@ -16,9 +16,7 @@ public class TempleRequestQuestXml : RequestQuestXml
     {
         Singleton<TentRequest>.Instance.isLoaded = true;
         GameObject villager = Singleton<TentRequest>.Instance.SpawnVillager(parentTileCoordinates);
-        TempleRequestQuest quest = Singleton<TentRequest>.Instance.CreateTempleRequest(villager, actionName);
-
-        return quest;
+        return Singleton<TentRequest>.Instance.CreateTempleRequest(villager, actionName);
     }
 }
 
@@ -78,8 +76,7 @@ public class TempleRequestQuest : RequestQuest
     protected override void GetUIElements()
     {
         base.GetUIElements();
-        Transform t = GameObject.Find("ScreenGUI").transform;
-        foreach (Transform child in t)
+        foreach (Transform child in GameObject.Find("ScreenGUI").transform)
         {
             if (child.name.Equals("PrayerGUI"))
             {

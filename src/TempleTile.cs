@@ -27,11 +27,11 @@ public class TempleTile : Tile
 		resourceManager.ResourceChanged += LevelUp;
 	}
 
-	private void LevelUp (Resource oldLvl, Resource newLvl)
+	private void LevelUp (Resource oldResource, Resource newResource)
 	{
-		if(oldLvl.Name.Equals(Resource.levelName))
+		if(oldResource.Name.Equals(Resource.levelName))
 		{
-			Level = newLvl.Amount;
+			Level = newResource.Amount;
 		}
 	}
 
