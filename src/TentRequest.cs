@@ -76,16 +76,14 @@ public class TentRequest : Singleton<TentRequest>
 
     private void OnGodLvlChanged()
     {
-        foreach (FloatingRequestQuest t in floatingRequests)
+        foreach (FloatingRequestQuest floatingRequest in floatingRequests)
         {
-            FloatingBuildingRequestQuest buildingRequest = t as FloatingBuildingRequestQuest;
+            FloatingBuildingRequestQuest buildingRequest = floatingRequest as FloatingBuildingRequestQuest;
             if (buildingRequest != null)
             {
-                var request = buildingRequest;
-
-                if (CompareToGodLvl(request.buildLvl))
+                if (CompareToGodLvl(buildingRequest.buildLvl))
                 {
-                    request.IsGodLvlReqMet = true;
+                    buildingRequest.IsGodLvlReqMet = true;
                 }
             }
         }
@@ -144,7 +142,7 @@ public class TentRequest : Singleton<TentRequest>
         Vector3 pos = tile.position;
         pos.x += -1.8f;
         pos.z += -1.8f;
-        GameObject villager = (GameObject)Singleton<VillagerController>.Instance.HijackVillager(pos);
+        GameObject villager = Singleton<VillagerController>.Instance.HijackVillager(pos);
         if (villager == null)
         {
             Debug.Log("Couldnt hijack!");
@@ -169,8 +167,7 @@ public class TentRequest : Singleton<TentRequest>
     public GameObject SpawnVillager(string parentCoordinates)
     {
         Transform tile = this.tileMap.transform.Find(parentCoordinates);
-        Vector3 tPos = tile.position;
-        Vector3 pos = tPos;
+        Vector3 pos = tile.position;
         pos.x += -1.8f;
         pos.y += 0.1f;
         pos.z += -1.8f;

@@ -47,25 +47,25 @@ public class TileEditorMap : BaseBehaviour {
 	#region Public methods
 	public void updateArray() {
 		if(tiles.Length < (columns * rows)) {
-			Transform[] array = new Transform[columns * rows];
+			Transform[] newTiles = new Transform[columns * rows];
 			for (int i = 0; i < tiles.Length; i++) {//de tiles vi har i dag skal beholdes
 				if(i < (columns * rows)){
-					array[i] = tiles[i];
+					newTiles[i] = tiles[i];
 				}else {
 					DestroyImmediate(tiles[i]);
 				}
 			}
-			tiles = array;
+			tiles = newTiles;
 		}else if(tiles.Length > (columns * rows)) {
-			Transform[] array = new Transform[columns * rows];
+			Transform[] newTiles = new Transform[columns * rows];
 			for(int i = 0; i < tiles.Length; i++) {//de tiles vi har i dag skal beholdes
 				if(i < (columns * rows)){
-					array[i] = tiles[i];
+					newTiles[i] = tiles[i];
 				}else if(tiles[i] != null) {
 					DestroyImmediate(tiles[i].gameObject);
 				}
 			}
-			tiles = array;
+			tiles = newTiles;
 		}
 	}
 	

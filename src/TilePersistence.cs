@@ -21,13 +21,13 @@ public class TilePersistence : PersistenceProvider<List<Tile>>
 	{
 		Transform mapHolder = GameObject.FindGameObjectWithTag(mapTag).transform;
     List<TilesXml> xmlIslands = new List<TilesXml>();
-    bool ret = true; /// flag that says if all the islands save smoothly
+    bool allIslandsSaved = true; /// flag that says if all the islands save smoothly
 		foreach(Transform islandTransform in mapHolder)
 		{
       xmlIslands.Add(new TilesXml());
-      foreach(Transform reqTransform in islandTransform)
+      foreach(Transform tileTransform in islandTransform)
       {
-        Tile tile = reqTransform.GetComponent<Tile>();
+        Tile tile = tileTransform.GetComponent<Tile>();
         if(tile != null)
         {
           xmlIslands[xmlIslands.Count-1].tiles.Add(tile.Save());
@@ -37,7 +37,7 @@ public class TilePersistence : PersistenceProvider<List<Tile>>
 		
     Debug.Log("Saving tiles.");
 		XmlParser.Save<List<TilesXml>>(xmlIslands, filename);
-		return ret;
+		return allIslandsSaved;
 	}
 	private void SetupStandardIsland()
 	{
@@ -61,9 +61,9 @@ public class TilePersistence : PersistenceProvider<List<Tile>>
       SetupStandardIsland();
     }
     List<TilesXml> intermediates = XmlParser.Load <List<TilesXml>>(filename);
-    foreach (TilesXml xmls in intermediates)
+    foreach (TilesXml islandXml in intermediates)
     {
-    	foreach(TileXml xml in xmls.tiles)
+    	foreach(TileXml xml in islandXml.tiles)
     	{
         Transform islandTransform = mapHolder.Find(xml.parentName);
     		if(islandTransform == null)

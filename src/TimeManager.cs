@@ -8,8 +8,8 @@ public class TimeManager : Singleton<TimeManager>
     {
         get
         {
-            OfflineSimulator s = Instance.simulator;
-            return s.IsSimulating ? s.CurrentSimInterval : Time.deltaTime;
+            OfflineSimulator simulator = Instance.simulator;
+            return simulator.IsSimulating ? simulator.CurrentSimInterval : Time.deltaTime;
         }
     }
 

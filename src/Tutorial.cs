@@ -42,9 +42,9 @@ public class Tutorial : BaseBehaviour, IXmlStorable<TutorialXml>
         this.trigger = trigger;
         this.steps = steps;
 
-        foreach (TutorialStep ts in this.steps)
+        foreach (TutorialStep step in this.steps)
         {
-            ts.tutorial = this;
+            step.tutorial = this;
         }
         BindToActions();
 
@@ -146,9 +146,9 @@ public class Tutorial : BaseBehaviour, IXmlStorable<TutorialXml>
 
         trigger.Triggered += OnTutorialTrigger;
 
-        foreach (TutorialStep tut in steps)
+        foreach (TutorialStep step in steps)
         {
-            tut.Done += OnTutorialStepDone;
+            step.Done += OnTutorialStepDone;
         }
     }
 
@@ -204,13 +204,13 @@ public class Tutorial : BaseBehaviour, IXmlStorable<TutorialXml>
         return currentStep;
     }
 
-    public void SetStep(int v)
+    public void SetStep(int stepIndex)
     {
         if (currentStep >= 0)
         {
             steps[currentStep].Deactivate(false);    
         }
-        currentStep = v;
+        currentStep = stepIndex;
     }
 
     public bool IsLocked()

@@ -26,7 +26,7 @@ public class TutorialPersistence : PersistenceProvider<List<Tutorial>>
   public List<Tutorial> Load()
   {
     List<Tutorial> tutorials = new List<Tutorial>();
-    List<TutorialXml> xmlActionsList = null;
+    List<TutorialXml> xmlTutorialList = null;
     // Has this save file been written yet?
     if (!XmlParser.FileExists(filename))
     {
@@ -41,14 +41,14 @@ public class TutorialPersistence : PersistenceProvider<List<Tutorial>>
     }
     
     try {
-      xmlActionsList = XmlParser.Load<List<TutorialXml>>(filename);
+      xmlTutorialList = XmlParser.Load<List<TutorialXml>>(filename);
     } catch (System.Exception e) {
       persistence.DebugLogException(e);
       return tutorials;
     }
     // Load the Tutorials
     
-    foreach (TutorialXml xml in xmlActionsList)
+    foreach (TutorialXml xml in xmlTutorialList)
     {
       tutorials.Add(xml.Create());
     }
@@ -67,9 +67,9 @@ public class TutorialPersistence : PersistenceProvider<List<Tutorial>>
     List<TutorialXml> xmlTutorialList = new List<TutorialXml>();
     TutorialController tutorialController = Singleton<TutorialController>.Instance;
     List<Tutorial> tutorials = tutorialController.Tutorials;
-    foreach (Tutorial Tutorial in tutorials)
+    foreach (Tutorial tutorial in tutorials)
     {
-      xmlTutorialList.Add(Tutorial.Save());
+      xmlTutorialList.Add(tutorial.Save());
     }
     
     /// Save to file
