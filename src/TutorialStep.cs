@@ -49,7 +49,7 @@ public class TutorialStep : IXmlStorable<TutorialStepXml>
 	/// <summary>
 	/// Kept so OnValidAction can destroy the instance once the action is done.
 	/// </summary>
-	GameObject actionInst;                  // Spawned instance of the action prefab
+	GameObject actionObject;                // Spawned instance of the action prefab
 	public Tutorial tutorial;               // Reference for parent GameObject
 	bool reactToClicks = true;              // Do we react to clicks, or ignore them?
 	/// <summary>
@@ -216,8 +216,8 @@ public class TutorialStep : IXmlStorable<TutorialStepXml>
 		if (actionPrefab != null)
 		{
 			// Parented under the tutorial's transform.
-			actionInst = (GameObject)UnityEngine.Object.Instantiate(actionPrefab);
-			actionInst.transform.SetParent(tutorial.transform);
+			actionObject = UnityEngine.Object.Instantiate(actionPrefab);
+			actionObject.transform.SetParent(tutorial.transform);
 		}
 	}
 
@@ -307,10 +307,10 @@ public class TutorialStep : IXmlStorable<TutorialStepXml>
 	{
 		if(restrictedActions != null)
 		{
-			foreach(string a in this.restrictedActions)
+			foreach(string actionName in this.restrictedActions)
 			{
 				// Restrict the action on the UI level
-				ActionManager.Instance.ActionByName[a].AvailableToPlayer = !restricted;
+				ActionManager.Instance.ActionByName[actionName].AvailableToPlayer = !restricted;
 			}
 		}
 		return;
@@ -321,9 +321,9 @@ public class TutorialStep : IXmlStorable<TutorialStepXml>
 	/// </summary>
 	void GiveRewards()
 	{
-		foreach (var rew in rewards)
+		foreach (var reward in rewards)
 		{
-			rew.Reward();
+			reward.Reward();
 		}
 	}
 
@@ -453,7 +453,7 @@ public class TutorialStep : IXmlStorable<TutorialStepXml>
 		if (state == TutorialStepState.Action)
 		{
 			// Destroy the "action" object
-			UnityEngine.Object.Destroy(actionInst);
+			UnityEngine.Object.Destroy(actionObject);
 
 			// Move to the post-slides
 			state = TutorialStepState.Post;

@@ -21,7 +21,7 @@ public class TutorialStepCloudPressedTrigger : TutorialStepTrigger
 		CloudManager.Instance.OnCloudPressed += OnCloudPressed;
 	}
 
-	void OnCloudPressed(Transform obj)
+	void OnCloudPressed(Transform cloudTransform)
 	{
 		OnTrigger();
 	}

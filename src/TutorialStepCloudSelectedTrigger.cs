@@ -25,7 +25,7 @@ public class TutorialStepCloudSelectedTrigger : TutorialStepTrigger
 	/// <summary>
 	/// The selected transform is not inspected.
 	/// </summary>
-	void OnCloudSelected(Transform obj)
+	void OnCloudSelected(Transform cloudTransform)
 	{
 		OnTrigger();
 	}

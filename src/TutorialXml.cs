@@ -26,9 +26,9 @@ public class TutorialXml {
 	}
 
 	public Tutorial Create() {
-		GameObject obj = new GameObject(name);
-		obj.transform.SetParent(Singleton<TutorialController>.Instance.transform);
-		Tutorial tutorial = obj.AddComponent<Tutorial>();
+		GameObject tutorialObject = new GameObject(name);
+		tutorialObject.transform.SetParent(Singleton<TutorialController>.Instance.transform);
+		Tutorial tutorial = tutorialObject.AddComponent<Tutorial>();
 		tutorial.Load(this);
 		return tutorial;
 	}

@@ -54,8 +54,8 @@ public static class Utilities {
 	/// </summary>
 	public static bool CanBeExecuted (Action action) {
 		ResourceManager resourceManager = Singleton<ResourceManager>.Instance;
-		foreach (Resource r in action.Cost) {
-			if(!resourceManager.HasEnough(r.Name,r.Amount)) {
+		foreach (Resource cost in action.Cost) {
+			if(!resourceManager.HasEnough(cost.Name,cost.Amount)) {
 				return false;
 			}
 		}
@@ -74,11 +74,11 @@ public static class Utilities {
 
 	public static List<Action> FilterActions(List<Action> allActions, Tile target){
 		List<Action> actions = new List<Action> ();
-		foreach (Action a in allActions) {
+		foreach (Action action in allActions) {
 			// Actions that need a connection are kept only when the target tile is connected to
 			// the temple. All other actions are always kept, in their original order.
-			if(target.IsConnectedToTemple || !a.RequireConnection){
-				actions.Add(a);
+			if(target.IsConnectedToTemple || !action.RequireConnection){
+				actions.Add(action);
 			}
 		}
 		return actions;
@@ -95,24 +95,24 @@ public static class Utilities {
 	/// The hours wrap at 24 because TimeSpan.Hours leaves out whole days.
 	/// </summary>
 	public static string SecondsToHoursMinSec(float timeSinceActionStarted,float duration) {
-		TimeSpan t = TimeSpan.FromSeconds(duration - timeSinceActionStarted);
+		TimeSpan timeLeft = TimeSpan.FromSeconds(duration - timeSinceActionStarted);
 
-		string ret;
-		if (t >= new TimeSpan(0, 1, 0, 0, 0))
+		string formatted;
+		if (timeLeft >= new TimeSpan(0, 1, 0, 0, 0))
 		{
-			ret = string.Format ("{0:D2}h {1:D2}m {2:D2}s",t.Hours, t.Minutes, t.Seconds);
+			formatted = string.Format ("{0:D2}h {1:D2}m {2:D2}s",timeLeft.Hours, timeLeft.Minutes, timeLeft.Seconds);
 			
 		}
-		else if(t >= new TimeSpan(0, 0, 1, 0, 0))
+		else if(timeLeft >= new TimeSpan(0, 0, 1, 0, 0))
 		{
-			ret = string.Format ("{0:D2}m {1:D2}s", t.Minutes, t.Seconds);
+			formatted = string.Format ("{0:D2}m {1:D2}s", timeLeft.Minutes, timeLeft.Seconds);
 		}
 		else
 		{
-			ret = string.Format("{0:D2}s",t.Seconds);
+			formatted = string.Format("{0:D2}s",timeLeft.Seconds);
 		}
 
-		return ret;
+		return formatted;
 	}
 
 	public static string GetErrorMessageForTileType(Tile targetTile) {

@@ -57,9 +57,7 @@ public class VillagerController : Singleton<VillagerController> {
     }
 
     public GameObject HijackVillager(Vector3 hijackerPosition) {
-        GameObject closestVillager = FindClosestIdleVillager(hijackerPosition);
-
-        return closestVillager;
+        return FindClosestIdleVillager(hijackerPosition);
     }
     
     // Commands a villager to go and do something
@@ -110,15 +108,15 @@ public class VillagerController : Singleton<VillagerController> {
     }
 
     public void SpawnVillager() {
-        GameObject villager = Instantiate(villagerPrefab) as GameObject;
+        GameObject villager = Instantiate(villagerPrefab);
         villager.transform.parent = GameObject.FindGameObjectWithTag("mobs").transform;
-        Transform templePosition = GameObject.FindGameObjectWithTag("temple").transform;
+        Transform templeTransform = GameObject.FindGameObjectWithTag("temple").transform;
 
         // Based on the height of the villager (usually 2 / 2 = 1 height) we offset the villagers position by its height / 2 on the Y-axis (upwards). 
         // This is based on the fact that the pivot point of the villager is in the center of the character control (capsule according to Unity).
         // This will ensure that the villager never spawns in the ground if the pivot point is in the center.
         // If the villager is really large this does wreck the position of the spawned villager and force them to spawn above the temple.
-        Vector3 villagerPosition = templePosition.position;
+        Vector3 villagerPosition = templeTransform.position;
         villagerPosition.y = villager.GetComponent<CharacterController>().height / 2;
         villager.transform.position = villagerPosition;
         villagerList.Add(villager);

@@ -21,7 +21,7 @@ public class VillagerPersistence : PersistenceProvider<List<GameObject>>
 	public bool Save()
 	{
 		Transform mobsTransform = GameObject.FindGameObjectWithTag(mobsTag).transform;
-		VillagersXml villagerXmlList = new VillagersXml();
+		VillagersXml villagersXml = new VillagersXml();
 		foreach(Transform villagerTransform in mobsTransform)
 		{
 		  VillagerXml villagerXml = new VillagerXml();
@@ -29,10 +29,10 @@ public class VillagerPersistence : PersistenceProvider<List<GameObject>>
 			villagerXml.position = villagerTransform.localPosition;
 			villagerXml.rotation = villagerTransform.localRotation;
 			villagerXml.scale = villagerTransform.localScale;
-			villagerXmlList.villagers.Add(villagerXml);
+			villagersXml.villagers.Add(villagerXml);
 		}
 		
-		XmlParser.Save<VillagersXml>(villagerXmlList, filename);
+		XmlParser.Save<VillagersXml>(villagersXml, filename);
 		return true;
 	}
 	
@@ -53,12 +53,12 @@ public class VillagerPersistence : PersistenceProvider<List<GameObject>>
     if(XmlParser.FileExists(filename))
     {
 	    VillagersXml villagers = XmlParser.Load <VillagersXml>(filename);
-	    foreach (VillagerXml intermediate in villagers.villagers)
+	    foreach (VillagerXml villagerXml in villagers.villagers)
 	    {
-	    	GameObject villager = intermediate.Create(mobsTransform);
-				villager.transform.localPosition = intermediate.position;
-				villager.transform.localScale = intermediate.scale;
-				villager.transform.localRotation = intermediate.rotation;
+	    	GameObject villager = villagerXml.Create(mobsTransform);
+				villager.transform.localPosition = villagerXml.position;
+				villager.transform.localScale = villagerXml.scale;
+				villager.transform.localRotation = villagerXml.rotation;
 	      villagerObjects.Add(villager);
 	    }
     }

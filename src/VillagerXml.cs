@@ -27,13 +27,13 @@ public class VillagerXml
 
         // Loads the prefab by name from Resources and spawns it at the origin with identity
         // rotation. The stored position, scale and rotation are not applied in this method.
-        GameObject g = UnityEngine.Object.Instantiate(Resources.Load(this.prefabName), Vector3.zero, Quaternion.identity) as GameObject;
+        GameObject villager = UnityEngine.Object.Instantiate(Resources.Load(this.prefabName), Vector3.zero, Quaternion.identity) as GameObject;
         if (parent != null)
         {
-            g.transform.SetParent(parent);
+            villager.transform.SetParent(parent);
         }
 
-        return g;
+        return villager;
     }
 }
 

@@ -33,7 +33,7 @@ using System;
         /// <summary>
         /// The bed shown last, kept so SetWaterBed can hide it before choosing again.
         /// </summary>
-        GameObject WaterBed;
+        GameObject shownWaterBed;
 
         protected override void Awake()
         {
@@ -65,14 +65,14 @@ using System;
         {
             // The bed objects are rotated in place, so choosing the same bed again simply turns it
             // anew.
-            GameObject WaterBed = waterBed2;
-            WaterBed.transform.rotation = Quaternion.Euler(0f, Directions.DirectionToDegrees[neighbourPlace], 0f);
-            return WaterBed;
+            GameObject waterBed = waterBed2;
+            waterBed.transform.rotation = Quaternion.Euler(0f, Directions.DirectionToDegrees[neighbourPlace], 0f);
+            return waterBed;
         }
 
         GameObject GetTwoNeighbourWaterBed(List<Direction> orthoPos, List<Direction> diagPos)
         {
-            GameObject WaterBed;
+            GameObject waterBed;
             float newRot = -90f;
             // Opposite neighbours give the straight piece, turned -90° from the first direction.
             // Adjacent ones give a corner: waterBed9 at +90° if the diagonal between them is
@@ -80,8 +80,8 @@ using System;
             // direction keeps the old rotation.
             if (Directions.DirectionsAreOpposite(orthoPos[0], orthoPos[1]))
             {
-                WaterBed = waterBed3;
-                WaterBed.transform.rotation = Quaternion.Euler(0f, newRot + Directions.DirectionToDegrees[orthoPos[0]], 0f);
+                waterBed = waterBed3;
+                waterBed.transform.rotation = Quaternion.Euler(0f, newRot + Directions.DirectionToDegrees[orthoPos[0]], 0f);
             }
             else
             {
@@ -90,23 +90,23 @@ using System;
                 newRot = 180f;
                 if (diagPos.Contains(diagDir))
                 {
-                    WaterBed = waterBed9;
+                    waterBed = waterBed9;
                     newRot = 90f;
                 }
                 else
                 {
-                    WaterBed = waterBed6;
+                    waterBed = waterBed6;
                 }
 
                 Direction leftDir = Directions.LeftDirection(orthoPos[0], orthoPos[1]);
 
                 if (leftDir != Direction.INV)
                 {
-                    WaterBed.transform.rotation = Quaternion.Euler(0f, newRot + Directions.DirectionToDegrees[leftDir], 0f);
+                    waterBed.transform.rotation = Quaternion.Euler(0f, newRot + Directions.DirectionToDegrees[leftDir], 0f);
                 }
 
             }
-            return WaterBed;
+            return waterBed;
         }
 
         GameObject GetThreeNeighbourWaterbed(List<Direction> orthoPos, List<Direction> diagPos)
@@ -114,62 +114,62 @@ using System;
             // Indexed as [left diagonal filled][right diagonal filled], where Convert.ToInt16
             // turns true into 1. For example, left filled and right empty selects [1,0], which is
             // waterBed15 at 90° plus the middle direction.
-            GameObject[,] temp = new GameObject[2, 2] { { waterBed10, waterBed14 }, { waterBed15, waterBed4 } };
-            int[,] aux = new int[2, 2] { { 270, 90 }, { 90, -90 } };
+            GameObject[,] waterBeds = new GameObject[2, 2] { { waterBed10, waterBed14 }, { waterBed15, waterBed4 } };
+            int[,] rotations = new int[2, 2] { { 270, 90 }, { 90, -90 } };
 
             Direction middleDir = Directions.GetMiddleDirection(orthoPos[0], orthoPos[1], orthoPos[2]);
             Direction leftDir = Directions.leftOf[(int)middleDir];
             Direction rightDir = Directions.opposite[(int)leftDir];
             Direction leftDiag = Directions.DirectionsTriangle(leftDir, middleDir);
             Direction rightDiag = Directions.DirectionsTriangle(rightDir, middleDir);
-            float newRot = aux[Convert.ToInt16(diagPos.Contains(leftDiag)), Convert.ToInt16(diagPos.Contains(rightDiag))];
-            GameObject WaterBed = temp[Convert.ToInt16(diagPos.Contains(leftDiag)), Convert.ToInt16(diagPos.Contains(rightDiag))];
-            WaterBed.transform.rotation = Quaternion.Euler(0f, newRot + Directions.DirectionToDegrees[middleDir], 0f);
-            return WaterBed;
+            float newRot = rotations[Convert.ToInt16(diagPos.Contains(leftDiag)), Convert.ToInt16(diagPos.Contains(rightDiag))];
+            GameObject waterBed = waterBeds[Convert.ToInt16(diagPos.Contains(leftDiag)), Convert.ToInt16(diagPos.Contains(rightDiag))];
+            waterBed.transform.rotation = Quaternion.Euler(0f, newRot + Directions.DirectionToDegrees[middleDir], 0f);
+            return waterBed;
         }
 
         GameObject GetFourNeighbourWaterBed(List<Direction> orthoPos, List<Direction> diagPos)
         {
-            GameObject WaterBed = null;
+            GameObject waterBed = null;
             // With all four orthogonal neighbours, the number of filled diagonals decides. 0 gives
             // waterBed7. 1 gives waterBed8 at 180° from that diagonal. 2 gives waterBed13 if they
             // are opposite, else waterBed11 turned from their shared orthogonal. 3 gives waterBed5
             // turned from the middle diagonal. 4 gives waterBed12.
             if (diagPos.Count <= 0)
             {
-                WaterBed = waterBed7;
+                waterBed = waterBed7;
             }
             else if (diagPos.Count <= 1)
             {
-                WaterBed = waterBed8;
-                WaterBed.transform.rotation = Quaternion.Euler(0f, 180f + Directions.DirectionToDegrees[diagPos[0]], 0f);
+                waterBed = waterBed8;
+                waterBed.transform.rotation = Quaternion.Euler(0f, 180f + Directions.DirectionToDegrees[diagPos[0]], 0f);
             }
             else if (diagPos.Count <= 2)
             {
                 if (Directions.DirectionsAreOpposite(diagPos[0], diagPos[1]))
                 {
-                    WaterBed = waterBed13;
-                    WaterBed.transform.rotation = Quaternion.Euler(0f, 90f + Directions.DirectionToDegrees[diagPos[0]], 0f);
+                    waterBed = waterBed13;
+                    waterBed.transform.rotation = Quaternion.Euler(0f, 90f + Directions.DirectionToDegrees[diagPos[0]], 0f);
                 }
                 else
                 {
-                    WaterBed = waterBed11;
+                    waterBed = waterBed11;
                     Direction oppositeOrtho = Directions.CommonDirection(diagPos[0], diagPos[1]);
-                    WaterBed.transform.rotation = Quaternion.Euler(0f, -90f + Directions.DirectionToDegrees[oppositeOrtho], 0f);
+                    waterBed.transform.rotation = Quaternion.Euler(0f, -90f + Directions.DirectionToDegrees[oppositeOrtho], 0f);
                 }
             }
             else if (diagPos.Count <= 3)
             {
-                WaterBed = waterBed5;
+                waterBed = waterBed5;
                 Direction middleDirection = Directions.GetMiddleDirection(diagPos[0], diagPos[1], diagPos[2]);
-                WaterBed.transform.rotation = Quaternion.Euler(0f, 90f + Directions.DirectionToDegrees[middleDirection], 0f);
+                waterBed.transform.rotation = Quaternion.Euler(0f, 90f + Directions.DirectionToDegrees[middleDirection], 0f);
             }
             else if (diagPos.Count <= 4)
             {
-                WaterBed = waterBed12;
+                waterBed = waterBed12;
             }
 
-            return WaterBed;
+            return waterBed;
         }
 
 
@@ -195,18 +195,18 @@ using System;
 
             // The old bed is hidden before selecting, so a reselected bed is switched back on
             // below.
-            if (WaterBed != null)
+            if (shownWaterBed != null)
             {
-                WaterBed.gameObject.SetActive(false);
+                shownWaterBed.gameObject.SetActive(false);
             }
 
-            WaterBed = SelectWaterBed(orthoPositions, diagPositions);
+            shownWaterBed = SelectWaterBed(orthoPositions, diagPositions);
 
 
 
-            if (WaterBed != null)
+            if (shownWaterBed != null)
             {
-                WaterBed.gameObject.SetActive(true);
+                shownWaterBed.gameObject.SetActive(true);
             }
 
         }

@@ -28,12 +28,12 @@ public static class XmlParser
     public static T LoadResource<T>(string filename)
     {
         //  First, create the XmlSerializer object
-        XmlSerializer ser = new XmlSerializer(typeof(T));
+        XmlSerializer serializer = new XmlSerializer(typeof(T));
 
         TextAsset xmlcontent = Resources.Load<TextAsset>(filename);
 
         using (StringReader stream = new System.IO.StringReader(xmlcontent.text)) {
-            return (T) ser.Deserialize(stream);
+            return (T) serializer.Deserialize(stream);
         }
     }
 
@@ -45,32 +45,32 @@ public static class XmlParser
         string path = Application.persistentDataPath + "/" + filename;
 
         //  First, create the XmlSerializer object
-        XmlSerializer ser = new XmlSerializer(typeof(T));
+        XmlSerializer serializer = new XmlSerializer(typeof(T));
 
         using (FileStream stream = File.OpenRead(path))
         {
-            return (T)ser.Deserialize(stream);
+            return (T)serializer.Deserialize(stream);
         }
     }
 
-    public static void SaveResource<T>(T obj, string filename) {
+    public static void SaveResource<T>(T data, string filename) {
         // This path is relative to the working directory and points into the Resources folder that
         // LoadResource reads from.
         string filePath = "Assets/Resources/" + filename;
         XmlSerializer serializer = new XmlSerializer(typeof(T));
         using (XmlWriter writer = XmlWriter.Create(filePath, settings)) {
-            serializer.Serialize(writer, obj);
+            serializer.Serialize(writer, data);
         };
     }
 
-    public static void Save<T>(T obj, string filename)
+    public static void Save<T>(T data, string filename)
     {
         string filePath = Application.persistentDataPath + "/" + filename;
         XmlSerializer serializer = new XmlSerializer(typeof(T));
         // XmlWriter.Create replaces any existing file at this path.
         using (XmlWriter writer = XmlWriter.Create(filePath, settings))
         {
-            serializer.Serialize(writer, obj);
+            serializer.Serialize(writer, data);
         };
     }
 

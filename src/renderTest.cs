@@ -15,12 +15,12 @@ public class renderTest : MonoBehaviour {
 
 	// Update is called once per frame
 	void Update () {
-		Color[] tempColors = new Color[mesh.vertices.Length];
+		Color[] colors = new Color[mesh.vertices.Length];
 
 		for (int i = 0; i < mesh.vertices.Length; i++) {
-			tempColors [i] = newColor; 
+			colors [i] = newColor; 
 		}
-		mesh.colors = tempColors;
+		mesh.colors = colors;
 		
 	
 	}

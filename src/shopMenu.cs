@@ -70,11 +70,11 @@ public class ShopMenu : Singleton<ShopMenu> {
 	}
 	
 	public void SpawnCloud (int cost) {
-		GameObject Cloud = GameObject.Instantiate(Resources.Load("Clouds/Cloud")) as GameObject;
+		GameObject cloud = GameObject.Instantiate(Resources.Load("Clouds/Cloud")) as GameObject;
 		resourceManager.AddResource(Resource.miraclePowerName, -cost);
 		miracleText.text = resourceManager.GetResource(Resource.miraclePowerName).Amount.ToString();
 		List<Transform> cloudsInGame = CloudManager.Instance.CloudsInGame;
-		cloudsInGame.Add(Cloud.transform);
+		cloudsInGame.Add(cloud.transform);
 		CloudManager.Instance.CloudsInGame = cloudsInGame;
 		DebugLog("Bought a cloud");
 		
@@ -82,12 +82,12 @@ public class ShopMenu : Singleton<ShopMenu> {
 		int y = Screen.height / 5;
 		
 		Ray ray = Camera.main.ScreenPointToRay(new Vector3(x, y));
-		Plane plane = new Plane(Vector3.up, -Cloud.GetComponent<Cloud>().cloudHeight);
+		Plane plane = new Plane(Vector3.up, -cloud.GetComponent<Cloud>().cloudHeight);
 		float distance;
 		
 		if(plane.Raycast(ray, out distance)) {
 			Vector3 aim = ray.GetPoint(distance);
-			Cloud.transform.position = new Vector3(aim.x, Cloud.transform.position.y, aim.z);
+			cloud.transform.position = new Vector3(aim.x, cloud.transform.position.y, aim.z);
 		} else {
 			DebugLogError("Cloud was not instantiated at the correct spot");
 		}
